@@ -536,7 +536,7 @@ namespace CTPUI
                 else
                 {
                     sellLots = IndicatorCalculator.LongPosition[instrument];
-                    basePrice = IndicatorCalculator.SellBasePrices[instrument];
+                    basePrice = IndicatorCalculator.LongCost[instrument];
                 }
                 int limitTicks = Convert.ToInt32(IndicatorCalculator.LowerLimitPrice[instrument] / tickSize);
                 if (limitTicks > 0 && ticks < limitTicks)

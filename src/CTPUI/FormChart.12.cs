@@ -80,7 +80,7 @@ namespace CTPUI
                 else
                 {
                     num8 = IndicatorCalculator.LongPosition[item];
-                    _ = IndicatorCalculator.ShortPosition[item];
+                    _ = IndicatorCalculator.LongCost[item];
                 }
 
                 // Any positive segment index for this code is reset to 0 before ordering.

@@ -178,7 +178,7 @@ private void InitializeComponent()
             // controlTimer
             // 
             this.controlTimer.Interval = 1000;
-            this.controlTimer.Tick += new System.EventHandler(this.OnControlTimerTick);
+            this.controlTimer.Tick += new System.EventHandler(this.OnCountdownTimerTick);
             // 
             // ftCheck
             // 
@@ -1220,7 +1220,7 @@ private void InitializeComponent()
             this.gridCheckBox.TabIndex = 730;
             this.gridCheckBox.Text = "保存";
             this.gridCheckBox.UseVisualStyleBackColor = true;
-            this.gridCheckBox.CheckedChanged += new System.EventHandler(this.OnSavePasswordCheckedChanged);
+            this.gridCheckBox.CheckedChanged += new System.EventHandler(this.OnRememberPasswordChanged);
             // 
             // inputPassword
             // 

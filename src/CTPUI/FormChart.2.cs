@@ -98,7 +98,7 @@ namespace CTPUI
                 else
                 {
                     colorButton.Enabled = false;
-                    SetStatusText("你已经登录账户" + IndicatorCalculator.RequiredStringOne + "_" + IndicatorCalculator.RequiredStringTwo);
+                    SetStatusText("你已经登录账户" + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo);
                 }
             }
 
@@ -230,7 +230,7 @@ namespace CTPUI
             catch
             {
             }
-            HidePictures[0] = hidePictureBox;
+            HidePictures[0] = showHidePictureBox;
             try
             {
                 HidePictures[0].BackgroundImage = Image.FromFile(IndicatorCalculator.BaseDir + "img\\hide_0.png");

@@ -11,7 +11,7 @@ namespace CTPUI
 {
     public partial class FormChart : Form
     {
-        private void resetPanels(int panelIndex)
+        private void AddPanels(int panelIndex)
         {
             IndicatorCalculator.LogOrder("addPanels（分配面板及合约）-------------------");
             // 分配每个面板，并添加合约到面板

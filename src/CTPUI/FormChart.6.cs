@@ -65,7 +65,7 @@ namespace CTPUI
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnPanelMouseUp(object sender, MouseEventArgs e)
 		{
-			this.uo8v3AbsNx = e.X;
+			this.lastMouseX = e.X;
 			this.lastMouseY = e.Y;
 			MouseEventArgs mouseArgs = e;
 			if (mouseArgs.Button == MouseButtons.Right)
@@ -82,7 +82,7 @@ namespace CTPUI
 					{
 						return;
 					}
-					int deltaX = this.uo8v3AbsNx - this.dragStartX;
+					int deltaX = this.lastMouseX - this.dragStartX;
 					int deltaY = this.lastMouseY - this.dragStartY;
 					int distanceX = NumberHelper.GetAbsoluteInt(deltaX);
 					int distanceY = NumberHelper.GetAbsoluteInt(deltaY);
@@ -111,7 +111,7 @@ namespace CTPUI
 						}
 						// Called even when the pending state was already reset, so its own result
 						// alone can still trigger a refresh.
-						bool flag2 = this.GWarseyZD(i);
+						bool flag2 = this.ResetAverageCost(i);
 						if (flag || flag2)
 						{
 							TechnicalIndicators.IndicatorCalculator.RefreshSymbol(i);

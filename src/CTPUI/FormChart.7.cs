@@ -79,7 +79,7 @@ namespace CTPUI
             else
             {
                 sellCloseLots = IndicatorCalculator.LongPosition[instrument];
-                sellBasePrice = IndicatorCalculator.BidPrice[instrument];
+                sellBasePrice = IndicatorCalculator.LongCost[instrument];
                 buyCloseLots = IndicatorCalculator.BuyVolume[instrument];
                 buyBasePrice = IndicatorCalculator.GammaValues[instrument];
             }
@@ -117,7 +117,7 @@ namespace CTPUI
                         }
                         var closeLots = sellCloseLots;
                         var openLots = IndicatorCalculator.DealSizes[instrument];
-                        IndicatorCalculator.LogOrder(instrument + "人工挂卖于" + NumberHelper.TicksToPrice(tickSize, ticks) + "，平" + closeLots + "手，开" + openLots + "手 -------------------");
+                        IndicatorCalculator.LogOrder(instrument + "人工挂卖于" + NumberHelper.Multiply(tickSize, ticks) + "，平" + closeLots + "手，开" + openLots + "手 -------------------");
                         // Close orders are submitted before open orders at the same tick price.
                         // Direction -1 is sell and 1 is buy.
                         IndicatorCalculator.SubmitCloseOrders(account, instrument, -1, closeLots, ticks);
@@ -142,7 +142,7 @@ namespace CTPUI
                         }
                         var closeLots = buyCloseLots;
                         var openLots = IndicatorCalculator.DealSizes[instrument];
-                        IndicatorCalculator.LogOrder(instrument + "人工挂买于" + NumberHelper.TicksToPrice(tickSize, ticks) + "，平" + closeLots + "手，开" + openLots + "手 -------------------");
+                        IndicatorCalculator.LogOrder(instrument + "人工挂买于" + NumberHelper.Multiply(tickSize, ticks) + "，平" + closeLots + "手，开" + openLots + "手 -------------------");
                         IndicatorCalculator.SubmitCloseOrders(account, instrument, 1, closeLots, ticks);
                         IndicatorCalculator.SubmitOpenOrders(account, instrument, 1, openLots, ticks);
                     }
@@ -203,7 +203,7 @@ namespace CTPUI
                         // untouched.
                         if (IndicatorCalculator.CoverLots[instrument] > 0 && IndicatorCalculator.EquityValues[instrument] > 0)
                         {
-                            var triggerPrice = NumberHelper.TicksToPrice(tickSize, ticks);
+                            var triggerPrice = NumberHelper.Multiply(tickSize, ticks);
                             var basePrice = buyBasePrice;
                             if (triggerPrice > basePrice)
                             {
@@ -218,7 +218,7 @@ namespace CTPUI
                                 {
                                     limitPrice = IndicatorCalculator.LowerLimitPrice[instrument];
                                 }
-                                IndicatorCalculator.CoverPrice[instrument] = NumberHelper.TicksToPrice(tickSize, Math.Ceiling(limitPrice / tickSize));
+                                IndicatorCalculator.CoverPrice[instrument] = NumberHelper.Multiply(tickSize, Math.Ceiling(limitPrice / tickSize));
                             }
                             else
                             {
@@ -227,7 +227,7 @@ namespace CTPUI
                                 IndicatorCalculator.CoverPrice[instrument] = 0;
                             }
                         }
-                        IndicatorCalculator.LogOrder(instrument + "人工下买条件单，触发价" + NumberHelper.TicksToPrice(tickSize, ticks) + " -------------------\r\ndynTriMsB[" + instrument + "] = " + IndicatorCalculator.BuyTrigger[instrument] + "\r\ndynCoverLot[" + instrument + "] = " + IndicatorCalculator.CoverLots[instrument] + "\r\ndynBuyLot[" + instrument + "] = " + IndicatorCalculator.BuyLots[instrument]);
+                        IndicatorCalculator.LogOrder(instrument + "人工下买条件单，触发价" + NumberHelper.Multiply(tickSize, ticks) + " -------------------\r\ndynTriMsB[" + instrument + "] = " + IndicatorCalculator.BuyTrigger[instrument] + "\r\ndynCoverLot[" + instrument + "] = " + IndicatorCalculator.CoverLots[instrument] + "\r\ndynBuyLot[" + instrument + "] = " + IndicatorCalculator.BuyLots[instrument]);
                         UpdateLotLabels(panelIndex);
                         IndicatorCalculator.RefreshSymbol(panelIndex);
                     }
@@ -260,7 +260,7 @@ namespace CTPUI
                         }
                         if (IndicatorCalculator.RoundCounts[instrument] > 0 && IndicatorCalculator.EquityValues[instrument] > 0)
                         {
-                            var triggerPrice = NumberHelper.TicksToPrice(tickSize, ticks);
+                            var triggerPrice = NumberHelper.Multiply(tickSize, ticks);
                             var basePrice = sellBasePrice;
                             if (triggerPrice < basePrice)
                             {
@@ -273,14 +273,14 @@ namespace CTPUI
                                 {
                                     limitPrice = IndicatorCalculator.UpperLimitPrice[instrument];
                                 }
-                                IndicatorCalculator.CashValues[instrument] = NumberHelper.TicksToPrice(tickSize, Math.Floor(limitPrice / tickSize));
+                                IndicatorCalculator.CashValues[instrument] = NumberHelper.Multiply(tickSize, Math.Floor(limitPrice / tickSize));
                             }
                             else
                             {
                                 IndicatorCalculator.CashValues[instrument] = 0;
                             }
                         }
-                        IndicatorCalculator.LogOrder(instrument + "人工下卖条件单，触发价" + NumberHelper.TicksToPrice(tickSize, ticks) + " -------------------\r\ndynTriMsS[" + instrument + "] = " + IndicatorCalculator.CloseBarIndexes[instrument] + "\r\ndynSellLot[" + instrument + "] = " + IndicatorCalculator.RoundCounts[instrument] + "\r\ndynShortLot[" + instrument + "] = " + IndicatorCalculator.ShortLots[instrument]);
+                        IndicatorCalculator.LogOrder(instrument + "人工下卖条件单，触发价" + NumberHelper.Multiply(tickSize, ticks) + " -------------------\r\ndynTriMsS[" + instrument + "] = " + IndicatorCalculator.CloseBarIndexes[instrument] + "\r\ndynSellLot[" + instrument + "] = " + IndicatorCalculator.RoundCounts[instrument] + "\r\ndynShortLot[" + instrument + "] = " + IndicatorCalculator.ShortLots[instrument]);
                         UpdateLotLabels(panelIndex);
                         IndicatorCalculator.RefreshSymbol(panelIndex);
                     }
@@ -320,7 +320,7 @@ namespace CTPUI
                     {
                         openLots = 0;
                     }
-                    IndicatorCalculator.LogOrder(instrument + "人工挂卖于" + NumberHelper.TicksToPrice(tickSize, ticks) + "，平" + closeLots + "手，开" + openLots + "手 -------------------");
+                    IndicatorCalculator.LogOrder(instrument + "人工挂卖于" + NumberHelper.Multiply(tickSize, ticks) + "，平" + closeLots + "手，开" + openLots + "手 -------------------");
                     IndicatorCalculator.SubmitCloseOrders(account, instrument, -1, closeLots, ticks);
                     IndicatorCalculator.SubmitOpenOrders(account, instrument, -1, openLots, ticks);
                 }
@@ -351,7 +351,7 @@ namespace CTPUI
                     {
                         openLots = 0;
                     }
-                    IndicatorCalculator.LogOrder(instrument + "人工挂买于" + NumberHelper.TicksToPrice(tickSize, ticks) + "，平" + closeLots + "手，开" + openLots + "手 -------------------");
+                    IndicatorCalculator.LogOrder(instrument + "人工挂买于" + NumberHelper.Multiply(tickSize, ticks) + "，平" + closeLots + "手，开" + openLots + "手 -------------------");
                     IndicatorCalculator.SubmitCloseOrders(account, instrument, 1, closeLots, ticks);
                     IndicatorCalculator.SubmitOpenOrders(account, instrument, 1, openLots, ticks);
                 }
@@ -380,7 +380,7 @@ namespace CTPUI
                         ticks = upperTicks;
                     }
                     IndicatorCalculator.SegmentIndexes[instrument] = ticks;
-                    IndicatorCalculator.LogOrder(instrument + " 卖虚挂于" + NumberHelper.TicksToPrice(tickSize, ticks) + " -------------------\r\nftMsS[" + instrument + "] = " + IndicatorCalculator.SegmentIndexes[instrument]);
+                    IndicatorCalculator.LogOrder(instrument + " 卖虚挂于" + NumberHelper.Multiply(tickSize, ticks) + " -------------------\r\nftMsS[" + instrument + "] = " + IndicatorCalculator.SegmentIndexes[instrument]);
                     IndicatorCalculator.RefreshSymbol(panelIndex);
                 }
                 else if (bidPrice > 0 && cursorPrice < bidPrice)
@@ -393,7 +393,7 @@ namespace CTPUI
                         ticks = lowerTicks;
                     }
                     IndicatorCalculator.BarIndexes[instrument] = ticks;
-                    IndicatorCalculator.LogOrder(instrument + " 买虚挂于" + NumberHelper.TicksToPrice(tickSize, ticks) + " -------------------\r\nftMsB[" + instrument + "] = " + IndicatorCalculator.BarIndexes[instrument]);
+                    IndicatorCalculator.LogOrder(instrument + " 买虚挂于" + NumberHelper.Multiply(tickSize, ticks) + " -------------------\r\nftMsB[" + instrument + "] = " + IndicatorCalculator.BarIndexes[instrument]);
                     IndicatorCalculator.RefreshSymbol(panelIndex);
                 }
             }
@@ -432,7 +432,7 @@ namespace CTPUI
                 withAlt = false;
                 this.Cursor = Cursors.Default;
                 IndicatorCalculator.LiquidityValues[instrument] = NumberHelper.RoundToMultiple(IndicatorCalculator.PriceAtY(instrument, lastMouseY), IndicatorCalculator.UnitSize[instrument]);
-                var offset = panelWidth - uo8v3AbsNx;
+                var offset = panelWidth - lastMouseX;
                 if (offset < 0)
                 {
                     offset = 0;
@@ -484,7 +484,7 @@ namespace CTPUI
                     var cancelled = IndicatorCalculator.CancelOrders(panelIndex);
                     var clearedBuy = IndicatorCalculator.ClearConditionOrders(instrument, 1);
                     var clearedSell = IndicatorCalculator.ClearConditionOrders(instrument, -1);
-                    var clearedMarkers = ClearPanelMarkers(panelIndex);
+                    var clearedMarkers = ResetAverageCost(panelIndex);
                     var clearedCursor = false;
                     // An AttemptCounts value of -1 marks "no Alt cursor". Only a set cursor (>= 0)
                     // is cleared and counts as a change.

@@ -328,7 +328,7 @@ namespace CTPUI {
 							if (extreme > IndicatorCalculator.PositionValues[instrument]) {
 								IndicatorCalculator.PositionValues[instrument] = extreme;
 							}
-							extreme = NumberHelper.Minimum(open, IndicatorCalculator.BarSeries[instrument][k - 1].Low);
+							extreme = NumberHelper.Min(open, IndicatorCalculator.BarSeries[instrument][k - 1].Low);
 							if (extreme < IndicatorCalculator.PriceLevels[instrument]) {
 								IndicatorCalculator.PriceLevels[instrument] = extreme;
 							}
@@ -364,7 +364,7 @@ namespace CTPUI {
 									// The fill is the lower of the tick-aligned open and the
 									// trigger, so a bar that gaps below the trigger fills at its
 									// open.
-									IndicatorCalculator.MarginValues[instrument] = NumberHelper.Minimum(NumberHelper.AlignDown(open, tick), trigger);
+									IndicatorCalculator.MarginValues[instrument] = NumberHelper.Min(NumberHelper.Subtract(open, tick), trigger);
 									IndicatorCalculator.PriceLevels[instrument] = open;
 									Deal deal = new Deal();
 									deal.type = "N";
@@ -377,7 +377,7 @@ namespace CTPUI {
 						} else if (IndicatorCalculator.StrategyPosition[instrument] > 0) {
 							double trigger = NumberHelper.FloorToMultiple(IndicatorCalculator.PositionValues[instrument] - stopPoints, tick);
 							if (low <= trigger) {
-								double dealPrice = NumberHelper.Minimum(NumberHelper.AlignDown(open, tick), trigger);
+								double dealPrice = NumberHelper.Min(NumberHelper.Subtract(open, tick), trigger);
 								// Profit is in money: the price difference times lots times the
 								// contract multiplier. For example, (3585 − 3515) × 2 × 10 = 1400.
 								double profit = (dealPrice - IndicatorCalculator.MarginValues[instrument]) * lot * multiplier;

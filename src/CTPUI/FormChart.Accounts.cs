@@ -51,7 +51,7 @@ namespace CTPUI
                 else
                 {
                     longVolume = IndicatorCalculator.LongPosition[instrument];
-                    longPrice = IndicatorCalculator.LongCostPrice[instrument];
+                    longPrice = IndicatorCalculator.LongCost[instrument];
                     shortVolume = IndicatorCalculator.BuyVolume[instrument];
                     shortPrice = IndicatorCalculator.GammaValues[instrument];
                 }

@@ -32,19 +32,14 @@ namespace CTPUI
         /// assigned is null, so invoking it directly throws NullReferenceException. Callers should
         /// test for null or use ?.Invoke().
         /// </summary>
-        public delegate void del_SaveAccounts();
         public static del_SaveAccounts saveAccountsCallback;
 
-        public delegate void del_EnableAccList();
         public static del_EnableAccList enableAccListCallback;
 
-        public delegate void del_EnableLoginBtn();
         public static del_EnableLoginBtn enableLoginBtnCallback;
 
-        public delegate void del_EnablePrdBtn();
         public static del_EnablePrdBtn enablePrdBtnCallback;
 
-        public delegate void del_BeforeLogin();
         /// <summary>
         /// The field name does not match its delegate type name, and neither does
         /// controlTimer1Callback below. When searching for uses, search by field name and not by
@@ -52,40 +47,28 @@ namespace CTPUI
         /// </summary>
         public static del_BeforeLogin startLoginCallback;
 
-        public delegate void del_ControlTimer1();
         public static del_ControlTimer1 controlTimer1Callback;
 
-        public delegate void del_Report();
         public static del_Report reportCallback;
 
-        public delegate void del_DivideBarsPanel();
         public static del_DivideBarsPanel divideBarsPanelCallback;
 
-        public delegate void del_DivideLinePanel();
         public static del_DivideLinePanel divideLinePanelCallback;
 
-        public delegate void del_UpdateIns();
         public static del_UpdateIns updateInsCallback;
 
-        public delegate void del_UpdateFormChartText();
         public static del_UpdateFormChartText updateFormChartTextCallback;
 
-        public delegate void del_UpdateBackhandImage();
         public static del_UpdateBackhandImage updateBackhandImageCallback;
 
-        public delegate void del_UpdateTriggerReport();
         public static del_UpdateTriggerReport updateTriggerReportCallback;
 
-        public delegate void del_UpdateFloatProfit();
         public static del_UpdateFloatProfit updateFloatProfitCallback;
 
-        public delegate void del_UpdateCloseProfit();
         public static del_UpdateCloseProfit updateCloseProfitCallback;
 
-        public delegate void del_Active();
         public static del_Active activeCallback;
 
-        public delegate void del_ShowWarns();
         public static del_ShowWarns showWarnsCallback;
 
         /// <summary>
@@ -124,7 +107,7 @@ namespace CTPUI
         private PictureBox indicatorPictureBox;
         private PictureBox selectedMarket;
         private PictureBox floatProfitPictureBox;
-        private PictureBox closeProfitPictureBox;
+        private PictureBox showHidePictureBox;
         private PictureBox selectedUser;
         private PictureBox barPictureBox;
         private PictureBox linePictureBox;
@@ -191,7 +174,7 @@ namespace CTPUI
         private ToolStripMenuItem addLineMenuItem;
         private ToolStripMenuItem removeLineMenuItem;
         private ToolStripMenuItem alertMenuItem;
-        private ToolStripMenuItem orderMenuItem;
+        private ToolStripMenuItem wrIndicatorMenuItem;
         private ToolStripMenuItem positionMenuItem;
         private ToolStripMenuItem accountMenuItem;
         private ToolStripMenuItem loginMenuItem;
@@ -221,7 +204,7 @@ namespace CTPUI
         private ToolStripMenuItem stopLossMenuItem;
         private ToolStripMenuItem takeProfitMenuItem;
         private ToolStripMenuItem trailingStopMenuItem;
-        private ToolStripMenuItem marketOrderMenuItem;
+        private ToolStripMenuItem breakEvenOneTickMenuItem;
         private ToolStripMenuItem limitOrderMenuItem;
         private ToolStripMenuItem lotMenuItem;
         private ToolStripMenuItem cancelOrderMenuItem;

@@ -15,7 +15,7 @@ namespace CTPUI
 		private void OnLoadButtonClick(object sender, EventArgs e)
 		{
 			string currentID = IndicatorCalculator.FirstInstrumentCode;
-			if (IndicatorCalculator.NeedsRefresh(FileUtil.FindExchangeIndex(currentID), currentID))
+			if (IndicatorCalculator.ToggleReverse(FileUtil.FindExchangeIndex(currentID), currentID))
 			{
 				IndicatorCalculator.RefreshSymbol(FileUtil.FindExchangeIndex(currentID));
 			}
@@ -442,7 +442,7 @@ namespace CTPUI
 			else
 			{
 				num = IndicatorCalculator.LongPosition[empty];
-				myPosPrice = IndicatorCalculator.LongPositionPrice[empty];
+				myPosPrice = IndicatorCalculator.LongCost[empty];
 				num2 = IndicatorCalculator.BuyVolume[empty];
 				yesPosPrice = IndicatorCalculator.GammaValues[empty];
 			}
@@ -715,7 +715,7 @@ namespace CTPUI
 			{
 				return;
 			}
-			if (i2P1Wratbb.Checked)
+			if (localStopCheck.Checked)
 			{
 				if (!IndicatorCalculator.PausedFlags[currentID])
 				{

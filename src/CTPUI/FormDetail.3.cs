@@ -29,9 +29,9 @@ namespace CTPUI
                     FileUtil.WriteIniValue(IndicatorCalculator.ExpiredInfoPath, instID, "DayStop", "True");
                 }
 
-                if (this.i2P1Wratbb.Checked)
+                if (this.localStopCheck.Checked)
                 {
-                    this.i2P1Wratbb.Checked = false;
+                    this.localStopCheck.Checked = false;
                 }
             }
             else

@@ -823,7 +823,7 @@ namespace CTPUI
             }
             else
             {
-                upPrice = IndicatorCalculator.SecondaryBidPrice[instrumentId];
+                upPrice = IndicatorCalculator.LongCost[instrumentId];
                 downPrice = IndicatorCalculator.GammaValues[instrumentId];
             }
             

@@ -17,8 +17,8 @@ namespace CTPUI
         private void OnMainIndicatorChanged(object sender, EventArgs e)
         {
             string prdID = IndicatorCalculator.FirstInstrumentCode;
-            string selectedText = this.Wtt1NbceEJ.SelectedItem.ToString();
-            int index = this.Wtt1NbceEJ.SelectedIndex;
+            string selectedText = this.MainIndicatorCombo.SelectedItem.ToString();
+            int index = this.MainIndicatorCombo.SelectedIndex;
             string text;
             // The intraday (alt) layout and the bar layout share one combo, but its indices mean
             // different things in each, so each branch reads them separately.
@@ -177,7 +177,7 @@ namespace CTPUI
             if (e.Index < 0) return;
             e.DrawBackground();
             e.DrawFocusRectangle();
-            e.Graphics.DrawString(this.Wtt1NbceEJ.Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), new PointF((float)e.Bounds.X, (float)(e.Bounds.Y + 3)));
+            e.Graphics.DrawString(this.MainIndicatorCombo.Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), new PointF((float)e.Bounds.X, (float)(e.Bounds.Y + 3)));
         }
         
         /// <summary>
@@ -270,7 +270,7 @@ namespace CTPUI
                                     // At index 4 and above, the first word of the matching
                                     // Const.indsStrs entry, lowercased, becomes the new indicator
                                     // name for that slot.
-                                    this.changeBarsInd(prdID, num, Const.indsStrs[index].Split(new char[]
+                                    changeBarsInd(prdID, num, Const.indsStrs[index].Split(new char[]
                                     {
                                         ' '
                                     })[0].ToLower());
@@ -291,7 +291,7 @@ namespace CTPUI
                             {
                                 if (num < IndicatorCalculator.IndicatorCounts[prdID])
                                 {
-                                    this.removeBarsInd(prdID, num);
+                                    removeBarsInd(prdID, num);
                                 }
                                 else
                                 {
@@ -330,7 +330,7 @@ namespace CTPUI
                                 }
                                 if (flag)
                                 {
-                                    this.addBarsInd(prdID, text);
+                                    addBarsInd(prdID, text);
                                     return;
                                 }
                                 i++;

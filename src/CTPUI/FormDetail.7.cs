@@ -20,7 +20,7 @@ namespace CTPUI
         public static void openFormEditInd(String prdID, String ind, Boolean review)
         {
             // 不要打开两个窗口
-            if (IndicatorCalculator.FormEditIndInstance != null || String.IsNullOrEmpty(prdID) || String.IsNullOrEmpty(ind)) return;
+            if (IndicatorCalculator.EditIndicatorForm != null || String.IsNullOrEmpty(prdID) || String.IsNullOrEmpty(ind)) return;
 
             // 各个指标的参数名（参数个数和数值见后面）
             String[] inds_N = new String[] { "arbr", "wr", "vr", "cci", "roc", "atr", "cr" };
@@ -144,9 +144,9 @@ namespace CTPUI
             else if (ind.Equals("kdj"))
             {
                 values = new Double[] {
-                    IndicatorCalculator.KdjPeriods[prdID][0],
-                    IndicatorCalculator.KdjPeriods[prdID][1],
-                    IndicatorCalculator.KdjPeriods[prdID][2]
+                    IndicatorCalculator.KdjParams[prdID][0],
+                    IndicatorCalculator.KdjParams[prdID][1],
+                    IndicatorCalculator.KdjParams[prdID][2]
                 };
             }
             else if (ind.Equals("arbr"))
@@ -461,7 +461,7 @@ namespace CTPUI
                 // the average price line, then the up-volume and down-volume bars.
                 colors = new Color[] {
                     IndicatorCalculator.HeaderTextColor, 
-                    IndicatorCalculator.AvgPriceColor,
+                    IndicatorCalculator.LineMainIndColor,
                     IndicatorCalculator.TrendColors[0],
                     IndicatorCalculator.TrendColors[1]
                 };
@@ -505,11 +505,11 @@ namespace CTPUI
             }
 
             // 编辑窗口
-            IndicatorCalculator.FormEditIndInstance = new FormEditInd(prdID, ind,
+            IndicatorCalculator.EditIndicatorForm = new FormEditInd(prdID, ind,
                 pattern, values, pattern_c, colors, hint, review);
             // Show() is modeless and returns at once. The static instance stays set while the form
             // exists, and that is what blocks a second editor at the top of this method.
-            IndicatorCalculator.FormEditIndInstance.Show();
+            IndicatorCalculator.EditIndicatorForm.Show();
         }
         #endregion
     }

@@ -322,7 +322,7 @@ public partial class FormDetail : System.Windows.Forms.Form
 		// OnRowSelected and ResetRowLabel.
 		this.positionCell0.MouseClick += new System.Windows.Forms.MouseEventHandler(OnManualOrderClicked);
 		this.positionCell0.MouseEnter += new System.EventHandler(OnRowSelected);
-		this.positionCell0.MouseLeave += new System.EventHandler(ResetRowLabel);
+		this.positionCell0.MouseLeave += new System.EventHandler(Down_MouseOut);
 		this.positionCell1.BackColor = System.Drawing.Color.Black;
 		this.positionCell1.Font = new System.Drawing.Font("Verdana", 9f);
 		this.positionCell1.ForeColor = System.Drawing.Color.Red;
@@ -1564,7 +1564,7 @@ public partial class FormDetail : System.Windows.Forms.Form
 		this.resetButton.Text = "删除一个重复挂单";
 		this.resetButton.UseVisualStyleBackColor = true;
 		this.resetButton.Visible = false;
-		this.resetButton.Click += new System.EventHandler(DeleteDuplicateOrder);
+		this.resetButton.Click += new System.EventHandler(RemoveDuplicateOrder);
 		this.quantityUpDown.BackColor = System.Drawing.SystemColors.Window;
 		this.quantityUpDown.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 		this.quantityUpDown.ForeColor = System.Drawing.SystemColors.WindowText;

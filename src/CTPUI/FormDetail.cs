@@ -158,7 +158,7 @@ namespace CTPUI
         private System.Windows.Forms.Button closeButton;
         private System.Windows.Forms.Button reverseButton;
         private System.Windows.Forms.Button cancelButton;
-        private System.Windows.Forms.Button removeButton;
+        private System.Windows.Forms.Button backhandButton;
         private System.Windows.Forms.Button addButton;
         private System.Windows.Forms.Button clearButton;
         private System.Windows.Forms.CheckBox AutoOrderCheck;
@@ -185,12 +185,12 @@ namespace CTPUI
         private System.Windows.Forms.Label hintLabel1;
         private System.Windows.Forms.Label hintLabel2;
         private System.Windows.Forms.CheckBox dynStopCheck;
-        private System.Windows.Forms.CheckBox pauseCheck;
+        private System.Windows.Forms.CheckBox localStopCheck;
         private System.Windows.Forms.CheckBox ClearLocalStopCheck;
         private System.Windows.Forms.Label backhandLabel;
         private System.Windows.Forms.TextBox quantityTextBox;
         private System.Windows.Forms.Label stopLabel;
-        private System.Windows.Forms.Label infoLabel;
+        private System.Windows.Forms.Label separatorLabel;
         private System.Windows.Forms.CheckBox AutoCancelCheck;
 
         /// <summary>
@@ -406,7 +406,7 @@ namespace CTPUI
 
                 ShortPositionLabels[i].MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnManualOrderClicked);
                 ShortPositionLabels[i].MouseEnter += new System.EventHandler(this.OnRowSelected);
-                ShortPositionLabels[i].MouseLeave += new System.EventHandler(this.ResetShortPositionLabel);
+                ShortPositionLabels[i].MouseLeave += new System.EventHandler(this.Down_MouseOut);
 
                 BidVolumeLabels[i].MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnManualCancelClicked);
                 BidVolumeLabels[i].MouseEnter += new System.EventHandler(this.OnBidLabelClick);
@@ -414,7 +414,7 @@ namespace CTPUI
 
                 LongPositionLabels[i].MouseClick += new System.Windows.Forms.MouseEventHandler(this.SubmitManualSellOrder);
                 LongPositionLabels[i].MouseEnter += new System.EventHandler(this.OnAskLabelClick);
-                LongPositionLabels[i].MouseLeave += new System.EventHandler(this.ResetLongPositionLabel);
+                LongPositionLabels[i].MouseLeave += new System.EventHandler(this.ResetAskLabel);
             }
             // Resets the four split counters that UpdatePositionSplit works with.
             PositionSplit[0] = 0;
@@ -455,7 +455,7 @@ namespace CTPUI
                 if (!TechnicalIndicators.IndicatorCalculator.ActiveFlags[code])
                     this.AutoStopCheck.Checked = false;
                 if (TechnicalIndicators.IndicatorCalculator.PausedFlags[code])
-                    this.pauseCheck.Checked = true;
+                    this.localStopCheck.Checked = true;
                 if (TechnicalIndicators.IndicatorCalculator.LockedFlags[code])
                     this.ClearLocalStopCheck.Checked = true;
                 if (!TechnicalIndicators.IndicatorCalculator.ExpiredFlags[code])
@@ -544,11 +544,11 @@ namespace CTPUI
             }
             if (!TechnicalIndicators.IndicatorCalculator.PausedFlags[code])
             {
-                pauseCheck.Checked = false;
+                localStopCheck.Checked = false;
             }
             else
             {
-                pauseCheck.Checked = true;
+                localStopCheck.Checked = true;
             }
             if (!TechnicalIndicators.IndicatorCalculator.LockedFlags[code])
             {

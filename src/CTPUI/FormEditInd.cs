@@ -344,7 +344,7 @@ namespace CTPUI
         /// </summary>
         private void cancelBtn_Click(object sender, EventArgs e)
         {
-            IndicatorCalculator.EditIndForm = null;
+            IndicatorCalculator.EditIndicatorForm = null;
             Close();
         }
         /// <summary>
@@ -706,8 +706,8 @@ namespace CTPUI
                 }
                 catch { }
                 if (wrN <= 0) wrN = 1;
-                IndicatorCalculator.WrPeriods[this.insID] = wrN;
-                IndicatorCalculator.LogState("wrN = " + IndicatorCalculator.WrPeriods[this.insID]);
+                IndicatorCalculator.WrPeriod[this.insID] = wrN;
+                IndicatorCalculator.LogState("wrN = " + IndicatorCalculator.WrPeriod[this.insID]);
                 FileUtil.WriteIniValue(IndicatorCalculator.ExpiredInfoPath, this.insID, "WrN", wrN.ToString());
 
                 IndicatorCalculator.ForeColor = this.colorValues[0];
@@ -1449,7 +1449,7 @@ namespace CTPUI
         }
         private void FormEditInd_FormClosing(object sender, FormClosingEventArgs e)
         {
-            IndicatorCalculator.EditIndForm = null;
+            IndicatorCalculator.EditIndicatorForm = null;
         }
     }
 }

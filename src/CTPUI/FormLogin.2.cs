@@ -57,7 +57,7 @@ namespace CTPUI
             lessonLabels[3] = exitLabel;
             lessonLabels[4] = hedgeLabel;
             lessonLabels[5] = lessonLabel5;
-            lessonLabels[6] = lessonLabel6;
+            lessonLabels[6] = linkLabel6;
             lessonLabels[7] = contractLabel;
             lessonLabels[8] = exchangeLabel;
 
@@ -633,7 +633,7 @@ namespace CTPUI
             addAccountButton.Enabled = enabled;
         }
 
-        private Label lessonLabel6;
+        private Label linkLabel6;
         private Label[] lessonLabels = new Label[9];
         private string[] lessonTexts = new string[9];
         private string[] lessonUrls = new string[9];

@@ -220,7 +220,7 @@ namespace CTPUI
 						IndicatorCalculator.FirstInstrumentCode = inputAccount;
 					}
 					
-					IndicatorCalculator.InitAccountData(i, investorID, inputAccount);
+					IndicatorCalculator.CreateBars(i, investorID, inputAccount);
 					IndicatorCalculator.CreateSegs(investorID, inputAccount);
 					IndicatorCalculator.LoadOrderInfo(investorID, true);
 					IndicatorCalculator.LoadPositionInfo(investorID, inputAccount, true);

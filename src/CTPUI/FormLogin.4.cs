@@ -309,7 +309,7 @@ namespace CTPUI
 					array2[i] = IndicatorCalculator.BatchCounts[suid];
 				}
 			}
-			if (GWarseyZD(array, array2, instrumentNum) == 1)
+			if (F061(array, array2, instrumentNum) == 1)
 			{
 				return true;
 			}
@@ -376,7 +376,7 @@ namespace CTPUI
 				{
 					// From the second live tick on, the heartbeat runs at the configured timeout
 					// interval.
-					FT9beat2C2.Interval = IndicatorCalculator.TimeoutMs;
+					heartbeatTimer.Interval = IndicatorCalculator.TimeoutMs;
 				}
 				lastQuoteCount = IndicatorCalculator.DealCount;
 			}
@@ -495,11 +495,11 @@ namespace CTPUI
 			{
 				// Resetting heartbeatTick makes the next live tick run the first-tick setup again.
 				heartbeatTick = 0;
-				FT9beat2C2.Start();
+				heartbeatTimer.Start();
 			}
 			else
 			{
-				FT9beat2C2.Stop();
+				heartbeatTimer.Stop();
 			}
 		}
 
@@ -512,7 +512,7 @@ namespace CTPUI
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetLoginButtonEnabled(bool judge)
 		{
-			r5abia8GuI.Enabled = judge;
+			loginBtn.Enabled = judge;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

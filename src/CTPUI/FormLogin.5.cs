@@ -204,7 +204,7 @@ namespace CTPUI
             else
             {
                 longVol = IndicatorCalculator.LongPosition[instrumentID];
-                longPrice = IndicatorCalculator.LongAveragePrice[instrumentID];
+                longPrice = IndicatorCalculator.LongCost[instrumentID];
                 shortVol = IndicatorCalculator.BuyVolume[instrumentID];
                 shortPrice = IndicatorCalculator.GammaValues[instrumentID];
             }

@@ -146,7 +146,7 @@ namespace CTPUI
             this.helpButton.TabIndex = 37;
             this.helpButton.Text = "在没有登录时，玩随机行情";
             this.helpButton.UseVisualStyleBackColor = false;
-            this.helpButton.Click += new System.EventHandler(this.randomLoginBtn_Click);
+            this.helpButton.Click += new System.EventHandler(this.OnSimulatedMarketClick);
             // 
             // rememberPasswordCheckBox
             // 

@@ -48,7 +48,7 @@ namespace CTPUI
         private bool autoSelect;
         private Timer clockTimer;
         private Timer blinkTimer;
-        private Timer retrieveTimer;
+        private Timer heartbeatTimer;
         private int heartbeatTick;
         private int connectAttempts;
         private int lastQuoteCount;
@@ -82,7 +82,7 @@ namespace CTPUI
         public static del_Buy buyCallback;
         public static del_SellShort sellShortCallback;
         private IContainer components;
-        private Button loginButton;
+        private Button loginBtn;
         private TextBox accountTextBox;
         private Panel accountPanel;
         private Button addAccountButton;
@@ -163,68 +163,6 @@ namespace CTPUI
         private Button helpButton;
         private Label noticeLabel;
 
-        public delegate void del_SaveAccounts();
 
-        public delegate void del_EnableAccList(bool selectable);
-
-        public delegate void del_Report(int code, string message);
-
-        public delegate void del_SetProgressBar(int progress);
-
-        /// <summary>
-        /// uniqueID identifies the row that del_RemoveLine later removes, so both must use the same
-        /// value for a given line.
-        /// </summary>
-        public delegate void del_AddLine(UInt64 uniqueID, string tradingDay, int dataQueryType);
-        public delegate void del_RemoveLine(UInt64 uniqueID);
-        /// <summary>
-        /// line is used as a row index into the table, so it must fall inside the current row range
-        /// when the delegate is invoked.
-        /// </summary>
-        public delegate void del_EditTable(int line, ColumnHeader column, string content);
-
-        public delegate void del_UpdateInsInput();
-
-        /// <summary>
-        /// The list struct is passed by reference, so the handler reads the caller's copy in place
-        /// and any change it makes is visible to the caller.
-        /// </summary>
-        public delegate void del_UpdateOrderList(ref MdSpi.OrdersListStruct ordersList);
-
-        public delegate void del_UpdatePositionList(ref MdSpi.PositionsListStruct positionsList);
-
-        /// <summary>
-        /// Windows Forms timers must be started and stopped on the thread that created the form.
-        /// Callers on other threads should invoke this through the form.
-        /// </summary>
-        public delegate void del_ControlTimer1(bool enable);
-
-        public delegate void del_ControlTimer2(bool enable);
-
-        public delegate void del_ControlTimer3(bool enable);
-
-        public delegate void del_HideRandomLoginBtn(bool show);
-
-        public delegate void del_EnableLoginBtn(bool enable);
-
-        public delegate void del_EnablePrdBtn(bool enable);
-
-        public delegate void del_EnableEntryBtn(bool enable);
-
-        public delegate void del_BeforeLogin();
-
-        public delegate void del_Login();
-
-        public delegate void del_RandomLogin();
-
-        /// <summary>
-        /// The interval is given in seconds. Converting it for a Windows Forms Timer, which counts
-        /// milliseconds, needs a factor of 1000, for example 5 becomes 5000.
-        /// </summary>
-        public delegate void del_ChangeTimer2Intv(int seconds);
-
-        public delegate void del_Buy();
-
-        public delegate void del_SellShort();
     }
 }

@@ -391,12 +391,12 @@ namespace CTPUI
                                 System.Windows.Forms.MessageBox.Show(productID + "的周期是" + IndicatorCalculator.BarPeriods[productID] + "，服务器暂不支持tick或秒周期自动补数据，请取消其“跟随服务器”选项");
                                 return;
                             }
-                            IndicatorCalculator.isFollowWeb[productID] = true;
+                            IndicatorCalculator.FollowWebFlags[productID] = true;
                             FileUtil.WriteIniValue(IndicatorCalculator.ProductInfoFile, k.ToString(), "FollowWeb", "True");
                         }
                         else
                         {
-                            IndicatorCalculator.isFollowWeb[productID] = false;
+                            IndicatorCalculator.FollowWebFlags[productID] = false;
                             FileUtil.WriteIniValue(IndicatorCalculator.ProductInfoFile, k.ToString(), "FollowWeb", "False");
                         }
 
@@ -442,7 +442,7 @@ namespace CTPUI
                         // same.
                         if (IndicatorCalculator.BarCounts[productID] < IndicatorCalculator.BarSizes[productID])//这种情况自己人为修正比较方便
                         {
-                            IndicatorCalculator.Period[productID] = FormLogin.nextWorkingDay(IndicatorCalculator.TradeSizes[productID]);
+                            IndicatorCalculator.Period[productID] = FormLogin.F053(IndicatorCalculator.TradeSizes[productID]);
                         }
                         else
                         {

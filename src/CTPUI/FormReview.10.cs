@@ -985,12 +985,12 @@ namespace CTPUI
 					if (indicator.Equals(string.Empty))
 					{
 						IndicatorCalculator.PanelTop[productKey] = 19;
-						this.divideBarsPanel(this.getI(instrument));
+						this.divideBarsPanel(getI(instrument));
 					}
 					else if (IndicatorCalculator.IndicatorTypes[productKey].Equals(string.Empty))
 					{
 						IndicatorCalculator.PanelTop[productKey] = 32;
-						this.divideBarsPanel(this.getI(instrument));
+						this.divideBarsPanel(getI(instrument));
 					}
 					string iniPath;
 					if (productKey.Contains("ran"))
@@ -1014,7 +1014,7 @@ namespace CTPUI
 						this.ApplyMainIndicator(instrument, i, false);
 					}
 					this.RecomputePriceRange(instrument);
-					this.RenderPanel(this.getI(instrument));
+					this.RenderPanel(getI(instrument));
 				}
 			}
 			else

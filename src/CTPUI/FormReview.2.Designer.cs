@@ -12,8 +12,8 @@ namespace CTPUI
         {
             string str = this.selectedId;
             string instID = FileUtil.ResolveAlias(str);
-            this.uo8v3AbsNx.SelectedItem.ToString();
-            int selectedIndex = this.uo8v3AbsNx.SelectedIndex;
+            this.indList.SelectedItem.ToString();
+            int selectedIndex = this.indList.SelectedIndex;
             int index = ((int) this.indexUpDown.Value) - 1;
             if (selectedIndex == 0)
             {
@@ -91,7 +91,7 @@ namespace CTPUI
                 }
                 FileUtil.WriteIniValue(fileName, instID, "BarsInd" + IndicatorCalculator.IndicatorCounts[instID].ToString(), indName);
                 IndicatorCalculator.IndicatorCounts[instID]++;
-                int i = this.getI(symbol);
+                int i = getI(symbol);
                 this.divideBarsPanel(i);
                 this.UpdatePixelScale(symbol);
                 for (int j = 0; j < barsN[symbol]; j++)
@@ -136,7 +136,7 @@ namespace CTPUI
                         FileUtil.WriteIniValue(fileName, instID, "BarsInd" + i.ToString(), string.Empty);
                     }
                 }
-                int num3 = this.getI(symbol);
+                int num3 = getI(symbol);
                 this.divideBarsPanel(num3);
                 this.UpdatePixelScale(symbol);
                 this.RenderPanel(num3);
@@ -191,7 +191,7 @@ namespace CTPUI
                             this.DispatchIndicator(symbol, instID, j, indName);
                         }
                         this.ComputeIndicatorRange(symbol, indName);
-                        this.RenderPanel(this.getI(symbol));
+                        this.RenderPanel(getI(symbol));
                     }
                 }
                 else
@@ -217,7 +217,7 @@ namespace CTPUI
             {
                 e.DrawBackground();
                 e.DrawFocusRectangle();
-                e.Graphics.DrawString(this.uo8v3AbsNx.Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), (float) e.Bounds.X, (float) (e.Bounds.Y + 3));
+                e.Graphics.DrawString(this.indList.Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), (float) e.Bounds.X, (float) (e.Bounds.Y + 3));
             }
         }
 

@@ -75,7 +75,7 @@ namespace CTPUI
           path = IndicatorCalculator.IniDir + "virtualRandom\\" + ps_insID + "_Deal.txt";
       }
       else
-        path = IndicatorCalculator.IniDir + IndicatorCalculator.RequiredStringOne + "_" + IndicatorCalculator.RequiredStringTwo + "\\" + ps_insID + "_Deal.txt";
+        path = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "\\" + ps_insID + "_Deal.txt";
       if (File.Exists(path))
       {
         string[] strArray1 = File.ReadAllLines(path);
@@ -322,7 +322,7 @@ namespace CTPUI
                       // the bar below so that its marker is drawn.
                       if (!flag)
                       {
-                        this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + this.timeString(dateAndTime1.time) + ", 空仓" + (-reviewBar.vol).ToString() + "手尚未平仓就试图买开";
+                        this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + timeString(dateAndTime1.time) + ", 空仓" + (-reviewBar.vol).ToString() + "手尚未平仓就试图买开";
                         flag = true;
                         this.ActionButton.ForeColor = Color.Red;
                         this.ActionButton.Text = "交易有错";
@@ -342,7 +342,7 @@ namespace CTPUI
                     {
                       if (!flag)
                       {
-                        this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + this.timeString(dateAndTime1.time) + ", 多仓" + reviewBar.vol.ToString() + "手尚未平仓就试图卖开";
+                        this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + timeString(dateAndTime1.time) + ", 多仓" + reviewBar.vol.ToString() + "手尚未平仓就试图卖开";
                         flag = true;
                         this.ActionButton.ForeColor = Color.Red;
                         this.ActionButton.Text = "交易有错";
@@ -364,7 +364,7 @@ namespace CTPUI
                   {
                     if (!flag)
                     {
-                      this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + this.timeString(dateAndTime1.time) + ", 持仓只有" + reviewBar.vol.ToString() + "手, 却试图平" + lot.ToString() + "手";
+                      this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + timeString(dateAndTime1.time) + ", 持仓只有" + reviewBar.vol.ToString() + "手, 却试图平" + lot.ToString() + "手";
                       flag = true;
                       this.ActionButton.ForeColor = Color.Red;
                       this.ActionButton.Text = "交易有错";
@@ -374,7 +374,7 @@ namespace CTPUI
                   {
                     if (!flag)
                     {
-                      this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + this.timeString(dateAndTime1.time) + ", 持多仓, 却试图买平";
+                      this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + timeString(dateAndTime1.time) + ", 持多仓, 却试图买平";
                       flag = true;
                       this.ActionButton.ForeColor = Color.Red;
                       this.ActionButton.Text = "交易有错";
@@ -384,7 +384,7 @@ namespace CTPUI
                   {
                     if (!flag)
                     {
-                      this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + this.timeString(dateAndTime1.time) + ", 持空仓, 却试图卖平";
+                      this.errorLabel.Text = ps_insID + ", " + dateAndTime1.date.ToString() + " " + timeString(dateAndTime1.time) + ", 持空仓, 却试图卖平";
                       flag = true;
                       this.ActionButton.ForeColor = Color.Red;
                       this.ActionButton.Text = "交易有错";
@@ -658,7 +658,7 @@ namespace CTPUI
       else
         index2 = this.currentIndex[obj];
       FormReview.showDates[index].Text = FormReview.bars[obj][index2].dateTime.date.ToString();
-      FormReview.showTimes[index].Text = this.timeString(FormReview.bars[obj][index2].dateTime.time);
+      FormReview.showTimes[index].Text = timeString(FormReview.bars[obj][index2].dateTime.time);
       int vol = FormReview.bars[obj][index2].vol;
       double cost = FormReview.bars[obj][index2].cost;
       if (vol != 0)

@@ -402,7 +402,7 @@ namespace CTPUI
             this.indList.Name = "indList";
             this.indList.Size = new System.Drawing.Size(144, 22);
             this.indList.TabIndex = 682;
-            this.indList.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.DrawSubIndicatorItem);
+            this.indList.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.DrawActionItem);
             this.indList.SelectedIndexChanged += new System.EventHandler(this.HandleApplyClick);
             // 
             // indLabel

@@ -36,7 +36,7 @@ namespace CTPUI
             text += "收 : " + barList[index].ClosePrice.ToString() + "    ";
             // The period label comes from the chart's alias, not the layout. Two charts sharing
             // one layout still show their own period.
-            text += "周期 : " + FileUtil.PeriodToDisplayString(IndicatorCalculator.AliasLabels[chartKey]) + "    ";
+            text += "周期 : " + FileUtil.TransformNameText(IndicatorCalculator.AliasLabels[chartKey]) + "    ";
             PointF point = new PointF(left, 2);
             g.DrawString(text, font, brush, point);
 
@@ -313,7 +313,7 @@ namespace CTPUI
                 }
                 else if (name.Equals("kdj"))
                 {
-                    int[] periods = IndicatorCalculator.KdjPeriods[layoutKey];
+                    int[] periods = IndicatorCalculator.KdjParams[layoutKey];
                     string kText = periods[0].ToString();
                     string dText = periods[1].ToString();
                     string jText = periods[2].ToString();

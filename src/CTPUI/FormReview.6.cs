@@ -201,7 +201,7 @@ namespace CTPUI {
 					}
 				}
 				else {
-					dealFile = IndicatorCalculator.IniDir + IndicatorCalculator.uQx1pUckuS + "_" + IndicatorCalculator.RequiredStringTwo + "\\" + instrumentId + "_Deal.txt";
+					dealFile = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "\\" + instrumentId + "_Deal.txt";
 				}
 				// The deal text holds one CSV line per accepted deal: date, time/100 as an
 				// integer, type, direction, lots, price, and the profit for closes.
@@ -517,7 +517,7 @@ namespace CTPUI {
 				else {
 					this.SetLoadingVisible(false);
 				}
-				this.frbGiCOKM(this.getI(this.selectedId));
+				this.reloadChart(getI(this.selectedId));
 				for(int panel = 0 ; panel < 3 ; ++panel) {
 					string otherId = FormReview.instrumentIds[panel];
 					if (!string.IsNullOrEmpty(otherId) && !otherId.Equals(id) ) {
@@ -538,7 +538,7 @@ namespace CTPUI {
 						if (this.firstVisibleIndex[otherId] < 0 ) {
 							this.firstVisibleIndex[otherId] = 0;
 						}
-						this.frbGiCOKM(panel);
+						this.reloadChart(panel);
 					}
 				}
 				this.ShowInstrumentSummary(this.selectedId);
@@ -574,7 +574,7 @@ namespace CTPUI {
 				else {
 					this.SetLoadingVisible(false);
 				}
-				this.frbGiCOKM(this.getI(this.selectedId));
+				this.reloadChart(getI(this.selectedId));
 				for(int panel = 0 ; panel < 3 ; ++panel) {
 					string otherId = FormReview.instrumentIds[panel];
 					if (!string.IsNullOrEmpty(otherId) && !otherId.Equals(id) ) {
@@ -597,7 +597,7 @@ namespace CTPUI {
 						if (this.firstVisibleIndex[otherId] < 0 ) {
 							this.firstVisibleIndex[otherId] = 0;
 						}
-						this.frbGiCOKM(panel);
+						this.reloadChart(panel);
 					}
 				}
 				this.ShowInstrumentSummary(this.selectedId);
@@ -613,7 +613,7 @@ namespace CTPUI {
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void PlaceOrder(string instrumentId, int lots, string action, bool refresh) {
-			int panelIndex = this.getI(instrumentId);
+			int panelIndex = getI(instrumentId);
 			double slippage = IndicatorCalculator.ReserveValues[instrumentId];
 			if (this.selectedBarIndex[instrumentId] >= 0 && this.selectedBarIndex[instrumentId] < FormReview.barsN[instrumentId] ) {
 				double price = this.crossPrices[instrumentId];

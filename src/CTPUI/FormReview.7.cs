@@ -148,7 +148,7 @@ namespace CTPUI
                     if (string.IsNullOrEmpty(insID)) { break; }
 
                     RecalculateInstrument(insID, i);
-                    RefreshStatistics();
+                    BuildPortfolioBars();
                     ShowPrimarySummary();
                     break;
                 }
@@ -190,7 +190,7 @@ namespace CTPUI
                     RecalculateInstrument(insID, i);
                 }
             }
-            RefreshStatistics();
+            BuildPortfolioBars();
             ShowPrimarySummary();
         }
         /// <summary>
@@ -349,10 +349,10 @@ namespace CTPUI
                     // Period-keyed series are counted only on bars that already hold a value for
                     // the configured period, so a warm-up bar is skipped and does not count as
                     // zero.
-                    if (bars[insID][i].WilliamsRByPeriod.ContainsKey(IndicatorCalculator.WrPeriods[iName]))
+                    if (bars[insID][i].WilliamsRByPeriod.ContainsKey(IndicatorCalculator.WrPeriod[iName]))
                     {
                         isSet = true;
-                        double wr = bars[insID][i].WilliamsRByPeriod[IndicatorCalculator.WrPeriods[iName]];
+                        double wr = bars[insID][i].WilliamsRByPeriod[IndicatorCalculator.WrPeriod[iName]];
                         if (wr > max)
                         {
                             max = wr;

@@ -957,7 +957,7 @@ namespace CTPUI
         {
             bool retBool = false;
 
-            if (!bars[barTicker][indBar].WilliamsRByPeriod.ContainsKey(IndicatorCalculator.WilliamsRPeriod[TR]))
+            if (!bars[barTicker][indBar].WilliamsRByPeriod.ContainsKey(IndicatorCalculator.WrPeriod[TR]))
             {
                 if (bars[barTicker][indBar].IndicatorHigh.ContainsKey("wr"))
                     bars[barTicker][indBar].IndicatorHigh.Remove("wr");
@@ -970,16 +970,16 @@ namespace CTPUI
                 double lowestL = (double)Math.Pow(10, 6);
 
                 bool newBars = true;
-                if (bars[barTicker][indBar].N_lastH.ContainsKey(IndicatorCalculator.WilliamsRPeriod[TR])
-                    && bars[barTicker][indBar].N_lastL.ContainsKey(IndicatorCalculator.WilliamsRPeriod[TR]))
+                if (bars[barTicker][indBar].N_lastH.ContainsKey(IndicatorCalculator.WrPeriod[TR])
+                    && bars[barTicker][indBar].N_lastL.ContainsKey(IndicatorCalculator.WrPeriod[TR]))
                 {
-                    highestH = bars[barTicker][indBar].N_lastH[IndicatorCalculator.WilliamsRPeriod[TR]];
-                    lowestL = bars[barTicker][indBar].N_lastL[IndicatorCalculator.WilliamsRPeriod[TR]];
+                    highestH = bars[barTicker][indBar].N_lastH[IndicatorCalculator.WrPeriod[TR]];
+                    lowestL = bars[barTicker][indBar].N_lastL[IndicatorCalculator.WrPeriod[TR]];
                     newBars = false;
                 }
-                else if (indBar + 1 >= IndicatorCalculator.WilliamsRPeriod[TR])
+                else if (indBar + 1 >= IndicatorCalculator.WrPeriod[TR])
                 {
-                    for (int i = indBar - IndicatorCalculator.WilliamsRPeriod[TR] + 1; i <= indBar; i++)
+                    for (int i = indBar - IndicatorCalculator.WrPeriod[TR] + 1; i <= indBar; i++)
                     {
                         double curHTmp = bars[barTicker][i].HighPrice;
                         if (curHTmp > highestH)
@@ -999,22 +999,22 @@ namespace CTPUI
                 {
                     if (newBars)
                     {
-                        if (!bars[barTicker][indBar].N_lastH.ContainsKey(IndicatorCalculator.WilliamsRPeriod[TR]))
+                        if (!bars[barTicker][indBar].N_lastH.ContainsKey(IndicatorCalculator.WrPeriod[TR]))
                         {
-                            bars[barTicker][indBar].N_lastH.Add(IndicatorCalculator.WilliamsRPeriod[TR], highestH);
+                            bars[barTicker][indBar].N_lastH.Add(IndicatorCalculator.WrPeriod[TR], highestH);
                         }
                         else
                         {
-                            bars[barTicker][indBar].N_lastH[IndicatorCalculator.WilliamsRPeriod[TR]] = highestH;
+                            bars[barTicker][indBar].N_lastH[IndicatorCalculator.WrPeriod[TR]] = highestH;
                         }
 
-                        if (!bars[barTicker][indBar].N_lastL.ContainsKey(IndicatorCalculator.WilliamsRPeriod[TR]))
+                        if (!bars[barTicker][indBar].N_lastL.ContainsKey(IndicatorCalculator.WrPeriod[TR]))
                         {
-                            bars[barTicker][indBar].N_lastL.Add(IndicatorCalculator.WilliamsRPeriod[TR], lowestL);
+                            bars[barTicker][indBar].N_lastL.Add(IndicatorCalculator.WrPeriod[TR], lowestL);
                         }
                         else
                         {
-                            bars[barTicker][indBar].N_lastL[IndicatorCalculator.WilliamsRPeriod[TR]] = lowestL;
+                            bars[barTicker][indBar].N_lastL[IndicatorCalculator.WrPeriod[TR]] = lowestL;
                         }
                     }
 
@@ -1027,9 +1027,9 @@ namespace CTPUI
                         wrValue = 100 - (highestH - bars[barTicker][indBar].ClosePrice) /
                             (highestH - lowestL) * 100;
                     }
-                    else if (indBar > 0 && bars[barTicker][indBar - 1].WilliamsRByPeriod.ContainsKey(IndicatorCalculator.WilliamsRPeriod[TR]))
+                    else if (indBar > 0 && bars[barTicker][indBar - 1].WilliamsRByPeriod.ContainsKey(IndicatorCalculator.WrPeriod[TR]))
                     {
-                        wrValue = bars[barTicker][indBar - 1].WilliamsRByPeriod[IndicatorCalculator.WilliamsRPeriod[TR]];
+                        wrValue = bars[barTicker][indBar - 1].WilliamsRByPeriod[IndicatorCalculator.WrPeriod[TR]];
                     }
                     else if (bars[barTicker][indBar].ClosePrice > bars[barTicker][indBar].OpenPrice)
                     {
@@ -1045,7 +1045,7 @@ namespace CTPUI
                     }
                     // Add cannot collide, because the outer check ensures no entry exists for this
                     // period.
-                    bars[barTicker][indBar].WilliamsRByPeriod.Add(IndicatorCalculator.WilliamsRPeriod[TR], wrValue);
+                    bars[barTicker][indBar].WilliamsRByPeriod.Add(IndicatorCalculator.WrPeriod[TR], wrValue);
 
                     if (doCheckHiLo)
                     {

@@ -14,7 +14,7 @@ partial class FormReview
 	private void LayoutReviewPanels()
 	{
 		int panelCount = TechnicalIndicators.IndicatorCalculator.ExcludedCodes.Count;
-		int screenHeight = TechnicalIndicators.IndicatorCalculator.ShiftOffset - rightMargin - headerTop;
+		int screenHeight = TechnicalIndicators.IndicatorCalculator.ShiftOffset - colorTop - titleTop;
 		int rows;
 		int cols;
 
@@ -24,10 +24,10 @@ partial class FormReview
 		else if (panelCount > 1)
 			rows = 2;
 
-		chartHeight = screenHeight / rows - panelTopOffset - panelBottomOffset;
+		chartHeight = screenHeight / rows - emptyRow - fixWidth;
 		panels[0].Height = chartHeight;
 
-		int screenWidth = this.Width - leftMargin;
+		int screenWidth = this.Width - leftTitle;
 		cols = 1;
 		if (panelCount <= 3)
 			cols = 1;
@@ -36,7 +36,7 @@ partial class FormReview
 		else
 			cols = 3;
 
-		PlotWidth = screenWidth / cols - topMargin;
+		PlotWidth = screenWidth / cols - deltaWidth;
 		panels[0].Width = PlotWidth;
 		valueLabels[0].Width = PlotWidth;
 		chartWidth = PlotWidth - FormChart.leftMargin - FormChart.rightMargin;
@@ -651,13 +651,13 @@ partial class FormReview
 						SetLoadingVisible(false);
 				}
 
-				DrawPanel(ib);
+				reloadChart(ib);
 				ShowInstrumentSummary(ins);
 			}
 			ib += 1;
 		}
 
-		RefreshReviewState();
+		BuildPortfolioBars();
 		ShowPrimarySummary();
 	}
 }

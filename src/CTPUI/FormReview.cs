@@ -7,8 +7,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using System.ServiceModel;
-using CTPDP.CTPService;
-using ConnectionAPI;
 using TechnicalIndicators;
 
 namespace CTPUI
@@ -20,12 +18,12 @@ namespace CTPUI
 
         private int titleTop;
         private int colorTop;
-        private int rowAvgHeight, rowMyHeight, rowVolHeight;
-        private int offsetTickix;
-        private int offsetPanelix;
-        private int rowEneHeight, rowBarsHeight, rowMacdHeight, rowDmiHeight, rowKdjHeight;
-        private bool layoutDone;
-        private bool redrawPending;
+        private int chartHeight, chartWidth, dragStartX;
+        private int barWidth;
+        private int barSpacing;
+        private int dragStartY, mouseX, mouseY, PlotWidth, visibleBarCount;
+        private bool ctrlDown;
+        private bool isRefreshing;
 
         /// <summary>
         /// These callbacks are static, so each new FormReview overwrites them and routes every
@@ -38,41 +36,41 @@ namespace CTPUI
         public static del_UpdateBarsIndHLPP updateBarsIndHLPPCallback;
 
         private IContainer components;
-        private Label label1;
-        private Button button4;
-        private CheckBox checkBox1;
-        private CheckBox checkBox2;
-        private Label label3;
-        private Label label5;
-        private Label label2;
-        private Label label23;
-        private PictureBox pictureBox1;
-        private Label label_ins1;
-        private Label label_date1;
-        private Label label_time1;
-        private Label label_cost1;
-        private Label label_vol1;
-        private Label label_float1;
-        private Label label6;
-        private Label label7;
-        private Button button5;
-        private Button button3;
-        private Button button2;
-        private Button button10;
-        private Button button20;
-        private Button button33;
-        private Button button11;
-        private Button button1;
-        private Label label19;
-        private NumericUpDown numericUpDown1;
-        private Label label8;
-        private ComboBox comboBox2;
-        private Label label9;
-        private ComboBox comboBox1;
-        private Label label10;
-        private Label label11;
-        private Label label4;
-        private NumericUpDown numericUpDown3;
+        private Label cursorTimeLabel;
+        private Button ActionButton;
+        private CheckBox showLatestBox;
+        private CheckBox showBarsCheckBox;
+        private Label instrumentSummaryLabel;
+        private Label portfolioSummaryLabel;
+        private Label headerLabel;
+        private Label valueLabel;
+        private PictureBox firstPanel;
+        private Label insNameLabel;
+        private Label dateLabel;
+        private Label timeLabel;
+        private Label costLabel;
+        private Label volumeLabel;
+        private Label floatLabel;
+        private Label errorLabel;
+        private Label dealsLabel;
+        private Button refreshButton;
+        private Button editButton;
+        private Button moveDownButton;
+        private Button moveUpButton;
+        private Button removeButton;
+        private Button addButton;
+        private Button clearButton;
+        private Button setButton;
+        private Label summaryLabel;
+        private NumericUpDown indexUpDown;
+        private Label mainIndLabel;
+        private ComboBox indList;
+        private Label indLabel;
+        private ComboBox IndicatorComboBox;
+        private Label idLabel;
+        private Label loadingLabel;
+        private Label thresholdLabel;
+        private NumericUpDown thresholdUpDown;
 
         [DllImport("msvcq110.dll", EntryPoint = "F048", CharSet = CharSet.Ansi)]
         public static extern void voidGetTimeString(double time, int type, StringBuilder result);
@@ -81,46 +79,46 @@ namespace CTPUI
         private int emptyRow = 20;
         private int fixWidth = 20;
         private int deltaWidth = 20;
-        private Color[] deskColors = new Color[3] { Color.FromArgb(160, 160, 160), Color.FromArgb(160, 160, 160), Color.FromArgb(160, 160, 160) };
-        private Color lineColor = Color.FromArgb(100,100,100);
-        private Color deltaColor = Color.FromArgb(255, 255, 255);
-        private string curCandleType = string.Empty;
-        private DateAndTime curDateAndTime = new DateAndTime();
+        private Color[] barColors = new Color[3] { Color.FromArgb(160, 160, 160), Color.FromArgb(160, 160, 160), Color.FromArgb(160, 160, 160) };
+        private Color SeparatorColor = Color.FromArgb(100,100,100);
+        private Color textColor = Color.FromArgb(255, 255, 255);
+        private string selectedId = string.Empty;
+        private DateAndTime currentDateTime = new DateAndTime();
 
-        private double stepWidthRatio = 5;
-        private Dictionary<string, int> gridWidthTypeix = new Dictionary<string, int> { };
-        private Dictionary<string, int> gridHeightTypeix = new Dictionary<string, int> { };
-        private Dictionary<string, double> latestTickPrices = new Dictionary<string, double> { };
-        private Dictionary<string, double> gridHighTypeix = new Dictionary<string, double> { };
-        private Dictionary<string, double> gridLowTypeix = new Dictionary<string, double> { };
-        private Dictionary<string, int> gridOffsetTypeix = new Dictionary<string, int> { };
-        private Dictionary<string, int> offsetWidthTypeix = new Dictionary<string, int> { };
-        private Dictionary<string, Dictionary<string, double>> ma_values = new Dictionary<string, Dictionary<string, double>> { };
-        private Dictionary<string, Dictionary<string, double>> ema_values = new Dictionary<string, Dictionary<string, double>> { };
-        private Dictionary<string, Dictionary<string, double>> OHLC_values = new Dictionary<string, Dictionary<string, double>> { };
-        private Dictionary<string, int> HLPeriodTypeix = new Dictionary<string, int> { };
-        private Dictionary<string, double> HLPriceTypeix = new Dictionary<string, double> { };
-        private Dictionary<string, bool> TypeixPanelLoaded = new Dictionary<string, bool> { };
+        private double commission = 5;
+        private Dictionary<string, int> currentIndex = new Dictionary<string, int> { };
+        private Dictionary<string, int> firstVisibleIndex = new Dictionary<string, int> { };
+        private Dictionary<string, double> crossPrices = new Dictionary<string, double> { };
+        private Dictionary<string, double> highByInd = new Dictionary<string, double> { };
+        private Dictionary<string, double> lowByInd = new Dictionary<string, double> { };
+        private Dictionary<string, int> RowHeights = new Dictionary<string, int> { };
+        private Dictionary<string, int> selectedBarIndex = new Dictionary<string, int> { };
+        private Dictionary<string, Dictionary<string, double>> IndicatorFormats = new Dictionary<string, Dictionary<string, double>> { };
+        private Dictionary<string, Dictionary<string, double>> indicatorLow = new Dictionary<string, Dictionary<string, double>> { };
+        private Dictionary<string, Dictionary<string, double>> IndicatorScales = new Dictionary<string, Dictionary<string, double>> { };
+        private Dictionary<string, int> TopOffsets = new Dictionary<string, int> { };
+        private Dictionary<string, double> highPrice = new Dictionary<string, double> { };
+        private Dictionary<string, bool> clearPending = new Dictionary<string, bool> { };
 
-        private List<ReviewBar> subReviewBars = new List<ReviewBar> { };
+        private List<ReviewBar> portfolioBars = new List<ReviewBar> { };
 
-        private Label[] showInsLabels = new Label[3];
-        private Label[] showDateLabels = new Label[3];
-        private Label[] showTimeLabels = new Label[3];
-        private NumericUpDown[] deltaTextBoxes = new NumericUpDown[3];
-        private Button[] typeixDeltaButtons = new Button[3];
-        private Button[] typeixRawDelatButtons = new Button[3];
-        private Button[] typeixLoadButtons = new Button[3];
-        private Button[] typeixRawPosButtons = new Button[3];
-        private Button[] typeixDetailButtons = new Button[3];
-        private Button[] typeixDeleteButtons = new Button[3];
-        private Button[] typeixUnitButtons = new Button[3];
+        private Label[] summaryLabels = new Label[3];
+        private Label[] valueLabels = new Label[3];
+        private Label[] unitLabels = new Label[3];
+        private NumericUpDown[] quantityInputs = new NumericUpDown[3];
+        private Button[] coverButtons = new Button[3];
+        private Button[] clearButtons = new Button[3];
+        private Button[] addButtons = new Button[3];
+        private Button[] removeButtons = new Button[3];
+        private Button[] clearButtons3 = new Button[3];
+        private Button[] moveDownButtons = new Button[3];
+        private Button[] clearButtons2 = new Button[3];
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FormReview()
         {
-            // Runs first because every designer control read below, such as label2, pictureBox1
+            // Runs first because every designer control read below, such as headerLabel, firstPanel
             // and the combo boxes, exists only after this call.
             InitializeComponent();
 
@@ -136,17 +134,17 @@ namespace CTPUI
             Width = IndicatorCalculator.ScanStep;
             Location = new Point(0, 0);
 
-            titleTop = label2.Location.Y;
-            // colorTop is pictureBox1's vertical offset from the title label rather than an
+            titleTop = headerLabel.Location.Y;
+            // colorTop is firstPanel's vertical offset from the title label rather than an
             // absolute position, so it stays valid if the title row moves.
-            colorTop = pictureBox1.Location.Y - titleTop;
+            colorTop = firstPanel.Location.Y - titleTop;
 
             // The title spans the window width minus the left margin, so it has to be set after
             // Width.
-            label2.Width = Width - leftTitle;
-            offsetTickix = 4;
-            // Ceiling of 4 × 1.4 = 5.6, so offsetPanelix is 6.
-            offsetPanelix = (int)Math.Ceiling(offsetTickix * 1.4);
+            headerLabel.Width = Width - leftTitle;
+            barWidth = 4;
+            // Ceiling of 4 × 1.4 = 5.6, so barSpacing is 6.
+            barSpacing = (int)Math.Ceiling(barWidth * 1.4);
 
             for(int ix = 0; ix < 3; ix ++)
             {
@@ -156,37 +154,37 @@ namespace CTPUI
             }
 
             //初始化各类对象
-            comboBox1.DropDownHeight = Height - comboBox1.Location.Y - 100;
-            comboBox2.DropDownHeight = Height - comboBox2.Location.Y - 100;
-            comboBox1.Items.AddRange(Const.mainIndsStrs);
+            IndicatorComboBox.DropDownHeight = Height - IndicatorComboBox.Location.Y - 100;
+            indList.DropDownHeight = Height - indList.Location.Y - 100;
+            IndicatorComboBox.Items.AddRange(Const.mainIndsStrs);
             // The first entry is the default choice, so mainIndsStrs and indsStrs must not be
             // empty.
-            comboBox1.Text = Const.mainIndsStrs[0];
-            comboBox2.Items.AddRange(Const.indsStrs);
-            comboBox2.Text = Const.indsStrs[0];
+            IndicatorComboBox.Text = Const.mainIndsStrs[0];
+            indList.Items.AddRange(Const.indsStrs);
+            indList.Text = Const.indsStrs[0];
 
             // Only slot 0 of each per-panel array is bound to a designer control here; slots 1 and
             // 2 of the arrays declared in this file are still null when the constructor ends.
-            panels[0] = pictureBox1;
-            showInss[0] = label_ins1;
-            showDates[0] = label_date1;
-            showTimes[0] = label_time1;
-            showCosts[0] = label_cost1;
-            showVols[0] = label_vol1;
-            showFloats[0] = label_float1;
+            panels[0] = firstPanel;
+            showInss[0] = insNameLabel;
+            showDates[0] = dateLabel;
+            showTimes[0] = timeLabel;
+            showCosts[0] = costLabel;
+            showVols[0] = volumeLabel;
+            showFloats[0] = floatLabel;
 
-            showInsLabels[0] = label19;
-            showDateLabels[0] = label23;
-            showTimeLabels[0] = label4;
-            deltaTextBoxes[0] = numericUpDown3;
+            summaryLabels[0] = summaryLabel;
+            valueLabels[0] = valueLabel;
+            unitLabels[0] = thresholdLabel;
+            quantityInputs[0] = thresholdUpDown;
 
-            typeixDeltaButtons[0] = button1;
-            typeixRawDelatButtons[0] = button11;
-            typeixLoadButtons[0] = button33;
-            typeixRawPosButtons[0] = button20;
-            typeixDetailButtons[0] = button10;
-            typeixDeleteButtons[0] = button2;
-            typeixUnitButtons[0] = button3;
+            coverButtons[0] = setButton;
+            clearButtons[0] = clearButton;
+            addButtons[0] = addButton;
+            removeButtons[0] = removeButton;
+            clearButtons3[0] = moveUpButton;
+            moveDownButtons[0] = moveDownButton;
+            clearButtons2[0] = editButton;
             
             //初始化界面布局
             loadColors();
@@ -234,7 +232,7 @@ namespace CTPUI
                 if (ix < 1)
                 {
                     if (tryReadColor("LineColor", out color)) IndicatorCalculator.HeaderTextColor = color;
-                    if (tryReadColor("LineMainIndColor", out color)) IndicatorCalculator.MainIndLineColor = color;
+                    if (tryReadColor("LineMainIndColor", out color)) IndicatorCalculator.LineMainIndColor = color;
                     if (tryReadColor("BbiColor", out color)) IndicatorCalculator.BackColor = color;
                     if (tryReadColor("WrColor", out color)) IndicatorCalculator.ForeColor = color;
                     if (tryReadColor("VrColor", out color)) IndicatorCalculator.SelectionColor = color;

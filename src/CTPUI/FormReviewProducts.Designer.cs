@@ -177,14 +177,14 @@ namespace CTPUI
                         if (r) file = IndicatorCalculator.IniDir + "virtualRandom\\" + ID + "_Deal.txt";
                         else file = IndicatorCalculator.IniDir + "virtual\\" + ID + "_Deal.txt";
                     }
-                    else file = IndicatorCalculator.IniDir + IndicatorCalculator.AccountType + "_" + IndicatorCalculator.RequiredStringTwo + "\\" + ID + "_Deal.txt";
+                    else file = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "\\" + ID + "_Deal.txt";
                     if (!File.Exists(file))
                     {
                         IndicatorCalculator.ExcludedCodes.Clear();
                         isInitialized = false;
                         string vir;
                         if (@virtual[i].Checked) vir = "仿真";
-                        else vir = "实盘账户“" + IndicatorCalculator.AccountType + "_" + IndicatorCalculator.RequiredStringTwo + "”的";
+                        else vir = "实盘账户“" + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "”的";
                         MessageBox.Show("错误：" + ID + "没有" + vir + "交易记录，无法复盘\r\n也许您没有填写完整的合约代码，比如白糖的某一合约应该填SR701，而不是SR\r\n也许确实是没有这个交易记录\r\n把这个代码删去，就可以跳过它了");
                         return;
                     }
@@ -268,7 +268,7 @@ namespace CTPUI
                     {
                         IndicatorCalculator.ExcludedCodes.Clear();
                         isInitialized = false;
-                        MessageBox.Show("错误：本机未记录" + ID + "的" + FileUtil.FormatIntervalText(bc) + "K线，或已被删除，无法复盘\r\n也许您没有填写完整的合约代码，比如白糖的某一合约应该填SR701，而不是SR");
+                        MessageBox.Show("错误：本机未记录" + ID + "的" + FileUtil.TransformNameText(bc) + "K线，或已被删除，无法复盘\r\n也许您没有填写完整的合约代码，比如白糖的某一合约应该填SR701，而不是SR");
                         return;
                     }
 

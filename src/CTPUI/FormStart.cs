@@ -296,7 +296,7 @@ namespace CTPUI
 
             IndicatorCalculator.AccountId = string.Empty;
             IndicatorCalculator.LastQuoteText = string.Empty;
-            IndicatorCalculator.InputAccount = string.Empty;
+            IndicatorCalculator.BrokerId = string.Empty;
             IndicatorCalculator.RequiredStringTwo = string.Empty;
             IndicatorCalculator.CurrentUser = string.Empty;
 

@@ -86,7 +86,7 @@ namespace CTPUI
                         }
 
                         this.progressBar1.Visible = true;
-                        string[][] array = FileUtil.ReadCsvFile(tbPath, 800, ',');
+                        string[][] array = FileUtil.ReadLastLines(tbPath, 800, ',');
                         int num2 = array.Length;
                         double p3 = (double)num2;
                         // Holds the second column of the first row of the current date; it breaks

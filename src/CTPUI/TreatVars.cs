@@ -105,8 +105,8 @@ namespace CTPUI
                 TechnicalIndicators.IndicatorCalculator.PositionValues.Add(prdID, 0);
             if (!TechnicalIndicators.IndicatorCalculator.PriceLevels.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.PriceLevels.Add(prdID, 1000000.0);
-            if (!TechnicalIndicators.IndicatorCalculator.TradeCounts.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.TradeCounts.Add(prdID, 0);
+            if (!TechnicalIndicators.IndicatorCalculator.StrategyPosition.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.StrategyPosition.Add(prdID, 0);
             if (!TechnicalIndicators.IndicatorCalculator.MarginValues.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.MarginValues.Add(prdID, 0);
             if (!TechnicalIndicators.IndicatorCalculator.MidPrices.ContainsKey(prdID))
@@ -145,8 +145,8 @@ namespace CTPUI
                 TechnicalIndicators.IndicatorCalculator.BuyCloseDeals.Add(prdID, new DealPackage());
             if (!TechnicalIndicators.IndicatorCalculator.BuyOpenDeals.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.BuyOpenDeals.Add(prdID, new DealPackage());
-            if (!TechnicalIndicators.IndicatorCalculator.DealPackagesC.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.DealPackagesC.Add(prdID, new DealPackage());
+            if (!TechnicalIndicators.IndicatorCalculator.SellCloseDeals.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.SellCloseDeals.Add(prdID, new DealPackage());
             if (!TechnicalIndicators.IndicatorCalculator.DealPackagesD.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.DealPackagesD.Add(prdID, new DealPackage());
             if (!TechnicalIndicators.IndicatorCalculator.UpperLimitPrice.ContainsKey(prdID))
@@ -258,8 +258,8 @@ namespace CTPUI
                 TechnicalIndicators.IndicatorCalculator.IndicatorNames.Add(prdID, new List<string>());
             if (!TechnicalIndicators.IndicatorCalculator.IndicatorCounts.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.IndicatorCounts.Add(prdID, 0);
-            if (!TechnicalIndicators.IndicatorCalculator.KdjPeriods.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.KdjPeriods.Add(prdID, new int[] { 9, 3, 3 });
+            if (!TechnicalIndicators.IndicatorCalculator.KdjParams.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.KdjParams.Add(prdID, new int[] { 9, 3, 3 });
             if (!TechnicalIndicators.IndicatorCalculator.CrossCounts.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.CrossCounts.Add(prdID, 26);
             if (!TechnicalIndicators.IndicatorCalculator.CycleRanges.ContainsKey(prdID))
@@ -387,8 +387,8 @@ namespace CTPUI
                 TechnicalIndicators.IndicatorCalculator.LongPosition.Add(prdID, 0);
             if (!TechnicalIndicators.IndicatorCalculator.BuyVolume.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.BuyVolume.Add(prdID, 0);
-            if (!TechnicalIndicators.IndicatorCalculator.AuxValues.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.AuxValues.Add(prdID, 0.0);
+            if (!TechnicalIndicators.IndicatorCalculator.LongCost.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.LongCost.Add(prdID, 0.0);
             if (!TechnicalIndicators.IndicatorCalculator.GammaValues.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.GammaValues.Add(prdID, 0.0);
             if (!TechnicalIndicators.IndicatorCalculator.CloseSellVolume.ContainsKey(prdID))
@@ -518,7 +518,7 @@ namespace CTPUI
             {
                 try
                 {
-                    TechnicalIndicators.IndicatorCalculator.KdjPeriods[prdID][j] = Int32.Parse(App.Config.FileUtil.ReadIniValue
+                    TechnicalIndicators.IndicatorCalculator.KdjParams[prdID][j] = Int32.Parse(App.Config.FileUtil.ReadIniValue
                         (TechnicalIndicators.IndicatorCalculator.ExpiredInfoPath, prdID, "KdjParam"+j.ToString()));
                 } catch {}
                 try {
@@ -757,7 +757,7 @@ namespace CTPUI
                     // becomes the day after the begin date. When the values are equal or rising,
                     // both dates are the same.
                     if (TechnicalIndicators.IndicatorCalculator.BarCounts[prdID] < TechnicalIndicators.IndicatorCalculator.BarSizes[prdID]) {
-                        TechnicalIndicators.IndicatorCalculator.Period[prdID] = FormLogin.NextDate(TechnicalIndicators.IndicatorCalculator.TradeSizes[prdID]);
+                        TechnicalIndicators.IndicatorCalculator.Period[prdID] = FormLogin.F053(TechnicalIndicators.IndicatorCalculator.TradeSizes[prdID]);
                     } else {
                         TechnicalIndicators.IndicatorCalculator.Period[prdID] = TechnicalIndicators.IndicatorCalculator.TradeSizes[prdID];
                     }

@@ -21,7 +21,7 @@ namespace Common {
         public extern static double Power(double p0, double p1);
 
         [DllImport("msvcq110.dll", EntryPoint = "F011")]
-        public extern static double NativeOperationF011(double p0, double p1);
+        public extern static double Subtract(double p0, double p1);
 
         [DllImport("msvcq110.dll", EntryPoint = "F012")]
         public extern static double Multiply(double p0, double p1);
@@ -36,7 +36,7 @@ namespace Common {
         public extern static int GreatestCommonDivisor(int p0, int p1);
 
         [DllImport("msvcq110.dll", EntryPoint = "F024")]
-        public extern static double NativeOperationF024(double p0, double p1);
+        public extern static double Min(double p0, double p1);
 
         [DllImport("msvcq110.dll", EntryPoint = "F025")]
         public extern static int Factorial(int p0);

@@ -583,7 +583,7 @@ namespace CtpMarketData
                     while (lastPrice < level)
                     {
                         previousLevel = level;
-                        level = Common.NumberHelper.frbGiCOKM(level, TechnicalIndicators.IndicatorCalculator.StopValues[productId]);
+                        level = Common.NumberHelper.Subtract(level, TechnicalIndicators.IndicatorCalculator.StopValues[productId]);
                     }
                     double reachedLevel;
                     if (lastPrice <= level)
@@ -633,12 +633,12 @@ namespace CtpMarketData
                     // `reversal` above the tracked low (rounded up to a unit). It goes short once
                     // the price falls `reversal` below the tracked high (rounded down to a unit).
                     // Example: low 3500, reversal 12, unit 5 gives Ceiling(3512) = 3515.
-                    if (TechnicalIndicators.IndicatorCalculator.xGEHveak1h[productId] == 0)
+                    if (TechnicalIndicators.IndicatorCalculator.StrategyPosition[productId] == 0)
                     {
                         double threshold = Common.NumberHelper.CeilingToMultiple(TechnicalIndicators.IndicatorCalculator.PriceLevels[productId] + reversal, unitSize);
                         if (lastPrice >= threshold)
                         {
-                            TechnicalIndicators.IndicatorCalculator.xGEHveak1h[productId] = 1;
+                            TechnicalIndicators.IndicatorCalculator.StrategyPosition[productId] = 1;
                             TechnicalIndicators.IndicatorCalculator.MarginValues[productId] = lastPrice;
                             TechnicalIndicators.IndicatorCalculator.PositionValues[productId] = lastPrice;
                             CTPUI.Deal deal = new CTPUI.Deal();
@@ -654,7 +654,7 @@ namespace CtpMarketData
                             threshold = Common.NumberHelper.FloorToMultiple(TechnicalIndicators.IndicatorCalculator.PositionValues[productId] - reversal, unitSize);
                             if (lastPrice <= threshold)
                             {
-                                TechnicalIndicators.IndicatorCalculator.xGEHveak1h[productId] = -1;
+                                TechnicalIndicators.IndicatorCalculator.StrategyPosition[productId] = -1;
                                 TechnicalIndicators.IndicatorCalculator.MarginValues[productId] = lastPrice;
                                 TechnicalIndicators.IndicatorCalculator.PriceLevels[productId] = lastPrice;
                                 CTPUI.Deal deal = new CTPUI.Deal();
@@ -667,7 +667,7 @@ namespace CtpMarketData
                             }
                         }
                     }
-                    else if (TechnicalIndicators.IndicatorCalculator.xGEHveak1h[productId] > 0)
+                    else if (TechnicalIndicators.IndicatorCalculator.StrategyPosition[productId] > 0)
                     {
                         double threshold = Common.NumberHelper.FloorToMultiple(TechnicalIndicators.IndicatorCalculator.PositionValues[productId] - reversal, unitSize);
                         if (lastPrice <= threshold)
@@ -676,7 +676,7 @@ namespace CtpMarketData
                             // Profit is the price difference times lots times the multiplier.
                             // Example: entry 3515, exit 3490, 2 lots, multiplier 10 gives -500.
                             double profit = (exitPrice - TechnicalIndicators.IndicatorCalculator.MarginValues[productId]) * lot * multiplier;
-                            TechnicalIndicators.IndicatorCalculator.xGEHveak1h[productId] = -1;
+                            TechnicalIndicators.IndicatorCalculator.StrategyPosition[productId] = -1;
                             TechnicalIndicators.IndicatorCalculator.MarginValues[productId] = exitPrice;
                             TechnicalIndicators.IndicatorCalculator.PriceLevels[productId] = lastPrice;
                             // A reversal records two deals on the latest bar: an exit ("X")
@@ -705,7 +705,7 @@ namespace CtpMarketData
                         {
                             double exitPrice = lastPrice;
                             double profit = (TechnicalIndicators.IndicatorCalculator.MarginValues[productId] - exitPrice) * lot * multiplier;
-                            TechnicalIndicators.IndicatorCalculator.xGEHveak1h[productId] = 1;
+                            TechnicalIndicators.IndicatorCalculator.StrategyPosition[productId] = 1;
                             TechnicalIndicators.IndicatorCalculator.MarginValues[productId] = exitPrice;
                             TechnicalIndicators.IndicatorCalculator.PositionValues[productId] = lastPrice;
                             CTPUI.Deal deal = new CTPUI.Deal();

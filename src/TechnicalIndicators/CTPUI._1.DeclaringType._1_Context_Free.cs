@@ -76,7 +76,7 @@ namespace TechnicalIndicators
 					// allowed for it.
 					if (!ApprovedFlags[b] && AllowReopen[b])
 					{
-						s = HandleReopen(num, b);
+						s = ToggleReverse(num, b);
 					}
 				}
 				if (j || k || s)
@@ -281,7 +281,7 @@ namespace TechnicalIndicators
 					RangeHigh[b] = ComputeScaleFactor(h, h2);
 					double l = BarSeries[b].Last().Low;
 					double l2 = BarSeries[b][BarCounts2[b] - 2].Low;
-					CommissionValues[b] = NumberHelper.ComputeRangeLow(l, l2);
+					CommissionValues[b] = NumberHelper.Min(l, l2);
 					if (IsAboveRange[b])
 					{
 						if (j < CommissionValues[b])

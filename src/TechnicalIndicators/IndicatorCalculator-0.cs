@@ -145,7 +145,7 @@ namespace TechnicalIndicators
                 }
                 else if (indicator.Equals("rsi"))
                 {
-                    updHL = r5abia8GuI(instrument, index, updateBounds);
+                    updHL = UpdateRsi(instrument, index, updateBounds);
                 }
                 else if (indicator.Equals("bias"))
                 {
@@ -269,7 +269,7 @@ namespace TechnicalIndicators
                 }
                 else if (indicator.Equals("cci"))
                 {
-                    updHL = FT9beat2C2(instrument, index, lastPrice, highPrice, lowPrice);
+                    updHL = RecalculateLastCci(instrument, index, lastPrice, highPrice, lowPrice);
                 }
                 else if (indicator.Equals("roc"))
                 {
@@ -329,7 +329,7 @@ namespace TechnicalIndicators
 
             // Parameters are compared element by element, so a change of any of the three periods
             // invalidates the cached K and D.
-            if (BarSeries[instrument][index].KdjK < 0 || BarSeries[instrument][index].KdjD < 0 || BarSeries[instrument][index].kdjParams[0] != wFg9RTAG5k[instrument][0] || BarSeries[instrument][index].kdjParams[1] != wFg9RTAG5k[instrument][1] || BarSeries[instrument][index].kdjParams[2] != wFg9RTAG5k[instrument][2])
+            if (BarSeries[instrument][index].KdjK < 0 || BarSeries[instrument][index].KdjD < 0 || BarSeries[instrument][index].kdjParams[0] != KdjParams[instrument][0] || BarSeries[instrument][index].kdjParams[1] != KdjParams[instrument][1] || BarSeries[instrument][index].kdjParams[2] != KdjParams[instrument][2])
             {
                 // Per-bar bounds are dropped first, so a bar that cannot be computed (too few
                 // bars) keeps no stale kdj range.
@@ -345,7 +345,7 @@ namespace TechnicalIndicators
                 // 1000000 acts as "no low seen yet". A low at or above it would leave lowp
                 // unchanged and the bar would be skipped by the check below.
                 double highp = 0.0, lowp = 1000000.0;
-                int n = wFg9RTAG5k[instrument][0];
+                int n = KdjParams[instrument][0];
 
                 bool updateCache = true;
 
@@ -438,8 +438,8 @@ namespace TechnicalIndicators
 
                     // calculate k value
                     double jValue;
-                    int kPeriod = wFg9RTAG5k[instrument][1];
-                    int dPeriod = wFg9RTAG5k[instrument][2];
+                    int kPeriod = KdjParams[instrument][1];
+                    int dPeriod = KdjParams[instrument][2];
                     bool update_kd = false;
                     // The first bar with a full window seeds K and D with its RSV instead of
                     // smoothing.
@@ -452,7 +452,7 @@ namespace TechnicalIndicators
                         double k0 = BarSeries[instrument][index - 1].KdjK;
                         // The previous K is only trusted if it was computed with the current
                         // parameters, otherwise the chain is rebuilt below.
-                        if (k0 >= 0 && BarSeries[instrument][index - 1].kdjParams[0] == wFg9RTAG5k[instrument][0] && BarSeries[instrument][index - 1].kdjParams[1] == wFg9RTAG5k[instrument][1] && BarSeries[instrument][index - 1].kdjParams[2] == wFg9RTAG5k[instrument][2])
+                        if (k0 >= 0 && BarSeries[instrument][index - 1].kdjParams[0] == KdjParams[instrument][0] && BarSeries[instrument][index - 1].kdjParams[1] == KdjParams[instrument][1] && BarSeries[instrument][index - 1].kdjParams[2] == KdjParams[instrument][2])
                         {
                             // Smoothing with weight 1/kPeriod. Example: kPeriod 3, RSV 40,
                             // previous K 70 gives (40 + 2 * 70) / 3 = 60.
@@ -471,7 +471,7 @@ namespace TechnicalIndicators
                     else if (index + 1 > n)
                     {
                         double d0 = BarSeries[instrument][index - 1].KdjD;
-                        if (d0 >= 0 && BarSeries[instrument][index - 1].kdjParams[0] == wFg9RTAG5k[instrument][0] && BarSeries[instrument][index - 1].kdjParams[1] == wFg9RTAG5k[instrument][1] && BarSeries[instrument][index - 1].kdjParams[2] == wFg9RTAG5k[instrument][2])
+                        if (d0 >= 0 && BarSeries[instrument][index - 1].kdjParams[0] == KdjParams[instrument][0] && BarSeries[instrument][index - 1].kdjParams[1] == KdjParams[instrument][1] && BarSeries[instrument][index - 1].kdjParams[2] == KdjParams[instrument][2])
                         {
                             // Same smoothing applied to K. Example: dPeriod 3, K 60, previous D 50
                             // gives (60 + 2 * 50) / 3 = 70.
@@ -609,7 +609,7 @@ namespace TechnicalIndicators
                     {
                         // Records which parameters produced these values. Later calls compare
                         // against it to detect stale bars.
-                        BarSeries[instrument][index].kdjParams = wFg9RTAG5k[instrument];
+                        BarSeries[instrument][index].kdjParams = KdjParams[instrument];
                         BarSeries[instrument][index].KdjK = kValue;
                         BarSeries[instrument][index].KdjD = dValue;
                         BarSeries[instrument][index].KdjJ = jValue;
@@ -681,7 +681,7 @@ namespace TechnicalIndicators
             bool updHL = false;
             if (BarSeries[instrument][index].KdjK >= 0 && BarSeries[instrument][index].KdjD >= 0)
             {
-                int n = wFg9RTAG5k[instrument][0];
+                int n = KdjParams[instrument][0];
                 double highp = BarSeries[instrument][index].N_lastH[n];
                 double lowp = BarSeries[instrument][index].N_lastL[n];
 
@@ -741,7 +741,7 @@ namespace TechnicalIndicators
                 }
                 else if (index + 1 > n)
                 {
-                    kPeriod = wFg9RTAG5k[instrument][1];
+                    kPeriod = KdjParams[instrument][1];
 
                     // A missing previous K is computed first. If it still cannot be produced, K is
                     // smoothed against zero.
@@ -772,7 +772,7 @@ namespace TechnicalIndicators
                 }
                 else if (index + 1 > n)
                 {
-                    int dPeriod = wFg9RTAG5k[instrument][2];
+                    int dPeriod = KdjParams[instrument][2];
 
                     if (BarSeries[instrument][index - 1].KdjD >= 0)
                     {

@@ -264,7 +264,7 @@ namespace TechnicalIndicators
             }
             else
             {
-                alertPrice = AiGhs7Quxs[symbol];
+                alertPrice = LongCost[symbol];
                 chartPrice = GammaValues[symbol];
             }
             if

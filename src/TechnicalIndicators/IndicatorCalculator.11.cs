@@ -138,7 +138,7 @@ namespace TechnicalIndicators
             text += "高 : " + bars[barIndex].High.ToString() + "    ";
             text += "低 : " + bars[barIndex].Low.ToString() + "    ";
             text += "收 : " + bars[barIndex].Close.ToString() + "    ";
-            text += "周期 : " + App.Config.FileUtil.PeriodToText(BarPeriods[chartKey]) + "    ";
+            text += "周期 : " + App.Config.FileUtil.TransformNameText(BarPeriods[chartKey]) + "    ";
             PointF point = new PointF(leftMargin, 2);
             graphics.DrawString(text, font, brush, point);
 
@@ -526,7 +526,7 @@ namespace TechnicalIndicators
                 }
                 else if (name.Equals("kdj"))
                 {
-                    int[] periods = KdjPeriods[chartKey];
+                    int[] periods = KdjParams[chartKey];
                     string kText = periods[0].ToString();
                     string dText = periods[1].ToString();
                     string jText = periods[2].ToString();

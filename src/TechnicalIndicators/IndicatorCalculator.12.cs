@@ -292,7 +292,7 @@ namespace TechnicalIndicators
                 if (indKey.Equals("vol"))
                 {
                     valid = true;
-                    double t1 = NumberHelper.GetAbsoluteInt(BarSeries[rt][i].V);
+                    double t1 = NumberHelper.GetAbsoluteInt(BarSeries[rt][i].Volume);
                     double t2 = t1;
                     if (t1 > max)
                     {
@@ -320,7 +320,7 @@ namespace TechnicalIndicators
                 else if (indKey.Equals("obv"))
                 {
                     valid = true;
-                    double t1 = BarSeries[rt][i].obv;
+                    double t1 = BarSeries[rt][i].OnBalanceVolume;
                     double t2 = t1;
                     if (t1 > max)
                     {
@@ -334,7 +334,7 @@ namespace TechnicalIndicators
                 else if (indKey.Equals("asi"))
                 {
                     valid = true;
-                    double t1 = BarSeries[rt][i].asi;
+                    double t1 = BarSeries[rt][i].AccumulativeSwingIndex;
                     double t2 = t1;
                     if (t1 > max)
                     {
@@ -349,10 +349,10 @@ namespace TechnicalIndicators
                 {
                     // Period-keyed indicators count only bars that already hold a value for the
                     // current period. Early bars without enough history are skipped.
-                    if (BarSeries[rt][i].N_wr.ContainsKey(WrPeriods[rt]))
+                    if (BarSeries[rt][i].WrByPeriod.ContainsKey(WrPeriod[rt]))
                     {
                         valid = true;
-                        double t1 = BarSeries[rt][i].N_wr[WrPeriods[rt]];                      
+                        double t1 = BarSeries[rt][i].WrByPeriod[WrPeriod[rt]];                      
                         double t2 = t1;
                         if (t1 > max)
                         {
@@ -366,10 +366,10 @@ namespace TechnicalIndicators
                 }
                 else if (indKey.Equals("vr"))
                 {
-                    if (BarSeries[rt][i].N_vr.ContainsKey(DipCounts[rt]))
+                    if (BarSeries[rt][i].VrByPeriod.ContainsKey(DipCounts[rt]))
                     {
                         valid = true;
-                        double t1 = BarSeries[rt][i].N_vr[DipCounts[rt]];
+                        double t1 = BarSeries[rt][i].VrByPeriod[DipCounts[rt]];
                         double t2 = t1;
                         if (t1 > max)
                         {
@@ -383,10 +383,10 @@ namespace TechnicalIndicators
                 }
                 else if (indKey.Equals("cci"))
                 {
-                    if (BarSeries[rt][i].N_cci.ContainsKey(CciPeriods[rt]))
+                    if (BarSeries[rt][i].CciByPeriod.ContainsKey(CciPeriods[rt]))
                     {
                         valid = true;
-                        double t1 = BarSeries[rt][i].N_cci[CciPeriods[rt]];
+                        double t1 = BarSeries[rt][i].CciByPeriod[CciPeriods[rt]];
                         double t2 = t1;
                         if (t1 > max)
                         {
@@ -400,10 +400,10 @@ namespace TechnicalIndicators
                 }
                 else if (indKey.Equals("roc"))
                 {
-                    if (BarSeries[rt][i].N_roc.ContainsKey(RocPeriods[rt]))
+                    if (BarSeries[rt][i].RocByPeriod.ContainsKey(RocPeriods[rt]))
                     {
                         valid = true;
-                        double t1 = BarSeries[rt][i].N_roc[RocPeriods[rt]];
+                        double t1 = BarSeries[rt][i].RocByPeriod[RocPeriods[rt]];
                         double t2 = t1;
                         if (t1 > max)
                         {
@@ -417,10 +417,10 @@ namespace TechnicalIndicators
                 }
                 else if (indKey.Equals("atr"))
                 {
-                    if (BarSeries[rt][i].N_atr.ContainsKey(AtrPeriod[rt]))
+                    if (BarSeries[rt][i].AtrByPeriod.ContainsKey(AtrPeriod[rt]))
                     {
                         valid = true;
-                        double t1 = BarSeries[rt][i].N_atr[AtrPeriod[rt]];
+                        double t1 = BarSeries[rt][i].AtrByPeriod[AtrPeriod[rt]];
                         double t2 = t1;
                         if (t1 > max)
                         {
@@ -432,11 +432,11 @@ namespace TechnicalIndicators
                         }
                     }
                 }
-                else if (BarSeries[rt][i].ind_H.ContainsKey(indKey) && BarSeries[rt][i].ind_L.ContainsKey(indKey))
+                else if (BarSeries[rt][i].IndicatorHighs.ContainsKey(indKey) && BarSeries[rt][i].IndicatorLows.ContainsKey(indKey))
                 {
                     valid = true;
-                    double t1 = BarSeries[rt][i].ind_H[indKey];
-                    double t2 = BarSeries[rt][i].ind_L[indKey];
+                    double t1 = BarSeries[rt][i].IndicatorHighs[indKey];
+                    double t2 = BarSeries[rt][i].IndicatorLows[indKey];
 
                     if (t1 > max)
                     {

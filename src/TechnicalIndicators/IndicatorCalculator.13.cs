@@ -105,7 +105,7 @@ namespace TechnicalIndicators
             // Runs only when at least one planned product exists and both login strings are
             // non-empty; otherwise neither available balance is touched and no order file is
             // cleared.
-            if (PlannedCodes.Count > 0 && !string.IsNullOrEmpty(uQx1pUckuS) && !string.IsNullOrEmpty(RequiredStringTwo))
+            if (PlannedCodes.Count > 0 && !string.IsNullOrEmpty(BrokerId) && !string.IsNullOrEmpty(RequiredStringTwo))
             {
                 // kf collects the planned products whose recorded order date and time are not
                 // confirmed by IsSignalConfirmed; only order files for these products add margin

@@ -168,9 +168,9 @@ namespace TechnicalIndicators
                 }
                 else
                 {
-                    AiGhs7Quxs[symbol] = (LongPosition[symbol] * AiGhs7Quxs[symbol] + vol * buyPrice) / (LongPosition[symbol] + vol);
+                    LongCost[symbol] = (LongPosition[symbol] * LongCost[symbol] + vol * buyPrice) / (LongPosition[symbol] + vol);
                     LongPosition[symbol] += vol;
-                    LogState("longCost[" + symbol + "] = " + Common.NumberHelper.FormatWithAdaptivePrecision(AiGhs7Quxs[symbol], UnitSize[symbol]) +
+                    LogState("longCost[" + symbol + "] = " + Common.NumberHelper.FormatWithAdaptivePrecision(LongCost[symbol], UnitSize[symbol]) +
                         "\r\nlongVol[" + symbol + "] = " + LongPosition[symbol].ToString());
                 }
 
@@ -512,8 +512,8 @@ namespace TechnicalIndicators
             else
             {
                 LongPosition[s_k] = sum;
-                AiGhs7Quxs[s_k] = pin;
-                LogState("longVol[" + s_k + "] = " + LongPosition[s_k] + "\r\nlongCost[" + s_k + "] = " + Common.NumberHelper.FormatWithAdaptivePrecision(AiGhs7Quxs[s_k], 2));
+                LongCost[s_k] = pin;
+                LogState("longVol[" + s_k + "] = " + LongPosition[s_k] + "\r\nlongCost[" + s_k + "] = " + Common.NumberHelper.FormatWithAdaptivePrecision(LongCost[s_k], 2));
             }
         }
         //记录收益和手续费
@@ -681,7 +681,7 @@ namespace TechnicalIndicators
                     sellLot = ShortLots[s_k];
                     coverWaiting = SellWaiting[s_k];
                     waiting = ShortWaiting[s_k];
-                    vclosePackD = exdHitWP8Y[s_k];
+                    vclosePackD = SellCloseDeals[s_k];
                     closePackD = DealPackagesD[s_k];
                     break;
                 case "卖开":
@@ -692,7 +692,7 @@ namespace TechnicalIndicators
                     coverWaiting = ShortWaiting[s_k];
                     waiting = SellWaiting[s_k];
                     closePackD = DealPackagesD[s_k];
-                    vclosePackD = exdHitWP8Y[s_k];
+                    vclosePackD = SellCloseDeals[s_k];
                     break;
                 default:
                     flag = 0;
@@ -771,7 +771,7 @@ namespace TechnicalIndicators
                             }
                             if (!ApprovedFlags[s_k] && AllowReopen[s_k])
                             {
-                                uo8v3AbsNx(exchangeIndex, s_k);
+                                ToggleReverse(exchangeIndex, s_k);
                             }
                         }
 

@@ -1021,7 +1021,7 @@ namespace TechnicalIndicators
 				else
 				{
 					lots = LongPosition[instrument];
-					bidPrice = SecondaryBidPrice[instrument];
+					bidPrice = LongCost[instrument];
 				}
 				int priceTicks = System.Convert.ToInt32(System.Math.Floor(bidPrice/tick))+offset;
 				int limitTicks = System.Convert.ToInt32(upperLimit/tick);

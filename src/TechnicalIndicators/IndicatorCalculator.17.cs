@@ -52,7 +52,7 @@ namespace TechnicalIndicators
 
             // The sign of xGEHveak1h selects the side. Positive buys at the upper limit, negative
             // sells at the lower limit, and zero only flattens an existing position.
-            if (xGEHveak1h[a] > 0)
+            if (StrategyPosition[a] > 0)
             {
                 if (bn > 0)
                 {
@@ -109,7 +109,7 @@ namespace TechnicalIndicators
                     }
                 }
             }
-            else if (xGEHveak1h[a] < 0)
+            else if (StrategyPosition[a] < 0)
             {
                 // This mirrors the positive branch with the roles of bs and bn swapped, priced at
                 // the lower limit, with direction -1.

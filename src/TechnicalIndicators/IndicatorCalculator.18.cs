@@ -129,7 +129,7 @@ namespace TechnicalIndicators
 
         public static string LastQuoteText = string.Empty;
 
-        public static string RequiredStringOne = string.Empty;
+        public static string BrokerId = string.Empty;
 
         public static string RequiredStringTwo = string.Empty;
 
@@ -316,7 +316,7 @@ namespace TechnicalIndicators
 
         public static Color HeaderTextColor = Color.White;
 
-        public static Color HighlightColor = Color.Yellow;
+        public static Color LineMainIndColor = Color.Yellow;
 
         /// <summary>
         /// Two entries, so indices 0 and 1 are the only valid ones.
@@ -497,7 +497,7 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, double> PriceLevels = new Dictionary<string, double>();
 
-        public static Dictionary<string, int> HoldVolumes = new Dictionary<string, int>();
+        public static Dictionary<string, int> StrategyPosition = new Dictionary<string, int>();
 
         public static Dictionary<string, double> MarginValues = new Dictionary<string, double>();
 
@@ -559,7 +559,7 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, CTPUI.DealPackage> BuyOpenDeals = new Dictionary<string, CTPUI.DealPackage>();
 
-        public static Dictionary<string, CTPUI.DealPackage> DealPackagesC = new Dictionary<string, CTPUI.DealPackage>();
+        public static Dictionary<string, CTPUI.DealPackage> SellCloseDeals = new Dictionary<string, CTPUI.DealPackage>();
 
         public static Dictionary<string, CTPUI.DealPackage> DealPackagesD = new Dictionary<string, CTPUI.DealPackage>();
 
@@ -617,7 +617,7 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, int> RankValues = new Dictionary<string, int>();
 
-        public static Dictionary<string, bool> SignalFlags = new Dictionary<string, bool>();
+        public static Dictionary<string, bool> FollowWebFlags = new Dictionary<string, bool>();
 
         public static Dictionary<string, bool> BackfillCompleted = new Dictionary<string, bool>();
 
@@ -761,7 +761,7 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, int> IndicatorCounts = new Dictionary<string, int>();
 
-        public static Dictionary<string, int[]> CrossPeriods = new Dictionary<string, int[]>();
+        public static Dictionary<string, int[]> KdjParams = new Dictionary<string, int[]>();
 
         public static Dictionary<string, int> CrossCounts = new Dictionary<string, int>();
 
@@ -785,7 +785,7 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, int> RocPeriods = new Dictionary<string, int>();
 
-        public static Dictionary<string, int[]> MtmPeriods = new Dictionary<string, int[]>();
+        public static Dictionary<string, int[]> RsiPeriods = new Dictionary<string, int[]>();
 
         public static Dictionary<string, int[]> BiasPeriods = new Dictionary<string, int[]>();
 
@@ -860,7 +860,7 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, double> AlphaValues = new Dictionary<string, double>();
 
-        public static Dictionary<string, double> SigmaValues = new Dictionary<string, double>();
+        public static Dictionary<string, double> LongCost = new Dictionary<string, double>();
 
         public static Dictionary<string, double> GammaValues = new Dictionary<string, double>();
 

@@ -27,7 +27,7 @@ namespace TechnicalIndicators
                 // Only products whose main contract or backfill is not yet ready are looked up.
                 // The INI file is searched in sections "0" to "2" only, and the first section
                 // whose ProductID matches wins because of the break.
-                if (!MainContractReady[key] || !BackfillCompleted[key])
+                if (!FollowWebFlags[key] || !BackfillCompleted[key])
                 {
                     LogOrder("查" + key + "是否在硬盘上记录了合法的主力合约代码及其昨持仓量");
                     for (n = 0; n < 3; n++)
@@ -292,7 +292,7 @@ namespace TechnicalIndicators
                 BarCounts2[key] = 0;
             }
             string csvFile = CsvDir + insCode + "_" + BarPeriods[key] + ".csv";
-            string[][] parts = App.Config.FileUtil.ReadCsvRows(csvFile, 600, ',');
+            string[][] parts = App.Config.FileUtil.ReadLastLines(csvFile, 600, ',');
             if (parts != null && parts.Length > 0)
             {
                 int n = parts.Length;
@@ -341,7 +341,7 @@ namespace TechnicalIndicators
                 // stays empty.
                 if (!IsBacktest && IsConnected && nd22023_4_19 > 0 && ns2023_4_19 >= 0)
                 {
-                    int key22023_4_19 = GetSessionTime(index, nd22023_4_19, (int)ns2023_4_19, RetryCount, PageIndex, ContractYear[key], BatchCounts[key], TradeSessions[key].wkBegin, TradeSessions[key].wkEnd);
+                    int key22023_4_19 = CalcTradingSeconds(index, nd22023_4_19, (int)ns2023_4_19, RetryCount, PageIndex, ContractYear[key], BatchCounts[key], TradeSessions[key].wkBegin, TradeSessions[key].wkEnd);
                     if (key22023_4_19 >= 28800)
                     {
                         App.Config.FileUtil.ClearTextFile(csvFile);
@@ -548,7 +548,7 @@ namespace TechnicalIndicators
             int ntbA = TradeSizes[key];
             int ntbE = Period[key];
             string lineCsvFile = CsvDir + insCode + "_m1.csv";
-            string[][] parts = App.Config.FileUtil.ReadCsvRows(lineCsvFile, 1000, ',');
+            string[][] parts = App.Config.FileUtil.ReadLastLines(lineCsvFile, 1000, ',');
             if (parts != null && parts.Length > 0)
             {
                 int n = parts.Length;
@@ -702,7 +702,7 @@ namespace TechnicalIndicators
             if (SegmentHistory[key].Count <= 0)
             {
                 lineCsvFile = CsvDir + insCode + "_line.csv";
-                parts = App.Config.FileUtil.ReadCsvRows(lineCsvFile, 1000, ',');
+                parts = App.Config.FileUtil.ReadLastLines(lineCsvFile, 1000, ',');
                 if (parts != null && parts.Length > 0)
                 {
                     int n = parts.Length;
@@ -819,7 +819,7 @@ namespace TechnicalIndicators
                     if (i <= 0)
                     {
                         tmpDouble1 = ComputeScaleFactor(ReferencePrices[key], SegmentHistory[key][i].C);
-                        tmpDouble2 = Common.NumberHelper.MinOf(ReferencePrices[key], SegmentHistory[key][i].C);
+                        tmpDouble2 = Common.NumberHelper.Min(ReferencePrices[key], SegmentHistory[key][i].C);
                     }
                     else
                     {
@@ -835,7 +835,7 @@ namespace TechnicalIndicators
                     }
                     if (tmpDouble2 < ForwardValues[key] || SegmentHistory[key][i].ind < ForwardValues[key])
                     {
-                        ForwardValues[key] = Common.NumberHelper.MinOf(tmpDouble2, SegmentHistory[key][i].ind);
+                        ForwardValues[key] = Common.NumberHelper.Min(tmpDouble2, SegmentHistory[key][i].ind);
                     }
                     int xG = Common.NumberHelper.GetAbsoluteInt(SegmentHistory[key][i].V);
                     if (xG > MaxPositions[key])
@@ -1060,7 +1060,7 @@ namespace TechnicalIndicators
                 funcName = "getPositionInfo(" + insCode + ", " + key + ", 实盘)";
                 posPath = PendingNoteC + insCode + "_Position.ini";
                 LongPosition[key] = 0;
-                SecondaryBidPrice[key] = 0;
+                LongCost[key] = 0;
                 BuyVolume[key] = 0;
                 GammaValues[key] = 0;
                 if (!LongPositions.ContainsKey(insCode))

@@ -222,8 +222,8 @@ namespace TechnicalIndicators {
 						// The period key is checked on the first bar inside the window, but the
 						// value is then read from the departing bar just before it, which
 						// therefore must also hold that key.
-						if (BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol]].WrByPeriod.ContainsKey(AvOh1Beea7[symbol])) {
-							upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].WrByPeriod[AvOh1Beea7[symbol]];
+						if (BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol]].WrByPeriod.ContainsKey(WrPeriod[symbol])) {
+							upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].WrByPeriod[WrPeriod[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 								// Starting at -1.0 lets a window with no entry for the period be
@@ -233,8 +233,8 @@ namespace TechnicalIndicators {
 								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
 									index < BarCounts2[symbol];
 									index++) {
-									if (BarSeries[symbol][index].WrByPeriod.ContainsKey(AvOh1Beea7[symbol])) {
-										double current = BarSeries[symbol][index].WrByPeriod[AvOh1Beea7[symbol]];
+									if (BarSeries[symbol][index].WrByPeriod.ContainsKey(WrPeriod[symbol])) {
+										double current = BarSeries[symbol][index].WrByPeriod[WrPeriod[symbol]];
 										if (current > maxValue) {
 											maxValue = current;
 										}
@@ -259,8 +259,8 @@ namespace TechnicalIndicators {
 								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
 									index < BarCounts2[symbol];
 									index++) {
-									if (BarSeries[symbol][index].WrByPeriod.ContainsKey(AvOh1Beea7[symbol])) {
-										double current = BarSeries[symbol][index].WrByPeriod[AvOh1Beea7[symbol]];
+									if (BarSeries[symbol][index].WrByPeriod.ContainsKey(WrPeriod[symbol])) {
+										double current = BarSeries[symbol][index].WrByPeriod[WrPeriod[symbol]];
 										if (current < minValue) {
 											minValue = current;
 										}

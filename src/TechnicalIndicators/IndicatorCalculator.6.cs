@@ -88,7 +88,7 @@ namespace TechnicalIndicators
             // A value already stored for the current period means the bar is done, so this runs at
             // most once per bar and period. Recalculation on price updates goes through
             // UpdateWilliamsR instead.
-            if (!BarSeries[symbol][index].WrByPeriod.ContainsKey(AvOh1Beea7[symbol]))
+            if (!BarSeries[symbol][index].WrByPeriod.ContainsKey(WrPeriod[symbol]))
             {
                 // Stale per-bar "wr" extremes are dropped before recomputing. This method never
                 // re-adds them.
@@ -108,19 +108,19 @@ namespace TechnicalIndicators
                 bool doset = true;
                 // Cached window extremes from an earlier pass are reused as they stand, and doset
                 // stays false so they are not written back.
-                if (BarSeries[symbol][index].N_lastH.ContainsKey(AvOh1Beea7[symbol]) && BarSeries[symbol][index].N_lastL.ContainsKey(AvOh1Beea7[symbol]))
+                if (BarSeries[symbol][index].N_lastH.ContainsKey(WrPeriod[symbol]) && BarSeries[symbol][index].N_lastL.ContainsKey(WrPeriod[symbol]))
                 {
-                    highest = BarSeries[symbol][index].N_lastH[AvOh1Beea7[symbol]];
-                    lowest = BarSeries[symbol][index].N_lastL[AvOh1Beea7[symbol]];
+                    highest = BarSeries[symbol][index].N_lastH[WrPeriod[symbol]];
+                    lowest = BarSeries[symbol][index].N_lastL[WrPeriod[symbol]];
                     doset = false;
                 }
                 else
                 {
                     // The bar needs a full window behind it. With a period of 14, index 13 scans
                     // bars 0..13 and index 12 gets no value.
-                    if (index + 1 >= AvOh1Beea7[symbol])
+                    if (index + 1 >= WrPeriod[symbol])
                     {
-                        for (int i = index - AvOh1Beea7[symbol] + 1; i <= index; i++)
+                        for (int i = index - WrPeriod[symbol] + 1; i <= index; i++)
                         {
                             double high = BarSeries[symbol][i].High;
                             if (high > highest)
@@ -139,21 +139,21 @@ namespace TechnicalIndicators
                 {
                     if (doset)
                     {
-                        if (!BarSeries[symbol][index].N_lastH.ContainsKey(AvOh1Beea7[symbol]))
+                        if (!BarSeries[symbol][index].N_lastH.ContainsKey(WrPeriod[symbol]))
                         {
-                            BarSeries[symbol][index].N_lastH.Add(AvOh1Beea7[symbol], highest);
+                            BarSeries[symbol][index].N_lastH.Add(WrPeriod[symbol], highest);
                         }
                         else
                         {
-                            BarSeries[symbol][index].N_lastH[AvOh1Beea7[symbol]] = highest;
+                            BarSeries[symbol][index].N_lastH[WrPeriod[symbol]] = highest;
                         }
-                        if (!BarSeries[symbol][index].N_lastL.ContainsKey(AvOh1Beea7[symbol]))
+                        if (!BarSeries[symbol][index].N_lastL.ContainsKey(WrPeriod[symbol]))
                         {
-                            BarSeries[symbol][index].N_lastL.Add(AvOh1Beea7[symbol], lowest);
+                            BarSeries[symbol][index].N_lastL.Add(WrPeriod[symbol], lowest);
                         }
                         else
                         {
-                            BarSeries[symbol][index].N_lastL[AvOh1Beea7[symbol]] = lowest;
+                            BarSeries[symbol][index].N_lastL[WrPeriod[symbol]] = lowest;
                         }
                     }
                     double williamsR;
@@ -169,9 +169,9 @@ namespace TechnicalIndicators
                         // A flat window (high equals low) would divide by zero. The previous bar's
                         // value is carried forward instead, and only without one is the close
                         // compared with the reference price.
-                        if (index > 0 && BarSeries[symbol][index - 1].WrByPeriod.ContainsKey(AvOh1Beea7[symbol]))
+                        if (index > 0 && BarSeries[symbol][index - 1].WrByPeriod.ContainsKey(WrPeriod[symbol]))
                         {
-                            williamsR = BarSeries[symbol][index - 1].WrByPeriod[AvOh1Beea7[symbol]];
+                            williamsR = BarSeries[symbol][index - 1].WrByPeriod[WrPeriod[symbol]];
                         }
                         else
                         {
@@ -196,7 +196,7 @@ namespace TechnicalIndicators
                     }
                     // Add is used rather than the indexer. This is only reached when the key was
                     // absent at entry, and nothing in between inserts it.
-                    BarSeries[symbol][index].WrByPeriod.Add(AvOh1Beea7[symbol], williamsR);
+                    BarSeries[symbol][index].WrByPeriod.Add(WrPeriod[symbol], williamsR);
                     // The caller can pass false when filling many bars in bulk, so the symbol-wide
                     // max and min are left untouched.
                     if (updateExtremes)
@@ -226,34 +226,34 @@ namespace TechnicalIndicators
         private static bool UpdateWilliamsR(string symbol, int index, double price)
         {
             bool changed = false;
-            if (BarSeries[symbol][index].WrByPeriod.ContainsKey(AvOh1Beea7[symbol]))
+            if (BarSeries[symbol][index].WrByPeriod.ContainsKey(WrPeriod[symbol]))
             {
-                double highest = BarSeries[symbol][index].N_lastH[AvOh1Beea7[symbol]];
-                double lowest = BarSeries[symbol][index].N_lastL[AvOh1Beea7[symbol]];
+                double highest = BarSeries[symbol][index].N_lastH[WrPeriod[symbol]];
+                double lowest = BarSeries[symbol][index].N_lastL[WrPeriod[symbol]];
                 // The window high and low only ever widen during the bar. A price that moves back
                 // inside the range leaves them as they were.
                 if (price > highest)
                 {
                     highest = price;
-                    if (!BarSeries[symbol][index].N_lastH.ContainsKey(AvOh1Beea7[symbol]))
+                    if (!BarSeries[symbol][index].N_lastH.ContainsKey(WrPeriod[symbol]))
                     {
-                        BarSeries[symbol][index].N_lastH.Add(AvOh1Beea7[symbol], price);
+                        BarSeries[symbol][index].N_lastH.Add(WrPeriod[symbol], price);
                     }
                     else
                     {
-                        BarSeries[symbol][index].N_lastH[AvOh1Beea7[symbol]] = price;
+                        BarSeries[symbol][index].N_lastH[WrPeriod[symbol]] = price;
                     }
                 }
                 if (price < lowest)
                 {
                     lowest = price;
-                    if (!BarSeries[symbol][index].N_lastL.ContainsKey(AvOh1Beea7[symbol]))
+                    if (!BarSeries[symbol][index].N_lastL.ContainsKey(WrPeriod[symbol]))
                     {
-                        BarSeries[symbol][index].N_lastL.Add(AvOh1Beea7[symbol], price);
+                        BarSeries[symbol][index].N_lastL.Add(WrPeriod[symbol], price);
                     }
                     else
                     {
-                        BarSeries[symbol][index].N_lastL[AvOh1Beea7[symbol]] = price;
+                        BarSeries[symbol][index].N_lastL[WrPeriod[symbol]] = price;
                     }
                 }
                 double williamsR;
@@ -265,9 +265,9 @@ namespace TechnicalIndicators
                 }
                 else
                 {
-                    if (index > 0 && BarSeries[symbol][index - 1].WrByPeriod.ContainsKey(AvOh1Beea7[symbol]))
+                    if (index > 0 && BarSeries[symbol][index - 1].WrByPeriod.ContainsKey(WrPeriod[symbol]))
                     {
-                        williamsR = BarSeries[symbol][index - 1].WrByPeriod[AvOh1Beea7[symbol]];
+                        williamsR = BarSeries[symbol][index - 1].WrByPeriod[WrPeriod[symbol]];
                     }
                     else
                     {
@@ -288,7 +288,7 @@ namespace TechnicalIndicators
                         }
                     }
                 }
-                BarSeries[symbol][index].WrByPeriod[AvOh1Beea7[symbol]] = williamsR;
+                BarSeries[symbol][index].WrByPeriod[WrPeriod[symbol]] = williamsR;
                 // The symbol-wide extremes are always updated here, unlike in the Init path, which
                 // has the updateExtremes switch.
                 if (williamsR > MaxIndicatorValues[symbol]["wr"])

@@ -567,7 +567,7 @@ namespace TechnicalIndicators
             bool rangeChanged = false;
             // Each entry is a period. Non-positive entries and periods already stored on this bar
             // are skipped.
-            int periodCount = PunhttBI3j[symbol].Length;
+            int periodCount = RsiPeriods[symbol].Length;
             if (periodCount > 0)
             {
                 // -1 and 1000000 are sentinels. They stay in place only when no RSI was stored for
@@ -577,7 +577,7 @@ namespace TechnicalIndicators
                 bool anyComputed = false;
                 for (int p = 0; p < periodCount; p++)
                 {
-                    int period = PunhttBI3j[symbol][p];
+                    int period = RsiPeriods[symbol][p];
                     if (period > 0 && !BarSeries[symbol][index].RsiByPeriod.ContainsKey(period))
                     {
                         anyComputed = true;
@@ -771,7 +771,7 @@ namespace TechnicalIndicators
         static bool RecalculateLastRsi(string symbol, int index, double previousPrice, double price)
         {
             bool rangeChanged = false;
-            int periodCount = PunhttBI3j[symbol].Length;
+            int periodCount = RsiPeriods[symbol].Length;
             if (periodCount > 0)
             {
                 double maxRsi = 0;
@@ -779,7 +779,7 @@ namespace TechnicalIndicators
                 bool anyUpdated = false;
                 for (int p = 0; p < periodCount; p++)
                 {
-                    int period = PunhttBI3j[symbol][p];
+                    int period = RsiPeriods[symbol][p];
                     if (period > 0 && BarSeries[symbol][index].RsiByPeriod.ContainsKey(period))
                     {
                         double gain = BarSeries[symbol][index].RsiByPeriod[period][0];

@@ -278,7 +278,7 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 						}
 						int yC = YAtPrice(query, segs[j].C);						// 当前时间点的收盘价
 
-						Pen myPen = new Pen(IndicatorLineColor, 1f);
+						Pen myPen = new Pen(LineMainIndColor, 1f);
 
 						// 如果在生成他的指标的话，那么插入对应的指标线
 						if (CallFlags[query])

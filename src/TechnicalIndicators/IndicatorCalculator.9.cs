@@ -527,7 +527,7 @@ namespace TechnicalIndicators
                 {
                     if (indicatorName.Equals("rsi") && barIndex > 0)
                     {
-                        int[] array3 = PunhttBI3j[chartKey];
+                        int[] array3 = RsiPeriods[chartKey];
                         int length = array3.Length;
                         // Every positive period in this chart's list draws its own line. The slot
                         // index picks the color from BorderColors.
@@ -566,7 +566,7 @@ namespace TechnicalIndicators
                         // W%R, VR, CCI, ROC and ATR all follow one pattern. They look up a single
                         // period and draw only when both bars have an entry, with no range check
                         // on the value.
-                        int key2 = AvOh1Beea7[chartKey];
+                        int key2 = WrPeriod[chartKey];
                         if (barList[barIndex - 1].WrByPeriod.ContainsKey(key2))
                         {
                             double previousWr = barList[barIndex - 1].WrByPeriod[key2];

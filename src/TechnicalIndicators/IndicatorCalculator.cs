@@ -388,7 +388,7 @@ namespace TechnicalIndicators
             bool flag2 = false;
             foreach (string text3 in IndicatorCalculator.FilteredOrderIds)
             {
-                if (IndicatorCalculator.ca5H6ysetU.ContainsKey(text3) && IndicatorCalculator.ca5H6ysetU[text3])
+                if (IndicatorCalculator.FollowWebFlags.ContainsKey(text3) && IndicatorCalculator.FollowWebFlags[text3])
                 {
                     if (!flag || FileUtil.FindExchangeIndex(text3) != 0)
                     {
@@ -470,7 +470,7 @@ namespace TechnicalIndicators
                             string text8 = array2[1];
                             if (!text8.ToLower().Contains("tick") && !text8.ToLower().Contains("s") && text8.Equals(IndicatorCalculator.BarPeriods[text7]))
                             {
-                                string[][] array3 = FileUtil.ePLMCLCyv(text4, num7, ',');
+                                string[][] array3 = FileUtil.ReadLastLines(text4, num7, ',');
                                 if (array3 != null)
                                 {
                                     int num8 = array3.Length;

@@ -458,6 +458,23 @@ namespace App.Config {
         }
 
         /// <summary>
+        /// The last lineCount lines, one array entry each. A missing or empty file gives an empty
+        /// array.
+        /// </summary>
+        public static string[] ReadFileEntries(string path, int lineCount)
+        {
+            return ReadLastLines(path, lineCount).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        /// <summary>
+        /// The last lineCount lines, each split on the separator like ReadDelimitedLines.
+        /// </summary>
+        public static string[][] ReadLastLines(string path, int lineCount, char separator)
+        {
+            return ReadFileEntries(path, lineCount).Select(line => line.Split(separator)).ToArray();
+        }
+
+        /// <summary>
         /// Line numbers count backwards from the end of the file, where 1 is the last line. The
         /// bounds are swapped when they are given in reverse order, and a non-positive bound gives
         /// an empty string.
