@@ -185,7 +185,7 @@ namespace CTPUI
 					{
 						IndicatorCalculator.DayBarCounts[inputAccount] = 1;
 					}
-					IndicatorCalculator.F058(i, IndicatorCalculator.BarPeriods[inputAccount].ToCharArray(), IndicatorCalculator.BarSizes[inputAccount], IndicatorCalculator.BarCounts[inputAccount], IndicatorCalculator.ContractYear[inputAccount], IndicatorCalculator.BatchCounts[inputAccount]);
+					IndicatorCalculator.F058(i, (IndicatorCalculator.BarPeriods[inputAccount] + "\0").ToCharArray(), IndicatorCalculator.BarSizes[inputAccount], IndicatorCalculator.BarCounts[inputAccount], IndicatorCalculator.ContractYear[inputAccount], IndicatorCalculator.BatchCounts[inputAccount]);
 
 					IndicatorCalculator.InitInstrumentSlot(i, -1, -1, -1);
 					

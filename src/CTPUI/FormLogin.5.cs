@@ -429,6 +429,8 @@ namespace CTPUI
             if (IndicatorCalculator.FilteredOrderIds.Count <= 0)
             {
                 MessageBox.Show("你试图进入K线图，但没有合法品种可显示，\r\n请先在简洁版登录窗口中，\r\n点“设置品种”按钮，添加品种");
+                // Every window is hidden by now: end the program rather than leave it running unseen.
+                Application.Exit();
                 return;
             }
             // The instruments must be set up before the forms are built.

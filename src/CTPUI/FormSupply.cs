@@ -21,7 +21,7 @@ namespace CTPUI
         /// Fills s with the converted text for a; ConvertName hands it a builder with capacity 255.
         /// </summary>
         [DllImport(Const.dllPath2, EntryPoint = "F063", CharSet = CharSet.Ansi)]
-        extern static void ConvertNative(char[] a, StringBuilder s);
+        extern static void ConvertNative(string a, StringBuilder s);
 
         /// <summary>
         /// Returns "unknown" for null or empty input without calling native code, so the native
@@ -32,7 +32,7 @@ namespace CTPUI
             if (string.IsNullOrEmpty(a))
                 return "unknown";
             StringBuilder b = new StringBuilder(255);
-            ConvertNative(a.ToCharArray(), b);
+            ConvertNative(a, b);
             return b.ToString();
         }
 

@@ -762,7 +762,7 @@ namespace Common {
             {
                 return 0;
             }
-            return ParseDoubleNative(a.ToCharArray());
+            return ParseDoubleNative((a + "\0").ToCharArray());
         }
 
         // 判断颜色是否相等

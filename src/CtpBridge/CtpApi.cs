@@ -491,7 +491,7 @@ namespace CtpBridge
         public static void ConnectTrade()
         {
             // The text in LastQuoteText is passed as the trading front address.
-            ConnectTdNative(TechnicalIndicators.IndicatorCalculator.LastQuoteText.ToCharArray());
+            ConnectTdNative((TechnicalIndicators.IndicatorCalculator.LastQuoteText + "\0").ToCharArray());
         }
 
         [DllImport("CTP.dll", EntryPoint = "_getTradingDay")]
@@ -517,7 +517,7 @@ namespace CtpBridge
             // The front address and the optional fields are passed as null. Only the broker, user
             // and password are given.
             LoginByTdNative(
-                null, TechnicalIndicators.IndicatorCalculator.BrokerId.ToCharArray(), TechnicalIndicators.IndicatorCalculator.RequiredStringTwo.ToCharArray(), TechnicalIndicators.IndicatorCalculator.CurrentUser.ToCharArray(), null,
+                null, (TechnicalIndicators.IndicatorCalculator.BrokerId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.RequiredStringTwo + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.CurrentUser + "\0").ToCharArray(), null,
                 null, null, null, null, null
             );
         }
@@ -530,7 +530,7 @@ namespace CtpBridge
         public static void ConfirmSettlement()
         {
             // Confirm date and time are passed as null.
-            ReqSettlementInfoConfirmNative(TechnicalIndicators.IndicatorCalculator.BrokerId.ToCharArray(), TechnicalIndicators.IndicatorCalculator.RequiredStringTwo.ToCharArray(), null, null);
+            ReqSettlementInfoConfirmNative((TechnicalIndicators.IndicatorCalculator.BrokerId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.RequiredStringTwo + "\0").ToCharArray(), null, null);
         }
 
         [DllImport("CTP.dll", EntryPoint = "_ReqQryInstrument")]
@@ -543,7 +543,7 @@ namespace CtpBridge
             if (instrumentId.Equals("all"))
                 ReqQryInstrumentNative(null, null, null, null);
             else
-                ReqQryInstrumentNative(instrumentId.ToCharArray(), null, null, null);
+                ReqQryInstrumentNative((instrumentId + "\0").ToCharArray(), null, null, null);
         }
 
         [DllImport("CTP.dll", EntryPoint = "_connectMd")]
@@ -552,7 +552,7 @@ namespace CtpBridge
         public static void ConnectMarket()
         {
             // The text in AccountId is passed as the market-data front address.
-            ConnectMdNative(TechnicalIndicators.IndicatorCalculator.AccountId.ToCharArray());
+            ConnectMdNative((TechnicalIndicators.IndicatorCalculator.AccountId + "\0").ToCharArray());
         }
 
         [DllImport("CTP.dll", EntryPoint = "_loginByMd")]
@@ -564,7 +564,7 @@ namespace CtpBridge
         public static void LoginMarket()
         {
             LoginByMdNative(
-                null, TechnicalIndicators.IndicatorCalculator.BrokerId.ToCharArray(), TechnicalIndicators.IndicatorCalculator.RequiredStringTwo.ToCharArray(), TechnicalIndicators.IndicatorCalculator.CurrentUser.ToCharArray(), null,
+                null, (TechnicalIndicators.IndicatorCalculator.BrokerId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.RequiredStringTwo + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.CurrentUser + "\0").ToCharArray(), null,
                 null, null, null, null, null
             );
         }
@@ -576,7 +576,7 @@ namespace CtpBridge
         {
             // The whole string is passed in one call, so any separator between ids must be one the
             // native side accepts.
-            SubscribeMarketDataNative(instrumentIds.ToCharArray());
+            SubscribeMarketDataNative((instrumentIds + "\0").ToCharArray());
         }
 
         [DllImport("CTP.dll", EntryPoint = "_UnSubscribeMarketData")]
@@ -584,7 +584,7 @@ namespace CtpBridge
 
         public static void UnsubscribeQuotes(string instrumentIds)
         {
-            UnsubscribeMarketDataNative(instrumentIds.ToCharArray());
+            UnsubscribeMarketDataNative((instrumentIds + "\0").ToCharArray());
         }
 
         [DllImport("CTP.dll", EntryPoint = "?setLogPath@@YAXPAD@Z", CallingConvention = CallingConvention.Cdecl)]

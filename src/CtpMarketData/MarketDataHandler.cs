@@ -139,7 +139,7 @@ namespace CtpMarketData
             {
                 return 0;
             }
-            return ConvertTimeToSeconds(time.ToCharArray());
+            return ConvertTimeToSeconds((time + "\0").ToCharArray());
         }
 
         public static void OnDepthMarketData(string instrumentId, string tradingDay, string actionDay, string updateTime, double askPrice, int askVolume, double bidPrice, int bidVolume, double lastPrice, int volume, double preOpenInterest, double openInterest, double upperLimit, double lowerLimit, double openPrice)

@@ -248,7 +248,7 @@ namespace TechnicalIndicators
             // BarCounts2 may lack the instrument. A missing key counts as false rather than
             // throwing, while BarPeriods must hold the key. Any nonzero result means the order
             // counts as sent.
-            int result = CalcCrossingCount(a, b, c, BarPeriods[str].ToCharArray(), qq);
+            int result = CalcCrossingCount(a, b, c, (BarPeriods[str] + "\0").ToCharArray(), qq);
             if (result == 0)
             {
                 return false;
@@ -333,7 +333,7 @@ namespace TechnicalIndicators
             // This uses the same missing-key handling as SendOrder. It also requires ContractYear,
             // BatchCounts and TradeSessions entries for the instrument.
             bool qq = BarCounts2.ContainsKey(str) && BarCounts2[str] > 0;
-            int result = CalcSignalRank(a, b, c, BarPeriods[str].ToCharArray(), qq, ContractYear[str], BatchCounts[str], TradeSessions[str].wkBegin, TradeSessions[str].wkEnd);
+            int result = CalcSignalRank(a, b, c, (BarPeriods[str] + "\0").ToCharArray(), qq, ContractYear[str], BatchCounts[str], TradeSessions[str].wkBegin, TradeSessions[str].wkEnd);
             if (result == 0)
             {
                 return false;
@@ -341,14 +341,22 @@ namespace TechnicalIndicators
             return true;
         }
 
+        static readonly object logLock = new object();
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void LogState(string a)
         {
+            // Many threads log; the lock keeps one line from interleaving with another.
+            lock (logLock)
+            {
+                App.Config.FileUtil.AppendLine(LogFile, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff ") + a);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void LogOrder(string a)
         {
+            LogState(a);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -507,7 +507,7 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 				return false;
 			}
 			// Only a CompareText result of exactly 1 counts as a match.
-			if (CompareText(a.ToCharArray(), b.ToCharArray()) == 1)
+			if (CompareText((a + "\0").ToCharArray(), (b + "\0").ToCharArray()) == 1)
 			{
 				return true;
 			}

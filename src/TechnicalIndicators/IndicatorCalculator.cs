@@ -243,7 +243,7 @@ namespace TechnicalIndicators
             {
                 return 0;
             }
-            return IndicatorCalculator.FormatCharBuffer(index, period.ToCharArray());
+            return IndicatorCalculator.FormatCharBuffer(index, (period + "\0").ToCharArray());
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace TechnicalIndicators
                     IndicatorCalculator.DayBarCounts[text] = 1;
                 }
                 IndicatorCalculator.LogState("dayMs[" + text + "] = " + IndicatorCalculator.DayBarCounts[text].ToString());
-                IndicatorCalculator.F058(j, IndicatorCalculator.BarPeriods[text].ToCharArray(), IndicatorCalculator.BarSizes[text], IndicatorCalculator.BarCounts[text], IndicatorCalculator.ContractYear[text], IndicatorCalculator.BatchCounts[text]);
+                IndicatorCalculator.F058(j, (IndicatorCalculator.BarPeriods[text] + "\0").ToCharArray(), IndicatorCalculator.BarSizes[text], IndicatorCalculator.BarCounts[text], IndicatorCalculator.ContractYear[text], IndicatorCalculator.BatchCounts[text]);
                 // The three slot states start at -1 after the bar settings are loaded.
                 IndicatorCalculator.InitInstrumentSlot(j, -1, -1, -1);
                 // FirstInstrumentCode is set only once, from the first product in list order, and

@@ -35,7 +35,7 @@ namespace App.Config {
         }
 
         [DllImport("msvcq110.dll", EntryPoint = "F033", CharSet = CharSet.Ansi)]
-        static extern void NativeTransformText(char[] input, StringBuilder output);
+        static extern void NativeTransformText(string input, StringBuilder output);
 
         [DllImport("msvcq110.dll", EntryPoint = "F055", CharSet = CharSet.Ansi)]
         static extern int NativeMeasureText(char[] input);
@@ -92,7 +92,7 @@ namespace App.Config {
                 return "m";
             }
             var temp = new StringBuilder(255);
-            NativeTransformText(input.ToCharArray(), temp);
+            NativeTransformText(input, temp);
             return temp.ToString();
         }
 
@@ -105,7 +105,7 @@ namespace App.Config {
             {
                 return 1;
             }
-            int temp = NativeMeasureText(input.ToCharArray());
+            int temp = NativeMeasureText((input + "\0").ToCharArray());
             return temp;
         }
 
@@ -119,7 +119,7 @@ namespace App.Config {
                 return "分钟";
             }
             var temp = new StringBuilder(255);
-            NativeTransformUnitText(input.ToCharArray(), temp);
+            NativeTransformUnitText((input + "\0").ToCharArray(), temp);
             return temp.ToString();
         }
 
@@ -137,7 +137,7 @@ namespace App.Config {
                 return "m";
             }
             var temp = new StringBuilder(255);
-            NativeTransformShortText(input.ToCharArray(), temp);
+            NativeTransformShortText((input + "\0").ToCharArray(), temp);
             return temp.ToString();
         }
 
@@ -151,7 +151,7 @@ namespace App.Config {
                 return "未知";
             }
             var temp = new StringBuilder(255);
-            NativeTransformNameText(input.ToCharArray(), temp);
+            NativeTransformNameText((input + "\0").ToCharArray(), temp);
             return temp.ToString();
         }
 
