@@ -279,7 +279,8 @@ namespace CTPUI
                     gridCheckBox.Checked = false;
                 }
                 IndicatorCalculator.PendingNoteC = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "\\";
-                string text = "C:\\";
+                // The CTP folder sits at the root of the program's drive; without drive letters (Mono on Linux) that is "/".
+                string text = System.IO.Path.DirectorySeparatorChar == '/' ? "/" : "C:\\";
                 if (IndicatorCalculator.BaseDir.Contains(":"))
                 {
                     text = IndicatorCalculator.BaseDir.Split(new char[]

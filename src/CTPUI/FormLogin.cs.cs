@@ -35,7 +35,8 @@ namespace CTPUI
                     passwordTextBox.Text = string.Empty;
                     rememberPasswordCheckBox.Checked = false;
                 }
-                string DIR = @"C:\";
+                // The CTP folder sits at the root of the program's drive; without drive letters (Mono on Linux) that is "/".
+                string DIR = Path.DirectorySeparatorChar == '/' ? "/" : @"C:\";
                 if (IndicatorCalculator.BaseDir.Contains(":"))
                     DIR = IndicatorCalculator.BaseDir.Split(':')[0] + @":\";
                 IndicatorCalculator.PendingNoteC = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + @"\";
