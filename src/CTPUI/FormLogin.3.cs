@@ -137,6 +137,18 @@ namespace CTPUI
 						
 						// assign
 						TreatVars.assignVars(account, i, true);
+						// No instrument query fills randomProducts.ini: a missing MinMove/Multiple
+						// gets the offline chart's defaults (tick 1, multiplier 10), kept for review.
+						if (IndicatorCalculator.UnitSize[account] <= 0)
+						{
+							IndicatorCalculator.UnitSize[account] = 1;
+							FileUtil.WriteIniValue(IndicatorCalculator.ExpiredInfoPath, account, "MinMove", "1");
+						}
+						if (IndicatorCalculator.ContractMultiplier[account] <= 0)
+						{
+							IndicatorCalculator.ContractMultiplier[account] = 10;
+							FileUtil.WriteIniValue(IndicatorCalculator.ExpiredInfoPath, account, "Multiple", "10");
+						}
 					}
 				}
 				// All three slots are cleared first, so slots beyond the enabled accounts never
