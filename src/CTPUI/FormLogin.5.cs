@@ -307,13 +307,14 @@ namespace CTPUI
                 List<string> matched = new List<string>();
                 // CSV files are expected to be named "<contract>_<interval>.csv". Only files whose
                 // interval matches this product's TimeIntv are looked at.
+                // Mono gives names like "...\csv\/SR701_m1.csv", so '/' splits too.
                 string[] filedir = System.IO.Directory.GetFiles(IndicatorCalculator.CsvDir);
                 foreach (string ff in filedir)
                 {
                     if (ff.Contains(".csv") && ff.Contains("\\"))
                     {
                         string fileid = ff.Replace(".csv", string.Empty);
-                        string basename = fileid.Split('\\').Last();
+                        string basename = fileid.Split('\\', '/').Last();
                         if (basename.Contains("_"))
                         {
                             string[] bns = basename.Split('_');

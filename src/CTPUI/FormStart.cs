@@ -210,7 +210,7 @@ namespace CTPUI
                 }
                 else
                 {
-                    File.Create(IndicatorCalculator.LegalProductsFile);
+                    File.Create(IndicatorCalculator.LegalProductsFile).Close();
                 }
                 if (File.Exists(IndicatorCalculator.LegalInstrumentsFile))
                 {
@@ -226,14 +226,14 @@ namespace CTPUI
                 }
                 else
                 {
-                    File.Create(IndicatorCalculator.LegalInstrumentsFile);
+                    File.Create(IndicatorCalculator.LegalInstrumentsFile).Close();
                 }
             }
             else
             {
                 Directory.CreateDirectory(IndicatorCalculator.IniDir);
-                File.Create(IndicatorCalculator.LegalProductsFile);
-                File.Create(IndicatorCalculator.LegalInstrumentsFile);
+                File.Create(IndicatorCalculator.LegalProductsFile).Close();
+                File.Create(IndicatorCalculator.LegalInstrumentsFile).Close();
             }
 
             IndicatorCalculator.RetryCount = NumberHelper.GetErrorCode();
