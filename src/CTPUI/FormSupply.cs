@@ -71,12 +71,11 @@ namespace CTPUI
                 {
                     p1 = ConvertName(p1.Split(')')[0]);
                     string p2 = ss2[0];
-                    // If there is no backslash before '(', the method ends without writing
-                    // anything or showing a message.
-                    if (p2.Contains("\\"))
+                    // If there is no path separator before '(', the method ends without
+                    // writing anything or showing a message. Mono's dialog gives '/' paths.
+                    if (p2.Contains("\\") || p2.Contains("/"))
                     {
-                        char sp1 = "\\".ToCharArray()[0];
-                        p2 = p2.Split(sp1).Last();
+                        p2 = p2.Split('\\', '/').Last();
                         string instrument = IndicatorCalculator.CsvDir + p2 + "_" + p1 + ".csv";
                         // Rows are appended one at a time, so the old output is removed first;
                         // otherwise a rerun would append duplicate rows.
@@ -126,14 +125,14 @@ namespace CTPUI
                                     text2 = value;
                                     str = "0";
                                 }
-                                // Slashes are removed by concatenating the parts without padding,
-                                // so one-digit months or days stay one digit.
+                                // Slashes are removed and one-digit months or days padded, so
+                                // "2016/1/5" gives yyyymmdd "20160105".
                                 if (text2.Contains('/'))
                                 {
                                     string[] array4 = text2.Split('/');
                                     if (array4.Length > 2)
                                     {
-                                        text2 = array4[0] + array4[1] + array4[2];
+                                        text2 = array4[0] + array4[1].PadLeft(2, '0') + array4[2].PadLeft(2, '0');
                                     }
                                 }
                                 // Only the first row of each new date resets num3; if parsing
