@@ -43,6 +43,8 @@ namespace CTPUI.Tests
             string[] codes = (string[])IC.InstrumentCodes.Clone(), names = (string[])IC.ContractNames.Clone();
             string cfg = IC.ConfigFile, acc = IC.AccountFile;
             int today = IC.CurrentDay;
+            bool chart = IC.IsChartFormActive, detail = IC.DetailVisible;
+            IC.IsChartFormActive = IC.DetailVisible = false;   // no chart or order book open here
             try { return body(dir); }
             finally
             {
@@ -51,6 +53,8 @@ namespace CTPUI.Tests
                 IC.ConfigFile = cfg;
                 IC.AccountFile = acc;
                 IC.CurrentDay = today;
+                IC.IsChartFormActive = chart;
+                IC.DetailVisible = detail;
                 Directory.Delete(dir, true);
             }
         }

@@ -58,6 +58,7 @@ namespace CTPUI.Tests
             IndicatorCalculator.ProductInfoFile = setIni;
             IndicatorCalculator.ExpiredInfoPath = dir + "/Products.ini";
             IndicatorCalculator.PendingOrderIds = new System.Collections.Generic.List<string> { "SR" };
+            IndicatorCalculator.FilteredOrderIds.Clear();
             IndicatorCalculator.ChartForm = null;
             IndicatorCalculator.ScanStep = 1600;
             IndicatorCalculator.ShiftOffset = 1000;

@@ -60,7 +60,7 @@ namespace CTPUI.Tests
         public void LogLinesAreTimestampedAndAppended()
         {
             string saved = IndicatorCalculator.LogFile;
-            IndicatorCalculator.LogFile = dir + "\\Log.txt";
+            IndicatorCalculator.LogFile = Path.Combine(dir, "Log.txt");
             try
             {
                 IndicatorCalculator.LogOrder("程序启动 -------------------");
