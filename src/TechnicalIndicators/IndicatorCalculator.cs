@@ -454,8 +454,9 @@ namespace TechnicalIndicators
                     // The file stem must look like "contract_period". The contract part is mapped
                     // to a product with ResolveAlias, and only files whose period exactly matches
                     // the product's bar period are scanned. Periods containing "tick" or "s"
-                    // (case-insensitive) are skipped.
-                    string text5 = text4.Replace(".csv", string.Empty).Split(separator).Last<string>();
+                    // (case-insensitive) are skipped. Path.GetFileName first: under Mono's IOMAP
+                    // the listed names end in "\/name.csv".
+                    string text5 = Path.GetFileName(text4).Replace(".csv", string.Empty).Split(separator).Last<string>();
                     if (text5.Contains("_"))
                     {
                         char[] separator2 = new char[]

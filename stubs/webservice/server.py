@@ -2,12 +2,13 @@
 """Stand-in for the program's data server (not the real one), on 127.0.0.1 only:
 - the ASMX SOAP 1.1 service "WebFunctions" (contract WebFunctionsSoap, namespace http://tempuri.org/):
   setText stores the text and answers "0"; getCSV answers "<contract>_<row>#<row>..." from the
-  1-minute bars in DATA/<contract>_m1.csv, aggregated to the requested m<N> period;
+  1-minute bars in DATA/<contract>_m1.csv (their days moved to the latest weekdays), aggregated to
+  the requested m<N> period;
 - the help/news text the start window downloads with WebClient (reached through the proxy setting):
   a GET, in proxy form or origin form, whose path ends in ctpsampletext.txt or intr.txt gets DATA/intr.txt.
 Python 3 standard library only.  Usage: python3 server.py [PORT] [--data DIR] [--last N]
 """
-import argparse, glob, html, os, re, sys, threading, time
+import argparse, datetime, glob, html, os, re, sys, threading, time
 import xml.etree.ElementTree as ET
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import urlsplit
@@ -39,7 +40,22 @@ def load_m1(contract):
                 continue
             rows.append(r)
     rows.sort(key=lambda r: (r[0], r[1]))
-    return rows
+    return recent(rows)
+
+
+def recent(rows):
+    """The held bars moved by whole weekdays so that their last day is the latest weekday whose
+    day session has closed (15:00): the client empties a csv file whose last bar is a trading day
+    or more before now, so bars with their old dates would be thrown away after the back-fill."""
+    wd = lambda o: (o - 1) // 7 * 5 + min((o - 1) % 7, 5)  # date ordinal -> weekday count
+    now = datetime.datetime.now()
+    end = now.toordinal() - (now.hour < 15)
+    while (end - 1) % 7 >= 5:
+        end -= 1
+    ymd = lambda d: datetime.date(d // 10000, d // 100 % 100, d % 100).toordinal()
+    k = wd(end) - wd(ymd(rows[-1][0])) if rows else 0
+    day = lambda n: int(datetime.date.fromordinal(n // 5 * 7 + n % 5 + 1).strftime("%Y%m%d"))
+    return [(day(wd(ymd(r[0])) + k),) + r[1:] for r in rows]
 
 
 def new_trading_day(prev, cur):
