@@ -15,7 +15,7 @@ using Xunit;
 namespace CTPUI.Tests
 {
     // The data-server stand-in (stubs/webservice/server.py) on the port this project's App.config
-    // names, one for the class (with one server per test, a back-fill call hung until its timeout).
+    // names, one for the class.
     public sealed class StandIn : IDisposable
     {
         public const int Port = 18765;
@@ -89,6 +89,9 @@ namespace CTPUI.Tests
             IndicatorCalculator.IsDataServerPaused = IndicatorCalculator.IsChartFormActive = false;
             IndicatorCalculator.UiInvoker = new Label();
             IndicatorCalculator.UiInvoker.Handle.ToString();
+            // the back-fill runs on the CTP callback thread, without the WinForms context the Label
+            // installed here (under it, Mono's WCF client hangs on the third call)
+            SynchronizationContext.SetSynchronizationContext(null);
             FormLogin.reportCallback = reports.Add;
         }
 
