@@ -46,7 +46,7 @@ namespace CTPUI.Tests
         }
     }
 
-    // Jobs 1 and 9 against the stand-in; the program's files go to a temporary data folder.
+    // Jobs 1, 2/31 and 9 against the stand-in; the program's files go to a temporary data folder.
     [Collection("Program")]
     public class WebServiceTests : IDisposable, IClassFixture<StandIn>
     {
@@ -104,6 +104,22 @@ namespace CTPUI.Tests
             Assert.Contains("ctpSampleFirstLunch$", File.ReadAllText(srv.Data + "received.txt"));
             Assert.Equal("True", FileUtil.ReadIniValue(IndicatorCalculator.AppIniFile, "Info", "CmpRcd"));
             Assert.Equal(File.ReadAllBytes(srv.Data + "intr.txt"), File.ReadAllBytes(IndicatorCalculator.InterestRateFile));
+        }
+
+        [Fact]
+        public void LoginWindowShowsTheNewsAndLessonsOfTheHelpText()
+        {
+            File.Copy(srv.Data + "intr.txt", IndicatorCalculator.InterestRateFile);
+            IndicatorCalculator.ProductCodeFilter = "news";  // FormStart's parse of line 0
+            using (var login = new FormLogin())
+            {
+                T Field<T>(string name) => (T)typeof(FormLogin).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login);
+                Assert.Equal("news", Field<Label>("bidLabel").Text);
+                Assert.Equal("什么是CTP", Field<Label[]>("lessonLabels")[1].Text);
+                Assert.Equal("http://www.tradingschool.example/lesson/what_is_ctp.html", Field<string[]>("lessonUrls")[1]);
+                Assert.Equal("", Field<string[]>("lessonUrls")[0]);
+            }
+            IndicatorCalculator.IsLoginFormActive = false;
         }
 
         [Fact]
