@@ -357,7 +357,8 @@ namespace CTPUI
                     if (file.Contains("_lastPrices.ini") && file.Contains("\\"))
                     {
                         string sub = file.Replace("_lastPrices.ini", string.Empty);
-                        string instru = sub.Split('\\').Last();
+                        // Mono gives names like "...\market\/rb1701_lastPrices.ini", so '/' splits too.
+                        string instru = sub.Split('\\', '/').Last();
                         if (!string.IsNullOrEmpty(mainInstrumentID) && instru.Equals(mainInstrumentID))
                         {
                             flag = true;
