@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -18,7 +19,8 @@ namespace CTPUI.Tests
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "live-" + Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
         readonly string[] saved = { IC.BaseDir, IC.IniDir, IC.CsvDir, IC.IniDirectory, IC.LongRecordDirectory, IC.VirtualAccountFile, IC.LogFile,
-            IC.AccountFile, IC.PendingNoteC, IC.LegalProductsFile, IC.LegalInstrumentsFile, IC.InsPrdIniFile, IC.ExpiredInfoPath };
+            IC.AccountFile, IC.PendingNoteC, IC.LegalProductsFile, IC.LegalInstrumentsFile, IC.InsPrdIniFile, IC.ExpiredInfoPath, IC.ProductInfoFile };
+        readonly string[] planned = IC.PlannedCodes.ToArray();
 
         public LiveTradingTests()
         {
@@ -32,9 +34,11 @@ namespace CTPUI.Tests
             var label = new Label();
             var h = label.Handle;
             CtpApi.UiLabel = MarketDataHandler.UiHostLabel = IC.UiInvoker = FormLogin.invoker = label;
-            IC.IsLoginFormActive = IC.IsChartFormActive = IC.IsConnected = IC.IsReviewed = false;
-            IC.RecordCount = 0;
-            IC.PendingOrderIds.Clear();
+            // what ValidateAndConnect resets before a login, and what an earlier test may have found
+            IC.IsLoginFormActive = IC.IsChartFormActive = IC.IsConnected = IC.IsAutoSave = IC.IsReviewed = IC.IsLocked = false;
+            IC.RecordCount = IC.DealCount = 0;
+            IC.PendingOrderIds.Clear(); IC.FilteredOrderIds.Clear(); IC.AcceptFlags.Clear(); IC.ContractCodes.Clear();
+            IC.LogLines.Clear(); IC.ChangedCodes.Clear(); IC.RankValues.Remove("rb");
             FormLogin.controlTimer1Callback = start => { };
             CtpApi.RegisterOnTdFrontConnected(CtpApi.TdFrontConnected);
             CtpApi.RegisterOnRspTdUserLogin(CtpApi.TdUserLogin);
@@ -49,17 +53,20 @@ namespace CTPUI.Tests
 
         public void Dispose()
         {
-            IC.IsConnected = IC.IsReviewed = false;
+            CtpApi.UnsubscribeQuotes("rb2701,rb2705,rb2710"); // no tick may reach a runtime that is shutting down
+            WaitFor(() => false, 30);
+            IC.IsConnected = IC.IsAutoSave = IC.IsReviewed = false;
             IC.BaseDir = saved[0]; IC.IniDir = saved[1]; IC.CsvDir = saved[2]; IC.IniDirectory = saved[3]; IC.LongRecordDirectory = saved[4];
             IC.VirtualAccountFile = saved[5]; IC.LogFile = saved[6]; IC.AccountFile = saved[7]; IC.PendingNoteC = saved[8];
             IC.LegalProductsFile = saved[9]; IC.LegalInstrumentsFile = saved[10]; IC.InsPrdIniFile = saved[11]; IC.ExpiredInfoPath = saved[12];
+            IC.ProductInfoFile = saved[13]; IC.PlannedCodes.Clear(); IC.PlannedCodes.AddRange(planned);
             Directory.Delete(dir, true);
         }
 
         // Pumps the UI thread (the callbacks Invoke on the label) until the condition holds or 5 s pass.
-        static bool WaitFor(Func<bool> done)
+        static bool WaitFor(Func<bool> done, int n = 250)
         {
-            for (int i = 0; i < 250 && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); }
+            for (int i = 0; i < n && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); }
             return done();
         }
 
@@ -80,6 +87,54 @@ namespace CTPUI.Tests
             Assert.Contains("rb2705", IC.ActiveMainContracts);
             Assert.Contains("TA", File.ReadAllLines(IC.LegalProductsFile));
             Assert.Equal("2", FileUtil.ReadIniValue(IC.ExpiredInfoPath, "TA", "MinMove"));
+        }
+
+        // rb in slot 0 (1-minute bars, day and night session 11), logged in for the first time today:
+        // the query, then what FormLogin's clock tick does once it stops growing, then the market front.
+        void LogInWithRbAndSubscribe()
+        {
+            IC.ProductInfoFile = IC.IniDir + "Set.ini";
+            foreach (var kv in new[] { "ProductID=rb", "Lot=1", "TimeIntv=m1", "TradeTimesID=11", "AutoMain=True", "FollowWeb=False" })
+                FileUtil.WriteIniValue(IC.ProductInfoFile, "0", kv.Split('=')[0], kv.Split('=')[1]);
+            IC.PlannedCodes.Clear();
+            IC.PlannedCodes.Add("rb");
+            FormLogin.controlTimer3Callback = start => { };
+            CtpApi.RegisterOnMdFrontConnected(CtpApi.MdFrontConnected);
+            CtpApi.RegisterOnRspMdUserLogin(CtpApi.MdUserLogin);
+            CtpApi.RegisterOnRspMdError(CtpApi.MdError);
+            MarketDataHandler.RegisterDepthMarketDataCallback(MarketDataHandler.RtnCallbackInstance);
+            IC.AccountId = "tcp://127.0.0.1:41213";
+            IC.CurrentUser = "123456";
+            CtpApi.ConnectTrade();
+            Assert.True(WaitFor(() => IC.RecordCount == 17));
+            IC.IsConnected = true;
+            IC.CleanupExpiredRecords();
+            // 10 ticks lock the contract with the largest pre-open interest in as the main one
+            Assert.True(WaitFor(() => IC.AcceptFlags.ContainsKey("rb") && IC.AcceptFlags["rb"]));
+            Assert.Equal("rb2705", IC.ContractCodes["rb"]);
+        }
+
+        [Fact]
+        public void TicksOfTheMainContractBuildABar()
+        {
+            LogInWithRbAndSubscribe();
+            // A bar opens only inside the product's trading session, so this part needs the clock there.
+            int hhmm = DateTime.Now.Hour * 100 + DateTime.Now.Minute;
+            if ((hhmm > 905 && hhmm < 1010) || (hhmm > 1035 && hhmm < 1125) || (hhmm > 1335 && hhmm < 1455) || hhmm > 2105 || hhmm < 225)
+                Assert.True(WaitFor(() => IC.BarSeries["rb"].Count > 0 && IC.BarSeries["rb"].Last().Close > 0));
+        }
+
+        [Fact]
+        public void ABuyOrderFillsOnTheSimulatedBook()
+        {
+            LogInWithRbAndSubscribe();
+            Assert.True(WaitFor(() => IC.AskPrice["rb"] > 0));
+            IC.UpdateAvailableLots(); // the chart's report timer does this on its ticks
+            // as the login window's 买开 does, with a price at the upper limit
+            int upper = (int)(IC.UpperLimitPrice["rb"] / IC.UnitSize["rb"]);
+            IC.SubmitOpenOrders("rb2705", "rb", 1, 1, upper);
+            Assert.True(WaitFor(() => IC.CloseSellVolume["rb"] == 1));
+            Assert.Contains("买开成交于", Log());
         }
     }
 }
