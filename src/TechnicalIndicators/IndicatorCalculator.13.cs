@@ -152,8 +152,9 @@ namespace TechnicalIndicators
                     {
                         // The product code is the file name without its directory and the
                         // "_Order.ini" suffix, and it is mapped through ResolveAlias before it is
-                        // checked against kf.
-                        string str2 = str1.Split('\\').Last().Replace("_Order.ini", string.Empty);
+                        // checked against kf. Mono gives names like "...\virtual\/rb1701_Order.ini",
+                        // so '/' splits too.
+                        string str2 = str1.Split('\\', '/').Last().Replace("_Order.ini", string.Empty);
                         string str3 = FileUtil.ResolveAlias(str2);
                         if (kf.Contains(str3))
                         {
@@ -222,7 +223,7 @@ namespace TechnicalIndicators
                 {
                     if (str1.Contains("_Order.ini") && str1.Contains("\\"))
                     {
-                        string str2 = str1.Split('\\').Last().Replace("_Order.ini", string.Empty);
+                        string str2 = str1.Split('\\', '/').Last().Replace("_Order.ini", string.Empty);
                         string str3 = FileUtil.ResolveAlias(str2);
                         if (kf.Contains(str3))
                         {
