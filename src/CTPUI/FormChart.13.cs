@@ -1207,6 +1207,8 @@ private void InitializeComponent()
             this.loginButton.Size = new System.Drawing.Size(42, 23);
             this.loginButton.TabIndex = 728;
             this.loginButton.Text = "登录";
+            // Mono paints a visual-style button in its panel's black, hiding the black caption: use the button face.
+            this.loginButton.BackColor = System.Drawing.SystemColors.Control;
             this.loginButton.UseVisualStyleBackColor = true;
             this.loginButton.Click += new System.EventHandler(this.OnLoginClick);
             // 

@@ -105,6 +105,8 @@ namespace CTPUI
             this.loginBtn.Size = new System.Drawing.Size(59, 23);
             this.loginBtn.TabIndex = 0;
             this.loginBtn.Text = "登 录";
+            // Mono paints a visual-style button in its panel's black, hiding the black caption: use the button face.
+            this.loginBtn.BackColor = System.Drawing.SystemColors.Control;
             this.loginBtn.UseVisualStyleBackColor = true;
             this.loginBtn.Click += new System.EventHandler(this.OnLoginClick);
             // 
