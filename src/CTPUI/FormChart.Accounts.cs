@@ -466,16 +466,8 @@ namespace CTPUI
             {
                 IndicatorCalculator.DetailForm = new FormDetail();
                 IndicatorCalculator.DetailForm.Show();
-                FormDetail.updateInformationCallback();
-                FormDetail.updatePriceListCallback();
-                FormDetail.updateLotLimitCallback();
-                FormDetail.updateOrderListCallback(
-                    IndicatorCalculator.AutoQuotaEnabled[IndicatorCalculator.FirstInstrumentCode]
-                );
-                FormDetail.updatePositionListCallback(
-                    IndicatorCalculator.AutoQuotaEnabled[IndicatorCalculator.FirstInstrumentCode]
-                );
-                FormDetail.updatePrepareLotsCallback();
+                // The new FormDetail has set DetailVisible, so this refreshes all of it.
+                NotifyDetailUpdate();
                 return;
             }
             MessageBox.Show("盘口窗口已经打开");
