@@ -120,6 +120,7 @@ namespace CTPUI
             LockButton.Enabled = enabled;
             modifyAccountButton.Enabled = enabled;
             applySettingsButton.Enabled = enabled;
+            colorButton.Enabled = enabled;
         }
 
         private void SetProductsButtonEnabled(bool enabled)

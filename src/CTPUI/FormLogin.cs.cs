@@ -219,24 +219,28 @@ namespace CTPUI
             {
                 IndicatorCalculator.LogState("缺账户");
                 MessageBox.Show("请先添加账户");
+                EnableLoginControls();
                 return;
             }
             if (string.IsNullOrEmpty(IndicatorCalculator.BrokerId))
             {
                 IndicatorCalculator.LogState("缺经纪商代码");
                 MessageBox.Show("缺经纪商代码，请点“编辑”按钮检查");
+                EnableLoginControls();
                 return;
             }
             if (string.IsNullOrEmpty(IndicatorCalculator.RequiredStringTwo))
             {
                 IndicatorCalculator.LogState("缺用户代码");
                 MessageBox.Show("缺用户代码，请点“编辑”按钮检查");
+                EnableLoginControls();
                 return;
             }
             if (string.IsNullOrEmpty(IndicatorCalculator.CurrentUser))
             {
                 IndicatorCalculator.LogState("缺密码");
                 MessageBox.Show("还没有填密码");
+                EnableLoginControls();
                 return;
             }
             List<string> DeleteList = new List<string>();
@@ -314,6 +318,24 @@ namespace CTPUI
                     SetStatusText("请求连接交易服务器，若无反应，请检查账户信息、是否在可登录时间");
                 CtpApi.ConnectTrade();
             }
+        }
+
+        // A login refused before connecting gives back, in the window whose 登录 was clicked, the
+        // controls that the click turned off.
+        private void EnableLoginControls()
+        {
+            if (IndicatorCalculator.IsChartFormActive)
+            {
+                invoker.Invoke(FormChart.enableLoginBtnCallback, true);
+                invoker.Invoke(FormChart.enableAccListCallback, true);
+                invoker.Invoke(FormChart.enablePrdBtnCallback, true);
+                return;
+            }
+            SetLoginButtonEnabled(true);
+            SetAccountControlsEnabled(true);
+            helpButton.Visible = true;
+            SetProductButtonEnabled(true);
+            SetConnectButtonEnabled(true);
         }
 
         private void OnSimulatedMarketClick(object sender, EventArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -87,6 +88,34 @@ namespace CTPUI.Tests
             Assert.Contains("rb2705", IC.ActiveMainContracts);
             Assert.Contains("TA", File.ReadAllLines(IC.LegalProductsFile));
             Assert.Equal("2", FileUtil.ReadIniValue(IC.ExpiredInfoPath, "TA", "MinMove"));
+        }
+
+        // 登 录 in the login window with the password box empty: once "还没有填密码" is acknowledged
+        // the window is as before the click, and with the password typed the same button logs in.
+        [Fact]
+        public void RefusedLoginGivesTheWindowBackAndTheSameButtonThenLogsIn()
+        {
+            string appIni = IC.AppIniFile;
+            IC.AppIniFile = dir + "App.ini";
+            FileUtil.WriteIniValue(IC.AppIniFile, "Bool", "LoginWarnForbidden", "True");
+            using (var login = new FormLogin())
+            using (var ok = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                Button Control(string name) => (Button)typeof(FormLogin).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login);
+                login.Show();
+                IC.SelectedRowIndex = 0;
+                IC.CurrentUser = string.Empty;
+                ok.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != login).ToList()) f.Close(); };
+                ok.Start();
+                Control("loginBtn").PerformClick();
+                ok.Stop();
+                Assert.True(Control("loginBtn").Enabled && Control("addAccountButton").Enabled && Control("connectButton").Enabled && Control("helpButton").Visible);
+                IC.CurrentUser = "123456";
+                Control("loginBtn").PerformClick();
+                Assert.True(WaitFor(() => IC.RecordCount == 17));
+                IC.IsLoginFormActive = false;
+            }
+            IC.AppIniFile = appIni;
         }
 
         // rb in slot 0 (1-minute bars, day and night session 11), logged in for the first time today:
