@@ -226,6 +226,11 @@ namespace CTPUI
 						IndicatorCalculator.MaxIndicatorValues[inputAccount][indVarStr] = -1000000.0;
 						IndicatorCalculator.MinIndicatorValues[inputAccount][indVarStr] = 1000000.0;
 					}
+					// The bar counters start over, as InitializeInstrument sets them on the live path, so
+					// a restart with a changed period reads its new bars through fresh indexes.
+					IndicatorCalculator.CancelCounts[inputAccount] = -1;
+					IndicatorCalculator.LastBarIndex[inputAccount] = -1;
+					IndicatorCalculator.AttemptCounts[inputAccount] = -1;
 					IndicatorCalculator.AutoQuotaEnabled[inputAccount] = true;
 					if(i == 0)
 					{

@@ -492,7 +492,8 @@ namespace TechnicalIndicators
                 }
             }
             // BarCounts2 is set from the list actually built, so rejected rows are never counted.
-            // LastBarIndex stays -1 from InitializeInstrument when there are no bars.
+            // LastBarIndex stays -1 from InitializeInstrument (EnterSimulatedMarket in the random
+            // market) when there are no bars.
             BarCounts2[key] = BarSeries[key].Count;
             LogState("bars[" + key + "]赋值，其barsN为" + BarCounts2[key].ToString());
             if (BarCounts2[key] > 0)

@@ -96,6 +96,24 @@ namespace CTPUI.Tests
             Assert.Equal(0, IC.ShortLots["ranA"]);
         }
 
+        // 修改随机品种 with ranA's period changed to one with no bars yet, then back: each restart's bar
+        // index stays on the bars of ranA's new period.
+        [Fact]
+        public void RestartWithAChangedPeriodKeepsTheBarIndexOnTheNewBars()
+        {
+            string period = IC.BarPeriods["ranA"];
+            File.WriteAllLines(IC.CsvDir + "ranA_" + period + ".csv", new[] { "20161010,93000,5000,5002,4999,5001,10,100", "20161010,93100,5001,5003,5000,5002,10,100" });
+            Call("EnterSimulatedMarket");
+            Assert.Equal(1, IC.LastBarIndex["ranA"]);
+            FileUtil.WriteIniValue(IC.RandomSetIniFile, "0", "TimeIntv", "m3");
+            Call("EnterSimulatedMarket");
+            Assert.Empty(IC.BarSeries["ranA"]);
+            Assert.Equal(-1, IC.LastBarIndex["ranA"]);
+            FileUtil.WriteIniValue(IC.RandomSetIniFile, "0", "TimeIntv", period);
+            Call("EnterSimulatedMarket");
+            Assert.Equal(1, IC.LastBarIndex["ranA"]);
+        }
+
         [Fact]
         public void IntradayCloseLiquidatesThePanel()
         {
