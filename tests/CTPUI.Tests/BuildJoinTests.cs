@@ -18,6 +18,9 @@ namespace CTPUI.Tests
             Assert.Equal(2, rows.Length);
             Assert.Equal(new[] { "20161017", "90200", "3" }, rows[1]);
             Assert.Equal(new[] { "20161017,90200,3" }, FileUtil.ReadFileEntries(path, 1));
+            File.WriteAllText(path, string.Empty); // a bar file that exists but is empty gets the row
+            FileUtil.ReplaceLastLines(path, "20161017,90300,4", 1);
+            Assert.Equal("20161017,90300,4\r\n", File.ReadAllText(path));
             File.Delete(path);
             Assert.Empty(FileUtil.ReadFileEntries(path, 1));
             Assert.Empty(FileUtil.ReadLastLines(path, 600, ','));

@@ -604,7 +604,8 @@ namespace App.Config {
                     long len = fs.Length;
                     if (len <= 0)
                     {
-                        AppendLine(path, text);
+                        var head = Encoding.GetEncoding("gb2312").GetBytes((text ?? string.Empty) + "\r\n");
+                        fs.Write(head, 0, head.Length);
                         return;
                     }
                     if (text == null)
