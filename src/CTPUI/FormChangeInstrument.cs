@@ -87,8 +87,9 @@ namespace CTPUI
                         FormDetail.updatePrepareLotsCallback.Invoke();
                     }
                 }
-            } catch
+            } catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             Close();
         }
