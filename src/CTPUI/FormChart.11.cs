@@ -307,7 +307,7 @@ namespace CTPUI
                 try
                 {
                     price = double.Parse(buyPriceBox.Text);
-                    ticks = (int)Math.Ceiling(price / tickSize);
+                    ticks = (int)Math.Ceiling((decimal)price / (decimal)tickSize);
                     price = NumberHelper.Multiply(tickSize, ticks);
                 }
                 catch
@@ -472,7 +472,7 @@ namespace CTPUI
                     price = double.Parse(noteToolStripTextBox.Text);
                     // Flooring keeps the sell trigger at or below the typed price, the opposite of
                     // the buy side's ceiling.
-                    ticks = (int)Math.Floor(price / tickSize);
+                    ticks = (int)Math.Floor((decimal)price / (decimal)tickSize);
                     price = NumberHelper.Multiply(tickSize, ticks);
                 }
                 catch
@@ -626,7 +626,7 @@ namespace CTPUI
                     // The price is rounded down to a tick, then clamped to both the upper and
                     // lower limits, with each limit ignored when it gives zero ticks or fewer. The
                     // logged price is the value before clamping.
-                    ticks = (int)Math.Floor(price / tickSize);
+                    ticks = (int)Math.Floor((decimal)price / (decimal)tickSize);
                     price = NumberHelper.Multiply(tickSize, ticks);
                 }
                 catch

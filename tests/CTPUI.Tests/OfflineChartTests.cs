@@ -89,6 +89,21 @@ namespace CTPUI.Tests
             });
         }
 
+        // A sell trigger typed exactly on a 0.2 tick (5639.4 / 0.2 is just under 28197 in binary
+        // floating point) is armed at the typed price, not one tick below.
+        [Fact]
+        public void SellTriggerTypedOnAFractionalTickKeepsTheTypedPrice()
+        {
+            File.WriteAllText(dir + "/Products.ini", "[SR]\r\nMinMove=0.2\r\n");
+            OpenOfflineChart(chart =>
+            {
+                typeof(FormChart).GetField("StatusText", Own).SetValue(chart, FormChart.panels[0].Name);
+                Field<System.Windows.Forms.ToolStripTextBox>(chart, "noteToolStripTextBox").Text = "5639.4";
+                Call(chart, "OnSellConditionalOrderClick", chart, EventArgs.Empty);
+                Assert.Equal(28197, IndicatorCalculator.CloseBarIndexes["SR"]);
+            });
+        }
+
         [Fact]
         public void MovingAverageChosenFromTheChartMenuIsComputedAndSaved()
         {
