@@ -54,7 +54,7 @@ namespace CTPUI
                     num2 = double.Parse(priceTextBox.Text);
                     // Rounds up to a whole tick. With a tick of 0.2 and a typed 10.05, 10.05 / 0.2
                     // = 50.25, which becomes 51 ticks, so num2 = 10.2.
-                    num3 = (int)Math.Ceiling(num2 / num);
+                    num3 = (int)Math.Ceiling((decimal)num2 / (decimal)num);
                     num2 = NumberHelper.Multiply(num, num3);
                 }
                 catch
