@@ -509,11 +509,11 @@ namespace CTPUI
                 IndicatorCalculator.BarWidth[index] = 1;
             }
 
-            RecalculateVisibleRange(index);
-            
-            // t is the start index just after the range was recalculated. Bars from the new start
+            // t is the start index before the range is recalculated. Bars from the new start
             // up to t get their indicator values computed below.
             int t = IndicatorCalculator.CancelCounts[index];
+            RecalculateVisibleRange(index);
+            
             int n = 0;
             IndicatorCalculator.CancelCounts[index] = IndicatorCalculator.LastBarIndex[index] - IndicatorCalculator.AccountCounts[index] + 1;
             if (IndicatorCalculator.CancelCounts[index] < 0)
