@@ -259,8 +259,11 @@ namespace CTPUI
         private void OnLotValueChanged(object sender, EventArgs e)
         {
             string instID = IndicatorCalculator.FirstInstrumentCode;
-            // Unlike the other handlers, this one has no empty-instrument guard, so the dictionary
-            // writes depend on FirstInstrumentCode being set.
+            // Like the other handlers, this one returns early when no instrument is selected.
+            if (string.IsNullOrEmpty(instID))
+            {
+                return;
+            }
             int insType = Convert.ToInt32(this.lotLimitNumeric.Value);
             IndicatorCalculator.DealSizes[instID] = insType;
             int subID = FileUtil.FindExchangeIndex(instID);
