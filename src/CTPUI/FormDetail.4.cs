@@ -179,7 +179,7 @@ namespace CTPUI
         {
             string instrumentId = IndicatorCalculator.FirstInstrumentCode;
             
-            // A null or missing instrument id leaves this method here, before any order is sent.
+            // An empty or unknown instrument id leaves this method here, before any order is sent.
             if (!IndicatorCalculator.ContractCodes.ContainsKey(instrumentId))
                 return;
             
