@@ -277,6 +277,13 @@ namespace CTPUI
             this.Visible = false;
             IndicatorCalculator.IsLoginFormActive = false;
             entryFormChartOffline();
+            // With no product to show, no chart opens and the login window comes back, where the
+            // message sends the user.
+            if (IndicatorCalculator.ChartForm == null)
+            {
+                this.Visible = true;
+                IndicatorCalculator.IsLoginFormActive = true;
+            }
         }
 
         /// <summary>
@@ -430,8 +437,6 @@ namespace CTPUI
             if (IndicatorCalculator.FilteredOrderIds.Count <= 0)
             {
                 MessageBox.Show("你试图进入K线图，但没有合法品种可显示，\r\n请先在简洁版登录窗口中，\r\n点“设置品种”按钮，添加品种");
-                // Every window is hidden by now: end the program rather than leave it running unseen.
-                Application.Exit();
                 return;
             }
             // The instruments must be set up before the forms are built.
@@ -601,7 +606,7 @@ namespace CTPUI
                 {
                     // A typed price is floored to whole ticks, never rounded up. With 3501 and a
                     // tick of 2, this gives 1750 ticks, which is 3500.
-                    marginrate = (int)Math.Floor(val / IndicatorCalculator.UnitSize[instrumentID]);
+                    marginrate = (int)Math.Floor((decimal)val / (decimal)IndicatorCalculator.UnitSize[instrumentID]);
                     if (marginrate > maxargin)
                     {
                         marginrate = maxargin;

@@ -2409,6 +2409,12 @@ namespace CTPUI
             IndicatorCalculator.LoginForm.Visible = false;
             IndicatorCalculator.IsLoginFormActive = false;
             FormLogin.entryFormChartOffline();
+            if (IndicatorCalculator.ChartForm == null)
+            {
+                // Every window is hidden by now: end the program rather than leave it running unseen.
+                Application.Exit();
+                return;
+            }
 
             if (!IndicatorCalculator.IsDirty)
             {

@@ -118,6 +118,31 @@ namespace CTPUI.Tests
             IC.AppIniFile = appIni;
         }
 
+        // 打开K线图 in the login window with no legal product yet: once the message is acknowledged
+        // the login window is back, where it sends the user.
+        [Fact]
+        public void KLineButtonWithNoProductGivesTheLoginWindowBack()
+        {
+            string appIni = IC.AppIniFile;
+            IC.AppIniFile = dir + "App.ini";
+            FileUtil.WriteIniValue(IC.AppIniFile, "Bool", "LoginWarnForbidden", "True");
+            IC.ProductInfoFile = IC.IniDir + "Set.ini";
+            IC.ChartForm = null;
+            using (var login = new FormLogin())
+            using (var ok = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                login.Show();
+                ok.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != login).ToList()) f.Close(); };
+                ok.Start();
+                ((Button)typeof(FormLogin).GetField("clearButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login)).PerformClick();
+                ok.Stop();
+                Assert.Null(IC.ChartForm);
+                Assert.True(login.Visible && IC.IsLoginFormActive);
+                IC.IsLoginFormActive = false;
+            }
+            IC.AppIniFile = appIni;
+        }
+
         // rb in slot 0 (1-minute bars, day and night session 11), logged in for the first time today:
         // the query, then what FormLogin's clock tick does once it stops growing, then the market front.
         void LogInWithRbAndSubscribe()
