@@ -99,7 +99,7 @@ namespace CTPUI
 					// A typed sell price is rounded up to the tick grid, so the order never sells
 					// below what was typed. Example: 3851.0 with UnitSize 2.0 gives ceil(1925.5) =
 					// 1926 ticks, sent as 3852.0.
-					priceTicks = (int)Math.Ceiling(price / TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
+					priceTicks = (int)Math.Ceiling((decimal)price / (decimal)TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
 					if (priceTicks > upperTicks)
 					{
 						priceTicks = upperTicks;
@@ -249,7 +249,7 @@ namespace CTPUI
 						// A typed buy price is rounded down, so the order never pays more than was
 						// typed. Example: 3851.0 with UnitSize 2.0 gives floor(1925.5) = 1925
 						// ticks, sent as 3850.0.
-						buyTicks = (int)Math.Floor(price / TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
+						buyTicks = (int)Math.Floor((decimal)price / (decimal)TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
 						if (buyTicks > upperTicks)
 						{
 							buyTicks = upperTicks;
@@ -325,7 +325,7 @@ namespace CTPUI
 					}
 					if (price > 0.0)
 					{
-						sellTicks = (int)Math.Ceiling(price / TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
+						sellTicks = (int)Math.Ceiling((decimal)price / (decimal)TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
 						if (sellTicks > upperTicks)
 						{
 							sellTicks = upperTicks;
@@ -521,7 +521,7 @@ namespace CTPUI
 					}
 					if (price > 0.0)
 					{
-						buyTicks = (int)Math.Floor(price / TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
+						buyTicks = (int)Math.Floor((decimal)price / (decimal)TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
 						if (buyTicks > upperTicks)
 						{
 							buyTicks = upperTicks;
@@ -615,7 +615,7 @@ namespace CTPUI
 					}
 					if (price > 0.0)
 					{
-						sellTicks = (int)Math.Ceiling(price / TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
+						sellTicks = (int)Math.Ceiling((decimal)price / (decimal)TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId]);
 						if (sellTicks > upperTicks)
 						{
 							sellTicks = upperTicks;
