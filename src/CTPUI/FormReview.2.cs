@@ -726,8 +726,11 @@ namespace CTPUI
             graphics.DrawLine(pen, x, num10, x + 4, num10);
         }
       }
-      // The bitmap is handed to the panel, so only the Graphics is disposed here.
+      // The bitmap is handed to the panel, so only the Graphics and the panel's previous image are disposed here.
+      Image previousImage = FormReview.panels[index].Image;
       FormReview.panels[index].Image = (Image) bitmap;
+      if (previousImage != null && previousImage != bitmap)
+        previousImage.Dispose();
       graphics.Dispose();
     }
   }
