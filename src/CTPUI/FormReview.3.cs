@@ -63,6 +63,7 @@ namespace CTPUI
                         // entries as MaPeriods has for this indicator.
                         System.Drawing.Pen pen = new System.Drawing.Pen(TechnicalIndicators.IndicatorCalculator.HeatColors[n]);
                         graphics.DrawLine(pen, startX, previousY, endX, currentY);
+                        pen.Dispose();
                     }
                 }
             }
@@ -313,6 +314,7 @@ namespace CTPUI
                 graphics.DrawLine(volumePen, x + 1, bottom, x + 1, volumeY);
                 graphics.DrawLine(volumePen, x + 1, volumeY, x + barWidth - 1, volumeY);
                 graphics.DrawLine(volumePen, x + barWidth - 1, bottom, x + barWidth - 1, volumeY);
+                volumePen.Dispose();
             }
             else if (series.Equals("profit"))
             {
