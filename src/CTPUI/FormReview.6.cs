@@ -295,9 +295,8 @@ namespace CTPUI {
 						}
 					}
 					// When no bar is at or after this time, the instrument's data has ended and
-					// its final cumulative values hold. This path indexes barCounts[other] - 1, so
-					// an instrument with no bars cannot reach it safely.
-					if (!matched ) {
+					// its final cumulative values hold. An instrument with no bars adds nothing.
+					if (!matched && barCounts[other] > 0 ) {
 						profit += FormReview.bars[FormReview.instrumentIds[other]][barCounts[other] - 1].profit;
 						winLots += FormReview.bars[FormReview.instrumentIds[other]][barCounts[other] - 1].winLots;
 						winAmt += FormReview.bars[FormReview.instrumentIds[other]][barCounts[other] - 1].winAmt;
