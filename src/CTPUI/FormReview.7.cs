@@ -446,9 +446,9 @@ namespace CTPUI
             // place.
             if (isSet)
             {
-                // This branch Adds into the inner dictionary exactly when the outer key is
-                // missing.
-                if (!IndicatorScales.ContainsKey(insID))
+                // This branch Adds into the inner dictionary exactly when the key is missing
+                // there.
+                if (!IndicatorScales[insID].ContainsKey(key))
                 {
                     IndicatorScales[insID].Add(key, max);
                 }
@@ -456,7 +456,7 @@ namespace CTPUI
                 {
                     IndicatorScales[insID][key] = max;
                 }
-                if (!indicatorLow.ContainsKey(insID))
+                if (!indicatorLow[insID].ContainsKey(key))
                 {
                     indicatorLow[insID].Add(key, min);
                 }
