@@ -1234,7 +1234,7 @@ namespace CTPUI
                     atrV += totalHL;
                 }
 
-                retValue = atrV / IndicatorCalculator.AtrPeriod[TR];
+                retValue = atrV / atrN_atrpks;
             }
 
             return retValue;
