@@ -267,7 +267,7 @@ partial class FormReview
 						break;
 					try
 					{
-						quantityInputs[ips].Value = int.Parse(sLot);
+						quantityInputs[ib].Value = int.Parse(sLot);
 						break;
 					}
 					catch
