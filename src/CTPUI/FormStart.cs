@@ -1193,7 +1193,12 @@ namespace CTPUI
             text1 = "FloatProfit：" + floatProfit.ToString();
             g.DrawString(text1, f1, sb1, pos);
 
+            Image oldImage = panel.Image;
             panel.Image = bmp;
+            if (oldImage != null)
+            {
+                oldImage.Dispose();
+            }
             g.Dispose();
         }
 
