@@ -738,7 +738,7 @@ namespace CtpMarketData
                         // only when it is not.
                         if (TechnicalIndicators.IndicatorCalculator.StopValues[productId] > 0.0 && longStepRaised)
                         {
-                            gain = longStepGain;
+                            gain = longStepGain * unitSize;
                         }
                         else if (TechnicalIndicators.IndicatorCalculator.StopValues[productId] <= 0.0 && highRaised)
                         {
@@ -772,7 +772,7 @@ namespace CtpMarketData
                         double gain = 0.0;
                         if (TechnicalIndicators.IndicatorCalculator.StopValues[productId] > 0.0 && shortStepRaised)
                         {
-                            gain = shortStepGain;
+                            gain = shortStepGain * unitSize;
                         }
                         else if (TechnicalIndicators.IndicatorCalculator.StopValues[productId] <= 0.0 && lowRaised)
                         {
@@ -831,7 +831,7 @@ namespace CtpMarketData
                         // A buy fills in full at the ask when the ask is at or below its price. It
                         // fills at its own price when the bid has fallen below it. When it sits at
                         // the bid, it fills only through the queue estimate below.
-                        if (price >= askPrice)
+                        if (askPrice > 0.0 && price >= askPrice)
                         {
                             filledInstruments.Add(instrumentId);
                             filledProducts.Add(productId);

@@ -189,6 +189,17 @@ namespace CTPUI.Tests
             IC.SubmitOpenOrders("rb2705", "rb", 1, 1, upper);
             Assert.True(WaitFor(() => IC.CloseSellVolume["rb"] == 1));
             Assert.Contains("买开成交于", Log());
+            // a buy resting far below the bid, then a quote at the upper limit, where the ask side
+            // is emptied (the sell of the position fills at the bid): the buy keeps waiting instead
+            // of filling at price 0
+            CtpApi.UnsubscribeQuotes("rb2701,rb2705,rb2710");
+            WaitFor(() => false, 30);
+            IC.SubmitOpenOrders("rb2705", "rb", 1, 1, (int)(IC.LowerLimitPrice["rb"] / IC.UnitSize["rb"]) + 1);
+            double up = IC.UpperLimitPrice["rb"];
+            string day = IC.CurrentDay.ToString();
+            MarketDataHandler.OnDepthMarketData("rb2705", day, day, DateTime.Now.ToString("HH:mm:ss"), up, 0, up, 10, up, IC.DayVolume["rb"] + 1, 0, 0, up, IC.LowerLimitPrice["rb"], IC.ReferencePrices["rb"]);
+            Assert.Equal(up, IC.AskPrice2["rb"]);
+            Assert.Contains(IC.LongOrdersByContract["rb2705"], order => order.Direction > 0);
         }
     }
 }
