@@ -188,10 +188,13 @@ namespace TechnicalIndicators {
                 double num3 = 0.0;
                 double num4 = -1.0;
                 // A cached simple average for the same period is reused as the mean. In that path
-                // num4 stays -1 and is clamped to 0 below, so the bands collapse onto the mean.
-                if (BarSeries[sId][sPos].MovingAverageByPeriod.ContainsKey(BollPeriod[sId]))
+                // the variance is summed directly over the window around that mean.
+                if (BarSeries[sId][sPos].MovingAverageByPeriod.ContainsKey(BollPeriod[sId])) {
                     num3 = (double)BarSeries[sId][sPos].MovingAverageByPeriod[BollPeriod[sId]];
-                else {
+                    num4 = 0.0;
+                    for (int k = sPos - BollPeriod[sId] + 1; k <= sPos; k++) num4 += Math.Pow((double)BarSeries[sId][k].Close - num3, 2.0);
+                    num4 /= (double)BollPeriod[sId];
+                } else {
                     int j = -1;
                     if (sPos + 1 == BollPeriod[sId]) j = 0;
                     else if (sPos + 1 > BollPeriod[sId]) {
@@ -364,8 +367,9 @@ namespace TechnicalIndicators {
         private static void RecalculateBbibollinger(string sId, int sPos, double prevC, double curC) {
             double num = BarSeries[sId][sPos].bbiboll[0];
             if (BarSeries[sId][sPos].BbiValuesByParams.ContainsKey(BbiBollPeriods[sId]) && num > 0.0 && BarSeries[sId][sPos].bbibollM == BbibollPeriod[sId] && BarSeries[sId][sPos].bbibollQ == BbibollWidth[sId]) {
+                double num3 = (double)BarSeries[sId][sPos].BbiValuesByParams[BbiBollPeriods[sId]];
+                foreach (int p in BbiBollPeriods[sId]) BarSeries[sId][sPos].ExponentialMovingAverageByPeriod.Remove(p);
                 double num2 = CalculateBbi(sId, sPos, BbiBollPeriods[sId], curC);
-                double num3 = CalculateBbi(sId, sPos, BbiBollPeriods[sId], prevC);
                 double num4 = num + (num2 - num3) / BbibollPeriod[sId];
                 double num5 = BarSeries[sId][sPos].bbiboll[1];
                 double num6 = ((double)BbibollPeriod[sId] * num5 + (num2 + num3) * (num2 - num3) + (double)BbibollPeriod[sId] * (num + num4) * (num - num4)) / (double)BbibollPeriod[sId];

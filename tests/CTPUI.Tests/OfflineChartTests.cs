@@ -115,6 +115,20 @@ namespace CTPUI.Tests
             });
         }
 
+        // Bollinger chosen after a moving average of the same period: the bands still spread
+        // around the cached mean (closes rise by 1, so the variance of 5 is 2).
+        [Fact]
+        public void BollingerAfterAMovingAverageOfTheSamePeriodKeepsItsBands()
+        {
+            OpenOfflineChart(chart =>
+            {
+                ChooseMovingAverage(chart);
+                IndicatorCalculator.BollPeriod["SR"] = 5;
+                Call(chart, "SelectBollinger", chart, EventArgs.Empty);
+                Assert.Equal(new[] { 5638, 2 }, IndicatorCalculator.BarSeries["SR"][39].boll.Take(2).Select(v => (int)Math.Round(v)));
+            });
+        }
+
         static void ChooseMovingAverage(FormChart chart)
         {
             typeof(FormChart).GetField("StatusText", Own).SetValue(chart, FormChart.panels[0].Name);
