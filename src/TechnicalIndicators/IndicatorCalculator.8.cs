@@ -191,7 +191,12 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 				{
 					// The finished bitmap is handed to the panel; a failure here is logged and
 					// drawing still ends normally.
+					Image oldImage = CTPUI.FormChart.panels[a].Image;
 					CTPUI.FormChart.panels[a].Image = bmp;
+					if (oldImage != null && oldImage != bmp)
+					{
+						oldImage.Dispose();
+					}
 				}
 				catch (Exception ex)
 				{
@@ -426,7 +431,12 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 
 					try
 					{
+						Image oldImage = CTPUI.FormChart.panels[a].Image;
 						CTPUI.FormChart.panels[a].Image = bmp;
+						if (oldImage != null && oldImage != bmp)
+						{
+							oldImage.Dispose();
+						}
 					}
 					catch (Exception ex)
 					{
@@ -477,7 +487,12 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 
 					try
 					{
+						Image oldImage = CTPUI.FormChart.panels[a].Image;
 						CTPUI.FormChart.panels[a].Image = bmp;
+						if (oldImage != null && oldImage != bmp)
+						{
+							oldImage.Dispose();
+						}
 					}
 					catch (Exception ex)
 					{
