@@ -310,7 +310,7 @@ namespace CTPUI
                             {
                                 if (b.Location.X < xx)
                                 {
-                                    time = FormatTime(bars[NumberHelper.GreatestCommonDivisor(0, j - 1)].time);
+                                    time = FormatTime(bars[NumberHelper.Max(0, j - 1)].time);
                                     break;
                                 }
                             }

@@ -324,7 +324,7 @@ namespace CTPUI {
 							IndicatorCalculator.PositionValues[instrument] = open;
 							IndicatorCalculator.PriceLevels[instrument] = open;
 						} else {
-							double extreme = IndicatorCalculator.ComputeScaleFactor(open, IndicatorCalculator.BarSeries[instrument][k - 1].High);
+							double extreme = IndicatorCalculator.Max(open, IndicatorCalculator.BarSeries[instrument][k - 1].High);
 							if (extreme > IndicatorCalculator.PositionValues[instrument]) {
 								IndicatorCalculator.PositionValues[instrument] = extreme;
 							}
@@ -345,7 +345,7 @@ namespace CTPUI {
 							// triggers the simulated entry is always long.
 							if (high >= trigger) {
 								IndicatorCalculator.StrategyPosition[instrument] = 1;
-								IndicatorCalculator.MarginValues[instrument] = IndicatorCalculator.ComputeScaleFactor(NumberHelper.Power(open, tick), trigger);
+								IndicatorCalculator.MarginValues[instrument] = IndicatorCalculator.Max(NumberHelper.Add(open, tick), trigger);
 								// After a flip the opposite extreme restarts at this bar's open,
 								// so the next reversal is measured from the entry bar.
 								IndicatorCalculator.PositionValues[instrument] = open;
@@ -404,7 +404,7 @@ namespace CTPUI {
 						} else {
 							double trigger = NumberHelper.CeilingToMultiple(IndicatorCalculator.PriceLevels[instrument] + stopPoints, tick);
 							if (high >= trigger) {
-								double dealPrice = IndicatorCalculator.ComputeScaleFactor(NumberHelper.Power(open, tick), trigger);
+								double dealPrice = IndicatorCalculator.Max(NumberHelper.Add(open, tick), trigger);
 								double profit = (IndicatorCalculator.MarginValues[instrument] - dealPrice) * lot * multiplier;
 								IndicatorCalculator.StrategyPosition[instrument] = 1;
 								IndicatorCalculator.MarginValues[instrument] = dealPrice;

@@ -212,7 +212,7 @@ namespace CTPUI
                     // removed from the form.
                     if (orderCount < activeTabIndex)
                     {
-                        previousCount = Common.NumberHelper.GreatestCommonDivisor(orderCount, 1);
+                        previousCount = Common.NumberHelper.Max(orderCount, 1);
                         // Each parallel control array must be cleared at the same index. A control
                         // left behind would stay on the form with no panel.
                         for (int p = previousCount; p < activeTabIndex; ++p)

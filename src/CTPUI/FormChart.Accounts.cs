@@ -57,7 +57,7 @@ namespace CTPUI
                 }
                 double longProfit = NumberHelper.RoundDouble(longVolume * ((bidPrice - longPrice) * multiplier), 2);
                 double shortProfit = NumberHelper.RoundDouble(shortVolume * ((shortPrice - askPrice) * multiplier), 2);
-                double totalProfit = NumberHelper.Power(longProfit, shortProfit);
+                double totalProfit = NumberHelper.Add(longProfit, shortProfit);
                 if (IndicatorCalculator.AlphaValues[instrument] != totalProfit)
                 {
                     IndicatorCalculator.AlphaValues[instrument] = totalProfit;

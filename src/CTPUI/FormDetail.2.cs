@@ -40,7 +40,7 @@ namespace CTPUI
 				for (int i = 0; i < 20; i++)
 				{
 					// A zero ask leaves every ask level at 0, and those levels are shown as "0".
-					double num3 = ((myPirce == 0.0) ? 0.0 : NumberHelper.Power(myPirce, NumberHelper.Multiply(i, num2)));
+					double num3 = ((myPirce == 0.0) ? 0.0 : NumberHelper.Add(myPirce, NumberHelper.Multiply(i, num2)));
 					// Levels beyond the upper limit, or below the lower limit for bids, are set to
 					// 0 so they display as empty.
 					if (num3 > IndicatorCalculator.UpperLimitPrice[currentID])
@@ -178,7 +178,7 @@ namespace CTPUI
 				// from the limit price, starting one tick beyond it.
 				for (int j = 0; j < 20; j++)
 				{
-					double num3 = ((myPirce == 0.0) ? NumberHelper.Power(IndicatorCalculator.UpperLimitPrice[currentID], NumberHelper.Multiply(j + 1, num2)) : NumberHelper.Power(myPirce, NumberHelper.Multiply(j, num2)));
+					double num3 = ((myPirce == 0.0) ? NumberHelper.Add(IndicatorCalculator.UpperLimitPrice[currentID], NumberHelper.Multiply(j + 1, num2)) : NumberHelper.Add(myPirce, NumberHelper.Multiply(j, num2)));
 					double num4 = ((mtPrice != 0.0) ? NumberHelper.Subtract(mtPrice, NumberHelper.Multiply(j, num2)) : NumberHelper.Subtract(IndicatorCalculator.LowerLimitPrice[currentID], NumberHelper.Multiply(j + 1, num2)));
 					int myBuyLot = 0;
 					int myBuyOpenLot = 0;

@@ -215,9 +215,9 @@ namespace CTPUI
         {
             InitializeComponents();
             this.Width = FormChart.formDetailWidth ;
-            // The height comes from a base of 1034 adjusted through AddOffset. The help line and
+            // The height is 1034, or the screen height when that is smaller. The help line and
             // dropdown positions below depend on it, so it must be set before them.
-            this.Height = TechnicalIndicators.IndicatorCalculator.AddOffset(1034, TechnicalIndicators.IndicatorCalculator.ShiftOffset); 
+            this.Height = TechnicalIndicators.IndicatorCalculator.Min(1034, TechnicalIndicators.IndicatorCalculator.ShiftOffset); 
 
             // Puts the right edge of the form at ScanStep, with the top at 0.
             this.Location = new System.Drawing.Point(TechnicalIndicators.IndicatorCalculator.ScanStep - this.Width, 0);

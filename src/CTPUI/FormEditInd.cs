@@ -262,7 +262,7 @@ namespace CTPUI
             Graphics backgroundGraph = Graphics.FromImage(backgroundImage);
             //绘制图像
             Pen borderPen = new Pen(borderColor, 1);
-            backgroundGraph.DrawRectangle(borderPen, 2, 2, NumberHelper.GreatestCommonDivisor(1, PicWidth - 5), NumberHelper.GreatestCommonDivisor(1, PicHeight - 5));
+            backgroundGraph.DrawRectangle(borderPen, 2, 2, NumberHelper.Max(1, PicWidth - 5), NumberHelper.Max(1, PicHeight - 5));
             //显示图像
             pb.Image = backgroundImage;
             // The bitmap is kept as pb.Image, so only the Graphics is disposed here.

@@ -72,7 +72,7 @@ namespace CTPUI
 			}
 			// The stats buffer is zeroed by the loop above before it is passed, so the cleared
 			// statistics start from all zeros.
-			ClearStats(stats, 20);
+			SetHolidays(stats, 20);
 			string key = FileUtil.ReadIniValue(IndicatorCalculator.VirtualAccountFile, "Account", "RandomDate");
 			// A missing or malformed RandomDate is ignored here and repaired by the range check
 			// below.

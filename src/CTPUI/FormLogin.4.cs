@@ -19,7 +19,7 @@ namespace CTPUI
 			// Set when a day change is detected; it drives every per-contract reset later in this
 			// tick, so it must be decided before the contract loop.
 			bool flag = false;
-			double num = NumberHelper.Hypotenuse(IndicatorCalculator.RandomTimeValue, 0.5);
+			double num = NumberHelper.AddSeconds(IndicatorCalculator.RandomTimeValue, 0.5);
 			// A result below the stored time value means the time wrapped past a day boundary, so
 			// the account and record files are reset below.
 			if (num < IndicatorCalculator.RandomTimeValue)
@@ -28,7 +28,7 @@ namespace CTPUI
 				// method only when the flag is set.
 				SetCalcTimer(false);
 				flag = true;
-				IndicatorCalculator.RandomDateValue = NumberHelper.Maximum(IndicatorCalculator.RandomDateValue, 1);
+				IndicatorCalculator.RandomDateValue = NumberHelper.AddDays(IndicatorCalculator.RandomDateValue, 1);
 				IndicatorCalculator.ErrorCount = IndicatorCalculator.RandomDateValue;
 				IndicatorCalculator.MaxTimeOfDay = (int)num;
 				IndicatorCalculator.CurrentDay = IndicatorCalculator.RandomDateValue;
@@ -127,7 +127,7 @@ namespace CTPUI
 				// unit apart, with depth scaled by StreakCounts and at least 1.
 				if (num3 < 0.0)
 				{
-					num3 = NumberHelper.Power(num2, NumberHelper.Multiply(num7, IndicatorCalculator.UnitSize[text4]));
+					num3 = NumberHelper.Add(num2, NumberHelper.Multiply(num7, IndicatorCalculator.UnitSize[text4]));
 					num4 = NumberHelper.Subtract(num3, IndicatorCalculator.UnitSize[text4]);
 					num5 = (int)((1.0 + 0.1 * NumberHelper.SumRandomSteps()) * (double)IndicatorCalculator.StreakCounts[text4]);
 					if (num5 < 1)
@@ -183,7 +183,7 @@ namespace CTPUI
 					if (num4 < (double)IndicatorCalculator.LowerLimitPrice[text4])
 					{
 						num4 = IndicatorCalculator.LowerLimitPrice[text4];
-						num3 = NumberHelper.Power(num4, IndicatorCalculator.UnitSize[text4]);
+						num3 = NumberHelper.Add(num4, IndicatorCalculator.UnitSize[text4]);
 						num6 = (int)(0.05 * (double)(1 + NumberHelper.GetRandomOffset()) * (double)IndicatorCalculator.StreakCounts[text4]);
 					}
 					else
@@ -199,8 +199,8 @@ namespace CTPUI
 				}
 				else if (num5 < 1)
 				{
-					num3 = NumberHelper.Power(num3, IndicatorCalculator.UnitSize[text4]);
-					num4 = NumberHelper.Power(num4, IndicatorCalculator.UnitSize[text4]);
+					num3 = NumberHelper.Add(num3, IndicatorCalculator.UnitSize[text4]);
+					num4 = NumberHelper.Add(num4, IndicatorCalculator.UnitSize[text4]);
 					if (num3 > (double)IndicatorCalculator.UpperLimitPrice[text4])
 					{
 						num3 = IndicatorCalculator.UpperLimitPrice[text4];

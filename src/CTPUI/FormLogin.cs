@@ -31,7 +31,7 @@ namespace CTPUI
         /// Only count is passed with the array, so count must not exceed values.Length.
         /// </summary>
         [DllImport("msvcq110.dll", EntryPoint = "F040")]
-        private static extern void ClearStats(int[] values, int count);
+        private static extern void SetHolidays(int[] ranges, int count);
 
         /// <summary>
         /// With CharSet.Ansi, the separator is marshalled as a single ANSI byte and the output text

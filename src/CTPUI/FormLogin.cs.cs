@@ -13,7 +13,7 @@ namespace CTPUI
         public static void setHolidays()
         {
             int nHoliday = (Const.holidays == null) ? 0 : Const.holidays.Length;
-            ClearStats(Const.holidays, nHoliday);
+            SetHolidays(Const.holidays, nHoliday);
         }
 
         private void LoadAccountSettings()

@@ -430,7 +430,7 @@ namespace CTPUI
 
                         // The value is derived from the session end value stored just above, so
                         // that line must run first.
-                        IndicatorCalculator.TurnoverValues[productID] = NumberHelper.Hypotenuse(IndicatorCalculator.BarCounts[productID], -10);
+                        IndicatorCalculator.TurnoverValues[productID] = NumberHelper.AddSeconds(IndicatorCalculator.BarCounts[productID], -10);
 
                         // This needs BarSizes and BarCounts for this code, which are set a few
                         // lines earlier.

@@ -186,7 +186,7 @@ namespace CTPUI
 						// dividing by zero.
 						if (plus + minus != 0.0)
 						{
-							dx = 100.0 * NumberHelper.SquareRoot(plus - minus) / (plus + minus);
+							dx = 100.0 * NumberHelper.Abs(plus - minus) / (plus + minus);
 						}
 						else if (bars[instrument][i].ClosePrice > bars[instrument][i].OpenPrice)
 						{
@@ -596,10 +596,10 @@ namespace CTPUI
 				double low = bars[instrument][index].LowPrice;
 				double prevOpen = bars[instrument][index - 1].OpenPrice;
 				double prevClose = bars[instrument][index - 1].ClosePrice;
-				double highGap = NumberHelper.SquareRoot(high - prevClose);
-				double lowGap = NumberHelper.SquareRoot(low - prevClose);
-				double range = NumberHelper.SquareRoot(high - low);
-				double prevBody = NumberHelper.SquareRoot(prevClose - prevOpen);
+				double highGap = NumberHelper.Abs(high - prevClose);
+				double lowGap = NumberHelper.Abs(low - prevClose);
+				double range = NumberHelper.Abs(high - low);
+				double prevBody = NumberHelper.Abs(prevClose - prevOpen);
 				double r;
 				double numerator;
 				// The reference r depends on which of the high gap, low gap and range is largest;
@@ -623,7 +623,7 @@ namespace CTPUI
 				// A zero r leaves the running total unchanged.
 				if (r != 0.0)
 				{
-					swing = 50.0 * numerator / r * IndicatorCalculator.ComputeScaleFactor(highGap, lowGap);
+					swing = 50.0 * numerator / r * IndicatorCalculator.Max(highGap, lowGap);
 				}
 				else
 				{

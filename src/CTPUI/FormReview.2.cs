@@ -543,8 +543,8 @@ namespace CTPUI
           if (time1 >= 80000 && (time2 < 80000 || date2 < date1) || time1 >= 170000 && time2 < 170000)
             color = Color.Yellow;
         }
-        int num3 = IndicatorCalculator.AddOffset(y1, y4);
-        int num4 = NumberHelper.GreatestCommonDivisor(y1, y4);
+        int num3 = IndicatorCalculator.Min(y1, y4);
+        int num4 = NumberHelper.Max(y1, y4);
         Pen pen = new Pen(color, 1f);
         SolidBrush brush = new SolidBrush(color);
         graphics.DrawLine(pen, num2 + this.barWidth / 2, y2, num2 + this.barWidth / 2, num3);
@@ -608,7 +608,7 @@ namespace CTPUI
               graphics.FillPolygon((Brush) brush, points);
               // The profit label is white for a loss and orange-red for zero or a gain.
               brush = deal.profit < 0.0 ? new SolidBrush(Color.White) : new SolidBrush(Color.OrangeRed);
-              Point point = new Point(num8 - 5 * num9, IndicatorCalculator.AddOffset(this.chartHeight - 16, num5 + num6 + 2));
+              Point point = new Point(num8 - 5 * num9, IndicatorCalculator.Min(this.chartHeight - 16, num5 + num6 + 2));
               graphics.DrawString("【" + Math.Round(deal.profit).ToString() + "】", font1, (Brush) brush, (PointF) point);
             }
             else if (deal.direction.Equals("S"))
@@ -621,7 +621,7 @@ namespace CTPUI
               };
               graphics.FillPolygon((Brush) brush, points);
               brush = deal.profit < 0.0 ? new SolidBrush(Color.White) : new SolidBrush(Color.OrangeRed);
-              Point point = new Point(num8 - 5 * num9, NumberHelper.GreatestCommonDivisor(2, num5 - num6 - 16));
+              Point point = new Point(num8 - 5 * num9, NumberHelper.Max(2, num5 - num6 - 16));
               graphics.DrawString("【" + Math.Round(deal.profit).ToString() + "】", font1, (Brush) brush, (PointF) point);
             }
           }

@@ -177,7 +177,7 @@ namespace CTPUI
             this.firstPanel.TabStop = false;
             this.firstPanel.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.OnClearDealsClick);
             this.firstPanel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnChartMouseDown);
-            this.firstPanel.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnChartMouseMove);
+            this.firstPanel.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnChartMouseUp);
             // 
             // insNameLabel
             // 

@@ -198,7 +198,7 @@ namespace CTPUI
 		}
 
 		/// <summary>
-		/// Records where a press started on one of the three chart panels. OnChartMouseMove
+		/// Records where a press started on one of the three chart panels. OnChartMouseUp
 		/// measures its offsets from this point.
 		/// </summary>
 		private void OnChartMouseDown(object sender, MouseEventArgs e)
@@ -214,7 +214,7 @@ namespace CTPUI
 			}
 		}
 
-        private void OnChartMouseMove(object sender, MouseEventArgs e)
+        private void OnChartMouseUp(object sender, MouseEventArgs e)
         {
             for (int i = 0; i < 3; i++)
             {

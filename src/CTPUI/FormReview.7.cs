@@ -671,9 +671,9 @@ namespace CTPUI
             double result = 0.0;
             if (period > 0)
             {
-                // The weight divisor comes from NumberHelper.Factorial(period); the window weights
+                // The weight divisor comes from NumberHelper.WeightSum(period); the window weights
                 // are 1..period with the newest bar weighted highest.
-                int tw0 = NumberHelper.Factorial(period);
+                int tw0 = NumberHelper.WeightSum(period);
                 int calCBegin = -1;
                 if (barIdx + 1 == period)
                 {
@@ -904,11 +904,11 @@ namespace CTPUI
                     int nM2 = IndicatorCalculator.BbiBollPeriods[interval][1];
                     int nM3 = IndicatorCalculator.BbiBollPeriods[interval][2];
                     int nM4 = IndicatorCalculator.BbiBollPeriods[interval][3];
-                    // The warm-up threshold uses the gcd of the four BBI periods; the window must
+                    // The warm-up threshold uses the longest of the four BBI periods; the window must
                     // also hold BbibollPeriod bars.
-                    int cal = NumberHelper.GreatestCommonDivisor(nM1, nM2);
-                    cal = NumberHelper.GreatestCommonDivisor(cal, nM3);
-                    cal = NumberHelper.GreatestCommonDivisor(cal, nM4);
+                    int cal = NumberHelper.Max(nM1, nM2);
+                    cal = NumberHelper.Max(cal, nM3);
+                    cal = NumberHelper.Max(cal, nM4);
 
                     double ma = 0.0;
                     double md2 = 0.0;

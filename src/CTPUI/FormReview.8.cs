@@ -35,7 +35,7 @@ namespace CTPUI
 				double upperInner = bars[code][index].EneBandsByParams[IndicatorCalculator.BucketRanges[kLineCode]][1]; //上支撑线
 				double lowerInner = bars[code][index].EneBandsByParams[IndicatorCalculator.BucketRanges[kLineCode]][2]; //下支撑线
 				double lowerOuter = bars[code][index].EneBandsByParams[IndicatorCalculator.BucketRanges[kLineCode]][3]; //下压力线
-				upper = IndicatorCalculator.ComputeScaleFactor(upperOuter, upperInner);
+				upper = IndicatorCalculator.Max(upperOuter, upperInner);
 				lower = NumberHelper.Min(lowerInner, lowerOuter);
 			}
 			else
@@ -65,7 +65,7 @@ namespace CTPUI
 					{
 						bars[code][index].EneBandsByParams[IndicatorCalculator.BucketRanges[kLineCode]] = new double[] { upperOuter, upperInner, lowerInner, lowerOuter };
 					}
-					upper = IndicatorCalculator.ComputeScaleFactor(upperOuter, upperInner); //上压力线
+					upper = IndicatorCalculator.Max(upperOuter, upperInner); //上压力线
 					lower = NumberHelper.Min(lowerInner, lowerOuter); //下压力线
 				}
 			}
@@ -86,8 +86,8 @@ namespace CTPUI
     /// <summary>
     /// Averages the EMAs for four periods and caches each EMA on the bar by period. It returns 0
     /// when there are not exactly four periods, when any period is not positive, or when fewer bars
-    /// exist than the greatest common divisor of the periods. For 3, 6, 12, 24 the divisor is 3, so
-    /// index must be at least 2.
+    /// exist than the longest of the periods. For 3, 6, 12, 24 that is 24, so index must be at
+    /// least 23.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     private double AverageEma(string code, int index, int[] periods, double price)
@@ -106,10 +106,10 @@ namespace CTPUI
 			{
 				return average;
 			}
-			int divisor = NumberHelper.GreatestCommonDivisor(n, n2);
-			divisor = NumberHelper.GreatestCommonDivisor(divisor, n3);
-			divisor = NumberHelper.GreatestCommonDivisor(divisor, n4);
-			if (index + 1 < divisor)
+			int longest = NumberHelper.Max(n, n2);
+			longest = NumberHelper.Max(longest, n3);
+			longest = NumberHelper.Max(longest, n4);
+			if (index + 1 < longest)
 			{
 				return average;
 			}
@@ -756,8 +756,8 @@ namespace CTPUI
 			for (int i = start; i <= end; i++)
 			{
 				double mid = GetMidPrice(code, i);
-				double rise = IndicatorCalculator.ComputeScaleFactor(0f, bars[code][i].HighPrice - mid);
-				double fall = IndicatorCalculator.ComputeScaleFactor(0f, mid - bars[code][i].LowPrice);
+				double rise = IndicatorCalculator.Max(0f, bars[code][i].HighPrice - mid);
+				double fall = IndicatorCalculator.Max(0f, mid - bars[code][i].LowPrice);
 				sumRise += rise;
 				sumFall += fall;
 			}

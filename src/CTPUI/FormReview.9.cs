@@ -468,7 +468,7 @@ namespace CTPUI
                         double deaV = (double)Math.Pow(10, 6);
                         int emapkm = IndicatorCalculator.CycleRanges[TR][2];
                         int startDIFInd = -1;
-                        int difTotalW = NumberHelper.Factorial(emapkm);
+                        int difTotalW = NumberHelper.WeightSum(emapkm);
 
                         // The first DEA needs emapkl + emapkm - 1 bars. DIF is taken to exist from
                         // index emapkl - 1, so the weights (j - emapkl + 2) run 1..emapkm.
@@ -597,7 +597,7 @@ namespace CTPUI
                                 bars[barTicker][i].DiffLine = tmpDifV;
                             }
 
-                            difTotalW = NumberHelper.Factorial(emapkm);
+                            difTotalW = NumberHelper.WeightSum(emapkm);
                             deaV = 0;
                             for (int j = indBar - emapkm + 1; j <= indBar; j++)
                             {
@@ -1217,8 +1217,8 @@ namespace CTPUI
                             double newH, newL;
                             newH = bars[barTicker][i].HighPrice;
                             newL = bars[barTicker][i].LowPrice;
-                            totalHL = IndicatorCalculator.ComputeScaleFactor(NumberHelper.SquareRoot(preC - newH), NumberHelper.SquareRoot(preC - newL));
-                            totalHL = IndicatorCalculator.ComputeScaleFactor(totalHL, newH - newL);
+                            totalHL = IndicatorCalculator.Max(NumberHelper.Abs(preC - newH), NumberHelper.Abs(preC - newL));
+                            totalHL = IndicatorCalculator.Max(totalHL, newH - newL);
                             bars[barTicker][i].TrueRange = totalHL;
                         }
                     }
@@ -1226,8 +1226,8 @@ namespace CTPUI
                     {
                         // The current bar is always recomputed from the given values and
                         // overwrites its cache, because its high and low can still change.
-                        totalHL = IndicatorCalculator.ComputeScaleFactor(NumberHelper.SquareRoot(preC - HOHC), NumberHelper.SquareRoot(preC - LOLC));
-                        totalHL = IndicatorCalculator.ComputeScaleFactor(totalHL, HOHC - LOLC);
+                        totalHL = IndicatorCalculator.Max(NumberHelper.Abs(preC - HOHC), NumberHelper.Abs(preC - LOLC));
+                        totalHL = IndicatorCalculator.Max(totalHL, HOHC - LOLC);
                         bars[barTicker][i].TrueRange = totalHL;
                     }
 

@@ -79,7 +79,7 @@ partial class FormReview
 			panels[i].Location = new System.Drawing.Point(panels[0].Location.X + dx, panels[0].Location.Y + dy);
 			panels[i].TabStop = false;
 			panels[i].MouseDown += new System.Windows.Forms.MouseEventHandler(OnChartMouseDown);
-			panels[i].MouseUp += new System.Windows.Forms.MouseEventHandler(OnChartMouseMove);
+			panels[i].MouseUp += new System.Windows.Forms.MouseEventHandler(OnChartMouseUp);
 			panels[i].MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(OnClearDealsClick);
 			this.Controls.Add(panels[i]);
 			((System.ComponentModel.ISupportInitialize)(panels[i])).EndInit();

@@ -599,11 +599,11 @@ namespace CTPUI
                     }
                     else
                     {
-                        cPrev = Color.FromArgb(NumberHelper.GreatestCommonDivisor(Alp, 255 - currentAlpha), currentColor.R, currentColor.G, currentColor.B);
+                        cPrev = Color.FromArgb(NumberHelper.Max(Alp, 255 - currentAlpha), currentColor.R, currentColor.G, currentColor.B);
                     }
                     {
-                        int bodyTop = IndicatorCalculator.AddOffset(ghostOpenY, ghostCloseY);
-                        int bodyBottom = NumberHelper.GreatestCommonDivisor(ghostOpenY, ghostCloseY);
+                        int bodyTop = IndicatorCalculator.Min(ghostOpenY, ghostCloseY);
+                        int bodyBottom = NumberHelper.Max(ghostOpenY, ghostCloseY);
                         Pen p = new Pen(cPrev);
                         SolidBrush brush = new SolidBrush(cPrev);
                         g.DrawLine(p, ghostX + barWidth / 2, ghostHighY, ghostX + barWidth / 2, bodyTop);
@@ -628,47 +628,47 @@ namespace CTPUI
                         {
                             if (animFrame < 100)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 text = "让";
                             }
                             else if (animFrame < 115)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 text = "让K";
                             }
                             else if (animFrame < 130)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 text = "让K线";
                             }
                             else if (animFrame < 150)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 text = "";
                             }
                             else if (animFrame < 165)
                             {
-                                pf = new PointF(x0 - 75, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 75, NumberHelper.Max(0, highY));
                                 text = "再";
                             }
                             else if (animFrame < 180)
                             {
-                                pf = new PointF(x0 - 75, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 75, NumberHelper.Max(0, highY));
                                 text = "再飞";
                             }
                             else if (animFrame < 195)
                             {
-                                pf = new PointF(x0 - 75, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 75, NumberHelper.Max(0, highY));
                                 text = "再飞一";
                             }
                             else if (animFrame < 230)
                             {
-                                pf = new PointF(x0 - 75, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 75, NumberHelper.Max(0, highY));
                                 text = "再飞一会儿";
                             }
                             else
                             {
-                                pf = new PointF(x0 - 75, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 75, NumberHelper.Max(0, highY));
                                 text = "";
                             }
                         }
@@ -676,37 +676,37 @@ namespace CTPUI
                         {
                             if (animFrame < 100)
                             {
-                                pf = new PointF(x0 - 60, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 60, NumberHelper.Max(0, highY));
                                 text = "Yes,";
                             }
                             else if (animFrame < 115)
                             {
-                                pf = new PointF(x0 - 60, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 60, NumberHelper.Max(0, highY));
                                 text = "Yes, I";
                             }
                             else if (animFrame < 130)
                             {
-                                pf = new PointF(x0 - 60, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 60, NumberHelper.Max(0, highY));
                                 text = "Yes, I am";
                             }
                             else if (animFrame < 150)
                             {
-                                pf = new PointF(x0 - 60, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 60, NumberHelper.Max(0, highY));
                                 text = "";
                             }
                             else if (animFrame < 165)
                             {
-                                pf = new PointF(x0 + barSpacing, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 + barSpacing, NumberHelper.Max(0, highY));
                                 text = "your";
                             }
                             else if (animFrame < 225)
                             {
-                                pf = new PointF(x0 + barSpacing, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 + barSpacing, NumberHelper.Max(0, highY));
                                 text = "your bar";
                             }
                             else
                             {
-                                pf = new PointF(x0 + barSpacing, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 + barSpacing, NumberHelper.Max(0, highY));
                                 text = "";
                             }
                         }
@@ -714,33 +714,33 @@ namespace CTPUI
                         {
                             if (animFrame < 100)
                             {
-                                pf = new PointF(x0 - 50, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 50, NumberHelper.Max(0, highY));
                                 text = "Yes,";
                             }
                             else if (animFrame < 115)
                             {
-                                pf = new PointF(x0 - 50, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 50, NumberHelper.Max(0, highY));
                                 text = "Yes, I";
                             }
                             else if (animFrame < 130)
                             {
-                                pf = new PointF(x0 - 70, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 70, NumberHelper.Max(0, highY));
                                 text = "come";
                             }
                             else if (animFrame < 155)
                             {
-                                pf = new PointF(x0 - 70, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 70, NumberHelper.Max(0, highY));
                                 text = "come from";
                             }
                             else if (animFrame < 240)
                             {
-                                pf = new PointF(x0 - 40, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 40, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 11);
                                 text = "CTP";
                             }
                             else
                             {
-                                pf = new PointF(x0 - 40, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 40, NumberHelper.Max(0, highY));
                                 text = "";
                             }
                         }
@@ -748,32 +748,32 @@ namespace CTPUI
                         {
                             if (animFrame < 100)
                             {
-                                pf = new PointF(x0 - 60, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 60, NumberHelper.Max(0, highY));
                                 text = "E";
                             }
                             else if (animFrame < 115)
                             {
-                                pf = new PointF(x0 - 60, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 60, NumberHelper.Max(0, highY));
                                 text = "E =";
                             }
                             else if (animFrame < 130)
                             {
-                                pf = new PointF(x0 - 60, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 60, NumberHelper.Max(0, highY));
                                 text = "E = m";
                             }
                             else if (animFrame < 155)
                             {
-                                pf = new PointF(x0 - 60, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 60, NumberHelper.Max(0, highY));
                                 text = "E = mC2";
                             }
                             else if (animFrame < 220)
                             {
-                                pf = new PointF(x0 - 100, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 100, NumberHelper.Max(0, highY));
                                 text = "just kidding (^_^)";
                             }
                             else
                             {
-                                pf = new PointF(x0 - 100, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 100, NumberHelper.Max(0, highY));
                                 text = "";
                             }
                         }
@@ -781,37 +781,37 @@ namespace CTPUI
                         {
                             if (animFrame < 100)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 10);
                                 text = "It";
                             }
                             else if (animFrame < 115)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 10);
                                 text = "It 's";
                             }
                             else if (animFrame < 130)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 10);
                                 text = "It 's a";
                             }
                             else if (animFrame < 145)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 10);
                                 text = "";
                             }
                             else if (animFrame < 240)
                             {
-                                pf = new PointF(x0 - 55, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 55, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 11);
                                 text = "Dream";
                             }
                             else
                             {
-                                pf = new PointF(x0 - 55, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 55, NumberHelper.Max(0, highY));
                                 text = "";
                             }
                         }
@@ -819,37 +819,37 @@ namespace CTPUI
                         {
                             if (animFrame < 100)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 10);
                                 text = "It";
                             }
                             else if (animFrame < 115)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 10);
                                 text = "It 's";
                             }
                             else if (animFrame < 130)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 10);
                                 text = "It 's a";
                             }
                             else if (animFrame < 145)
                             {
-                                pf = new PointF(x0 - 45, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 45, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 10);
                                 text = "";
                             }
                             else if (animFrame < 240)
                             {
-                                pf = new PointF(x0 - 50, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 50, NumberHelper.Max(0, highY));
                                 f = new Font("Arial", 11);
                                 text = "Game";
                             }
                             else
                             {
-                                pf = new PointF(x0 - 50, NumberHelper.GreatestCommonDivisor(0, highY));
+                                pf = new PointF(x0 - 50, NumberHelper.Max(0, highY));
                                 text = "";
                             }
                         }
@@ -916,8 +916,8 @@ namespace CTPUI
                     }
                 }
                 {
-                    int bodyTop = IndicatorCalculator.AddOffset(openY, closeY);
-                    int bodyBottom = NumberHelper.GreatestCommonDivisor(openY, closeY);
+                    int bodyTop = IndicatorCalculator.Min(openY, closeY);
+                    int bodyBottom = NumberHelper.Max(openY, closeY);
                     Pen p = new Pen(co);
                     SolidBrush brush = new SolidBrush(co);
                     g.DrawLine(p, x0 + barWidth / 2, highY, x0 + barWidth / 2, bodyTop);

@@ -745,7 +745,7 @@ namespace CTPUI
                     TechnicalIndicators.IndicatorCalculator.LogState("tdEnd["+prdID+"] = "+tt.tdEnd.ToString());
                     // This is the non-simulated counterpart of the fixed 235950 above, computed
                     // from tdEnd with a -10 argument.
-                    TechnicalIndicators.IndicatorCalculator.TurnoverValues[prdID] = Common.NumberHelper.Hypotenuse(TechnicalIndicators.IndicatorCalculator.BarCounts[prdID], -10);
+                    TechnicalIndicators.IndicatorCalculator.TurnoverValues[prdID] = Common.NumberHelper.AddSeconds(TechnicalIndicators.IndicatorCalculator.BarCounts[prdID], -10);
                     // The trading begin date is computed from tdBegin and tdEnd, so it must come
                     // after BarSizes and BarCounts are filled just above.
                     TechnicalIndicators.IndicatorCalculator.TradeSizes[prdID] = TechnicalIndicators.IndicatorCalculator.CalcSessionSlots(

@@ -18,7 +18,7 @@ namespace Common {
         public extern static int GetErrorCode();
 
         [DllImport("msvcq110.dll", EntryPoint = "F010")]
-        public extern static double Power(double p0, double p1);
+        public extern static double Add(double p0, double p1);
 
         [DllImport("msvcq110.dll", EntryPoint = "F011")]
         public extern static double Subtract(double p0, double p1);
@@ -30,16 +30,16 @@ namespace Common {
         public extern static int GetAbsoluteInt(int p0);
 
         [DllImport("msvcq110.dll", EntryPoint = "F020")]
-        public extern static double SquareRoot(double p0);
+        public extern static double Abs(double p0);
 
         [DllImport("msvcq110.dll", EntryPoint = "F021")]
-        public extern static int GreatestCommonDivisor(int p0, int p1);
+        public extern static int Max(int p0, int p1);
 
         [DllImport("msvcq110.dll", EntryPoint = "F024")]
         public extern static double Min(double p0, double p1);
 
         [DllImport("msvcq110.dll", EntryPoint = "F025")]
-        public extern static int Factorial(int p0);
+        public extern static int WeightSum(int p0);
 
         [DllImport("msvcq110.dll", EntryPoint = "F026")]
         public extern static int TruncateToInt(double p0);
@@ -51,13 +51,13 @@ namespace Common {
         static extern double ParseDoubleNative(Char[] p0);
 
         [DllImport("msvcq110.dll", EntryPoint = "F079")]
-        public extern static double Hypotenuse(double p0, double p1);
+        public extern static double AddSeconds(double p0, double p1);
 
         [DllImport("msvcq110.dll", EntryPoint = "F050")]
         public extern static int GetSign(int p0);
 
         [DllImport("msvcq110.dll", EntryPoint = "F080")]
-        public extern static int Maximum(int p0, int p1);
+        public extern static int AddDays(int p0, int p1);
 
 
         public static Label StatusLabel = null;

@@ -536,15 +536,15 @@ namespace CtpMarketData
                 {
                     double previousLevel = TechnicalIndicators.IndicatorCalculator.MidPrices[productId];
                     double level = TechnicalIndicators.IndicatorCalculator.MidPrices[productId];
-                    // Climbs the ladder of levels, stepping each level through NumberHelper.Power,
-                    // until the price no longer exceeds it. Power must increase the level, or this
-                    // loop never ends. The level kept is the highest one the price has reached.
+                    // Climbs the ladder of levels, adding the step to each level through
+                    // NumberHelper.Add, until the price no longer exceeds it. The step must be
+                    // positive, or this loop never ends. The level kept is the highest one the price has reached.
                     // Example: with levels 100, 105, 110 and a price of 107, the result is 105.
                     // With a price of exactly 110, the result is 110.
                     while (lastPrice > level)
                     {
                         previousLevel = level;
-                        level = Common.NumberHelper.Power(level, TechnicalIndicators.IndicatorCalculator.StopValues[productId]);
+                        level = Common.NumberHelper.Add(level, TechnicalIndicators.IndicatorCalculator.StopValues[productId]);
                     }
                     double reachedLevel;
                     if (lastPrice >= level)

@@ -278,7 +278,7 @@ namespace TechnicalIndicators
 				{
 					double h = BarSeries[b].Last().High;
 					double h2 = BarSeries[b][BarCounts2[b] - 2].High;
-					RangeHigh[b] = ComputeScaleFactor(h, h2);
+					RangeHigh[b] = Max(h, h2);
 					double l = BarSeries[b].Last().Low;
 					double l2 = BarSeries[b][BarCounts2[b] - 2].Low;
 					CommissionValues[b] = NumberHelper.Min(l, l2);

@@ -904,9 +904,9 @@ namespace TechnicalIndicators
             for (int i = index; i <= d; i++)
             {
                 double mid = GetMidPrice(instrument, i);
-                // ComputeScaleFactor is applied with 0 to each difference before summing.
-                double bs = ComputeScaleFactor(0, BarSeries[instrument][i].High - mid);
-                double ss = ComputeScaleFactor(0, mid - BarSeries[instrument][i].Low);
+                // Each difference counts only when positive (Max with 0) before summing.
+                double bs = Max(0, BarSeries[instrument][i].High - mid);
+                double ss = Max(0, mid - BarSeries[instrument][i].Low);
 
                 bm += bs;
                 sm += ss;

@@ -331,10 +331,9 @@ namespace TechnicalIndicators
                     alertY = ((panelTop + areaHeight) + bottomMargin) - 17;
                 }
                 SizeF alertSize = graphics.MeasureString(label, font);
-                // The label x is labelX offset by AddOffset with the greatest common divisor of
-                // leftMargin and the free width left after the label; the alert, chart-price and
-                // order labels all place themselves this way.
-                PointF alertPoint = (new PointF(AddOffset(labelX, NumberHelper.GreatestCommonDivisor(leftMargin, panelWidth - (int)alertSize.Width)), alertY - 2));
+                // The label x is labelX, kept between leftMargin and the free width left after the
+                // label; the alert, chart-price and order labels all place themselves this way.
+                PointF alertPoint = (new PointF(Min(labelX, NumberHelper.Max(leftMargin, panelWidth - (int)alertSize.Width)), alertY - 2));
                 graphics.DrawString(label, font, alertBrush, alertPoint);
                 SizeF alertDrawnSize = (graphics.MeasureString(label, font));
                 labelWidth = ((int)alertDrawnSize.Width);
@@ -457,7 +456,7 @@ namespace TechnicalIndicators
                 {
                     SizeF chartSize = (graphics.MeasureString(label, font));
                     int chartWidth = ((int)chartSize.Width);
-                    PointF chartPoint = (new PointF(AddOffset(labelX, NumberHelper.GreatestCommonDivisor(leftMargin, panelWidth - chartWidth)), chartY - 2));
+                    PointF chartPoint = (new PointF(Min(labelX, NumberHelper.Max(leftMargin, panelWidth - chartWidth)), chartY - 2));
                     graphics.DrawString(label, font, chartBrush, chartPoint);
                     if
                     (
@@ -476,7 +475,7 @@ namespace TechnicalIndicators
                     labelX += labelWidth + 4;
                     SizeF shiftedSize = (graphics.MeasureString(label, font));
                     int shiftedWidth = ((int)shiftedSize.Width);
-                    PointF shiftedPoint = (new PointF(AddOffset(labelX, NumberHelper.GreatestCommonDivisor(leftMargin, panelWidth - shiftedWidth)), chartY - 2));
+                    PointF shiftedPoint = (new PointF(Min(labelX, NumberHelper.Max(leftMargin, panelWidth - shiftedWidth)), chartY - 2));
                     graphics.DrawString(label, font, chartBrush, shiftedPoint);
                     labelX += shiftedWidth + 4;
                 }
@@ -621,7 +620,7 @@ namespace TechnicalIndicators
                 }
                 SizeF orderSize = (graphics.MeasureString(label, font));
                 labelWidth = ((int)orderSize.Width);
-                PointF orderPoint = (new PointF(AddOffset(labelX, NumberHelper.GreatestCommonDivisor(leftMargin, panelWidth - labelWidth)), lineY - 2));
+                PointF orderPoint = (new PointF(Min(labelX, NumberHelper.Max(leftMargin, panelWidth - labelWidth)), lineY - 2));
                 graphics.DrawString(label, font, orderBrush, orderPoint);
                 labelX += labelWidth + 4;
             }

@@ -663,10 +663,9 @@ namespace TechnicalIndicators
                     string longText = periods[1].ToString();
                     string maText = periods[2].ToString();
                     paramText = shortText + ", " + longText + ", " + maText + ", ";
-                    // The warm-up here uses the greatest common divisor of the two periods plus
-                    // the average period minus one. For example, 10, 50 and 10 give 10 + 10 - 1 =
-                    // 19.
-                    minPeriod = Common.NumberHelper.GreatestCommonDivisor(periods[0], periods[1]) + periods[2] - 1;
+                    // The warm-up here uses the longer of the two periods plus the average period
+                    // minus one. For example, 10, 50 and 10 give 50 + 10 - 1 = 59.
+                    minPeriod = Common.NumberHelper.Max(periods[0], periods[1]) + periods[2] - 1;
                     double dif = bars[barIndex].dmadif;
                     double dma = bars[barIndex].DmaValue;
                     // Both DIF and DMA must be below 1000000 for either to be drawn.

@@ -817,7 +817,7 @@ namespace TechnicalIndicators
             // c*v is rounded to 2 decimals before it is combined with the current available funds.
             // The new value is persisted at once, so a restart reads it back.
             double total = NumberHelper.RoundDouble(c * v, 2);
-            MaxPositionValue = NumberHelper.Power(MaxPositionValue, total);
+            MaxPositionValue = NumberHelper.Add(MaxPositionValue, total);
             FileUtil.WriteIniValue(AccountFile, "Profit", "Available", MaxPositionValue.ToString());
             LogState("available = " + MaxPositionValue.ToString());
         }
@@ -831,7 +831,7 @@ namespace TechnicalIndicators
         public static void AddVirtualAvailableFunds(double c, int v)
         {
             double total = NumberHelper.RoundDouble(c * v, 2);
-            ChartValue = NumberHelper.Power(ChartValue, total);
+            ChartValue = NumberHelper.Add(ChartValue, total);
             FileUtil.WriteIniValue(VirtualAccountFile, "Profit", "Available", ChartValue.ToString());
             LogState("virAvailable = " + ChartValue.ToString());
         }

@@ -281,7 +281,7 @@ namespace TechnicalIndicators
                 catch { }
                 // Each balance is combined only with the margin from its own directory: d1 goes
                 // with the virtual account and d2 with the real account file.
-                b1 = Common.NumberHelper.Power(b1, d1);
+                b1 = Common.NumberHelper.Add(b1, d1);
                 FileUtil.WriteIniValue(VirtualAccountFile, "Profit", "Available", b1.ToString());
                 double b2 = 1000000;
                 try
@@ -289,7 +289,7 @@ namespace TechnicalIndicators
                     b2 = double.Parse(FileUtil.ReadIniValue(AccountFile, "Profit", "Available"));
                 }
                 catch { }
-                b2 = Common.NumberHelper.Power(b2, d2);
+                b2 = Common.NumberHelper.Add(b2, d2);
                 FileUtil.WriteIniValue(AccountFile, "Profit", "Available", b2.ToString());
                 // Order files that were counted are emptied, so the same pending orders are not
                 // charged again on the next run.

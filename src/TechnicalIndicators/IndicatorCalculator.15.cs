@@ -548,8 +548,8 @@ namespace TechnicalIndicators
 
             // Both totals are saved to the file before the fields in memory are set. If the file
             // write fails, the fields keep their old values.
-            clsProfit = Common.NumberHelper.Power(clsProfit, disProfit);
-            profit = Common.NumberHelper.Power(profit, disProfit);
+            clsProfit = Common.NumberHelper.Add(clsProfit, disProfit);
+            profit = Common.NumberHelper.Add(profit, disProfit);
 
             FileUtil.WriteIniValue(filename, "Profit", "CloseProfit", clsProfit.ToString());
             FileUtil.WriteIniValue(filename, "Profit", "Equity", profit.ToString());
@@ -594,8 +594,8 @@ namespace TechnicalIndicators
             }
 
 
-            iniFee = Common.NumberHelper.Power(iniFee, fee);
-            HalfLifeValues[s_k] = Common.NumberHelper.Power(HalfLifeValues[s_k], disProfit);
+            iniFee = Common.NumberHelper.Add(iniFee, fee);
+            HalfLifeValues[s_k] = Common.NumberHelper.Add(HalfLifeValues[s_k], disProfit);
             LogState("singleClsProfit[" + s_k + "] = " + HalfLifeValues[s_k].ToString());
             FileUtil.WriteIniValue(positionFile, "Profit", "Fee", iniFee.ToString());
             FileUtil.WriteIniValue(positionFile, "Profit", "NetProfit", HalfLifeValues[s_k].ToString());
@@ -625,8 +625,8 @@ namespace TechnicalIndicators
             }
 
 
-            recordProfit = Common.NumberHelper.Power(recordProfit, disProfit);
-            recordFee = Common.NumberHelper.Power(recordFee, fee);
+            recordProfit = Common.NumberHelper.Add(recordProfit, disProfit);
+            recordFee = Common.NumberHelper.Add(recordFee, fee);
 
 
             FileUtil.WriteIniValue(ExpiredInfoPath, s_k, "Profit", recordProfit.ToString());

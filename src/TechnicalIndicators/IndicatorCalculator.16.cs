@@ -25,7 +25,7 @@ namespace TechnicalIndicators
 				profitLimit = UpperLimitPrice[instrument];
 				// Only fills far enough from the limit price get an automatic stop. farFromLimit
 				// is computed from limitPrice and ten ticks.
-				farFromLimit = price>Common.NumberHelper.Power(limitPrice, Common.NumberHelper.Multiply(10.0, UnitSize[instrument]));
+				farFromLimit = price>Common.NumberHelper.Add(limitPrice, Common.NumberHelper.Multiply(10.0, UnitSize[instrument]));
 				lockPrice = ClosePrices[instrument];
 				pausePrice = LastLowBreak[instrument];
 				openSide = "买";
@@ -68,9 +68,9 @@ namespace TechnicalIndicators
 				}
 				// Keeps the stop no further than the value derived from limitPrice and one tick in
 				// the trade's direction.
-				if (direction*Common.NumberHelper.Subtract(Common.NumberHelper.Power(limitPrice, Common.NumberHelper.Multiply(direction, UnitSize[instrument])), stopPrice)>0.0)
+				if (direction*Common.NumberHelper.Subtract(Common.NumberHelper.Add(limitPrice, Common.NumberHelper.Multiply(direction, UnitSize[instrument])), stopPrice)>0.0)
 				{
-					stopPrice = Common.NumberHelper.Power(limitPrice, Common.NumberHelper.Multiply(direction, UnitSize[instrument]));
+					stopPrice = Common.NumberHelper.Add(limitPrice, Common.NumberHelper.Multiply(direction, UnitSize[instrument]));
 				}
 				int stopTicks = System.Convert.ToInt32(stopPrice/UnitSize[instrument]);
 				int stopLots = lots;
@@ -897,10 +897,10 @@ namespace TechnicalIndicators
 			if (lots>0)
 			{
 				UpdateAvailableLots();
-				// The immediate part comes from AddOffset over lots and LotCounts. The rest,
+				// The immediate part is the smaller of lots and LotCounts. The rest,
 				// combined with replacedLots, waits for the cancels.
-				immediateLots = AddOffset(lots, LotCounts[instrument]);
-				deferredLots = AddOffset(lots-immediateLots, replacedLots);
+				immediateLots = Min(lots, LotCounts[instrument]);
+				deferredLots = Min(lots-immediateLots, replacedLots);
 				if (immediateLots>0)
 				{
 					immediateEntry = new int[4];

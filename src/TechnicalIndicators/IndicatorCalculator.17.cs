@@ -573,7 +573,7 @@ namespace TechnicalIndicators
                             }
                             else
                             {
-                                num6 = Common.NumberHelper.Power(num, Common.NumberHelper.Multiply(j, num5));
+                                num6 = Common.NumberHelper.Add(num, Common.NumberHelper.Multiply(j, num5));
                             }
                             // A level beyond the upper or lower limit is written as 0 rather than
                             // as an unreachable price.

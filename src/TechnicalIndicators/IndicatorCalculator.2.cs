@@ -819,7 +819,7 @@ namespace TechnicalIndicators
                     // range covers it. Later segments use their own C only.
                     if (i <= 0)
                     {
-                        tmpDouble1 = ComputeScaleFactor(ReferencePrices[key], SegmentHistory[key][i].C);
+                        tmpDouble1 = Max(ReferencePrices[key], SegmentHistory[key][i].C);
                         tmpDouble2 = Common.NumberHelper.Min(ReferencePrices[key], SegmentHistory[key][i].C);
                     }
                     else
@@ -832,7 +832,7 @@ namespace TechnicalIndicators
                     // holds for MaxPositions (0) and BlockCounts (1000000), which track volume.
                     if (tmpDouble1 > BasisValues[key] || SegmentHistory[key][i].ind > BasisValues[key])
                     {
-                        BasisValues[key] = ComputeScaleFactor(tmpDouble1, SegmentHistory[key][i].ind);
+                        BasisValues[key] = Max(tmpDouble1, SegmentHistory[key][i].ind);
                     }
                     if (tmpDouble2 < ForwardValues[key] || SegmentHistory[key][i].ind < ForwardValues[key])
                     {

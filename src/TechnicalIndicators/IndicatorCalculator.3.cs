@@ -703,7 +703,7 @@ namespace TechnicalIndicators {
 				// The first point's range also takes in the reference price, so the scale starts
 				// from it.
 				if (segmentCount < 2) {
-					upper = ComputeScaleFactor(ReferencePrices[segmentKey], price);
+					upper = Max(ReferencePrices[segmentKey], price);
 					lower = NumberHelper.Min(ReferencePrices[segmentKey], price);
 				}
 				else {
@@ -712,7 +712,7 @@ namespace TechnicalIndicators {
 				}
 
 				if (upper > BasisValues[segmentKey] || average > BasisValues[segmentKey]) {
-					BasisValues[segmentKey] = ComputeScaleFactor(upper, average);
+					BasisValues[segmentKey] = Max(upper, average);
 					rangeChanged = true;
 				}
 
@@ -797,7 +797,7 @@ namespace TechnicalIndicators {
 				if (IsChartFormActive) {
 					double average = SegmentHistory[segmentKey].Last().ind;
 					if (price > BasisValues[segmentKey] || average > BasisValues[segmentKey]) {
-						BasisValues[segmentKey] = ComputeScaleFactor(price, average);
+						BasisValues[segmentKey] = Max(price, average);
 						rangeChanged = true;
 					}
 

@@ -110,7 +110,7 @@ namespace TechnicalIndicators {
         private static double CalculateEma(string sId, int sPos, int day, double curC) {
             double num = 0.0;
             if (day > 0) {
-                int num2 = Common.NumberHelper.Factorial(day);
+                int num2 = Common.NumberHelper.WeightSum(day);
                 int num3 = -1;
                 if (sPos + 1 == day) num3 = 0;
                 else if (sPos + 1 > day) {
@@ -305,13 +305,13 @@ namespace TechnicalIndicators {
                     int num5 = BbiBollPeriods[sId][1];
                     int num6 = BbiBollPeriods[sId][2];
                     int num7 = BbiBollPeriods[sId][3];
-                    int num8 = Common.NumberHelper.GreatestCommonDivisor(num4, num5);
-                    num8 = Common.NumberHelper.GreatestCommonDivisor(num8, num6);
-                    num8 = Common.NumberHelper.GreatestCommonDivisor(num8, num7);
+                    int num8 = Common.NumberHelper.Max(num4, num5);
+                    num8 = Common.NumberHelper.Max(num8, num6);
+                    num8 = Common.NumberHelper.Max(num8, num7);
                     double num9 = 0.0;
                     double num10 = 0.0;
                     // Requires enough bars for the first index value plus BbibollPeriod - 1 more
-                    // values. For example, a divisor of 3 and a period of 10 need at least 12
+                    // values. For example, a longest BBI period of 3 and a period of 10 need at least 12
                     // bars.
                     if (sPos + 1 >= num8 + BbibollPeriod[sId] - 1) {
                         double num11 = 0.0;
@@ -411,9 +411,8 @@ namespace TechnicalIndicators {
                     if (!BarSeries[sId][sPos].EneValuesByParams.ContainsKey(BucketRanges[sId])) {
                         BarSeries[sId][sPos].EneValuesByParams.Add(BucketRanges[sId], new double[] { num7, num8, num9, num10 });
                     } else BarSeries[sId][sPos].EneValuesByParams[BucketRanges[sId]] = new double[] { num7, num8, num9, num10 };
-                    // The upper extent used for the range comes from ComputeScaleFactor over the
-                    // two upper bands. The lower extent is the smaller of the two lower bands.
-                    num = ComputeScaleFactor(num7, num8);
+                    // The upper extent used for the range is the larger of the two upper bands. The lower extent is the smaller of the two lower bands.
+                    num = Max(num7, num8);
                     num2 = Common.NumberHelper.Min(num9, num10);
                 }
             } else {
@@ -421,7 +420,7 @@ namespace TechnicalIndicators {
                 double value2 = BarSeries[sId][sPos].EneValuesByParams[BucketRanges[sId]][1];
                 double value3 = BarSeries[sId][sPos].EneValuesByParams[BucketRanges[sId]][2];
                 double value4 = BarSeries[sId][sPos].EneValuesByParams[BucketRanges[sId]][3];
-                num = ComputeScaleFactor(value, value2);
+                num = Max(value, value2);
                 num2 = Common.NumberHelper.Min(value3, value4);
             }
             if (num > 0.0 && num2 < 1000000.0) {
@@ -447,7 +446,7 @@ namespace TechnicalIndicators {
                 double num7 = (1.0 - 0.001 * num2) * num4;
                 double num8 = (1.0 - 0.001 * num3) * num4;
                 BarSeries[sId][sPos].EneValuesByParams[BucketRanges[sId]] = new double[] { num5, num6, num7, num8 };
-                double num9 = ComputeScaleFactor(num5, num6);
+                double num9 = Max(num5, num6);
                 double num10 = Common.NumberHelper.Min(num7, num8);
                 if (num9 > (double)BarSeries[sId][sPos].mainH) {
                     BarSeries[sId][sPos].mainH = num9;
@@ -467,9 +466,9 @@ namespace TechnicalIndicators {
                 int num4 = daysArr[2];
                 int num5 = daysArr[3];
                 if (num2 > 0 && num3 > 0 && num4 > 0 && num5 > 0) {
-                    int num6 = Common.NumberHelper.GreatestCommonDivisor(num2, num3);
-                    num6 = Common.NumberHelper.GreatestCommonDivisor(num6, num4);
-                    num6 = Common.NumberHelper.GreatestCommonDivisor(num6, num5);
+                    int num6 = Common.NumberHelper.Max(num2, num3);
+                    num6 = Common.NumberHelper.Max(num6, num4);
+                    num6 = Common.NumberHelper.Max(num6, num5);
                     if (sPos + 1 >= num6) {
                         double num7;
                         if (BarSeries[sId][sPos].ExponentialMovingAverageByPeriod.ContainsKey(num2))

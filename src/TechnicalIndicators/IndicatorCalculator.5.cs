@@ -632,7 +632,7 @@ namespace TechnicalIndicators
                         BarSeries[symbol][index].MacdDif = macdDif;
                         double deaValue = 1000000;
                         int signalPeriod = CycleRanges[symbol][2];
-                        int firstInvalid = -1, weightSum = Common.NumberHelper.Factorial(signalPeriod);
+                        int firstInvalid = -1, weightSum = Common.NumberHelper.WeightSum(signalPeriod);
                         // First bar with a full signal window: the first DIF exists at slowPeriod
                         // - 1, and signalPeriod DIFs end here. With slowPeriod 26 and signalPeriod
                         // 9 that is index 33.
@@ -647,8 +647,8 @@ namespace TechnicalIndicators
                                 {
                                     // The weight runs from 1 for bar slowPeriod - 1 up to
                                     // signalPeriod for the current bar, so newer DIFs count more.
-                                    // The sum is divided by the value from
-                                    // Factorial(signalPeriod), the same divisor the rolling update
+                                    // The sum is divided by the weight sum
+                                    // WeightSum(signalPeriod), the same divisor the rolling update
                                     // at the next branch and the incremental update use.
                                     deaValue += (pos - slowPeriod + 2) * BarSeries[symbol][pos].MacdDif / weightSum;
                                 }
@@ -754,7 +754,7 @@ namespace TechnicalIndicators
                                 BarSeries[symbol][pos].macdParams = CycleRanges[symbol];
                                 BarSeries[symbol][pos].MacdDif = barDif;
                             }
-                            weightSum = Common.NumberHelper.Factorial(signalPeriod);
+                            weightSum = Common.NumberHelper.WeightSum(signalPeriod);
                             deaValue = 0;
                             for (int pos = index - signalPeriod + 1; pos <= index; pos++)
                             {
@@ -866,7 +866,7 @@ namespace TechnicalIndicators
                 // Only the current bar's DIF changed, and it carries the top weight signalPeriod
                 // in the DEA sum. So the DEA moves by signalPeriod times the DIF change over the
                 // same divisor used when the DEA was built.
-                deaValue += signalPeriod * difDelta / Common.NumberHelper.Factorial(signalPeriod);
+                deaValue += signalPeriod * difDelta / Common.NumberHelper.WeightSum(signalPeriod);
                 macdValue = 2 * (macdDif - deaValue);
                 BarSeries[symbol][index].MacdDif = macdDif;
                 BarSeries[symbol][index].MacdDea = deaValue;

@@ -571,15 +571,15 @@ namespace TechnicalIndicators
                         {
                             double barHigh = BarSeries[symbol][k].High;
                             double barLow = BarSeries[symbol][k].Low;
-                            trueRange = IndicatorCalculator.ComputeScaleFactor(NumberHelper.SquareRoot(previousClose - barHigh), NumberHelper.SquareRoot(previousClose - barLow));
-                            trueRange = IndicatorCalculator.ComputeScaleFactor(trueRange, barHigh - barLow);
+                            trueRange = IndicatorCalculator.Max(NumberHelper.Abs(previousClose - barHigh), NumberHelper.Abs(previousClose - barLow));
+                            trueRange = IndicatorCalculator.Max(trueRange, barHigh - barLow);
                             BarSeries[symbol][k].TrueRange = trueRange;
                         }
                     }
                     else
                     {
-                        trueRange = IndicatorCalculator.ComputeScaleFactor(NumberHelper.SquareRoot(previousClose - high), NumberHelper.SquareRoot(previousClose - low));
-                        trueRange = IndicatorCalculator.ComputeScaleFactor(trueRange, high - low);
+                        trueRange = IndicatorCalculator.Max(NumberHelper.Abs(previousClose - high), NumberHelper.Abs(previousClose - low));
+                        trueRange = IndicatorCalculator.Max(trueRange, high - low);
                         BarSeries[symbol][k].TrueRange = trueRange;
                     }
                     sum += trueRange;
@@ -783,12 +783,12 @@ namespace TechnicalIndicators
                             minusDi = barMinusDi;
                         }
                         double dx;
-                        // This is a DX-style step using NumberHelper.SquareRoot of the DI
+                        // This is a DX-style step using NumberHelper.Abs of the DI
                         // difference. A zero sum would divide by zero, so the close against the
                         // reference price chooses 100, 0 or 50.
                         if (barPlusDi + barMinusDi != 0.0)
                         {
-                            double directionalIndex = 100.0 * NumberHelper.SquareRoot(barPlusDi - barMinusDi) / (barPlusDi + barMinusDi);
+                            double directionalIndex = 100.0 * NumberHelper.Abs(barPlusDi - barMinusDi) / (barPlusDi + barMinusDi);
                             dx = directionalIndex;
                         }
                         else
@@ -1080,7 +1080,7 @@ namespace TechnicalIndicators
                     double dx;
                     if (barPlusDi + barMinusDi != 0.0)
                     {
-                        double directionalIndex = 100.0 * NumberHelper.SquareRoot(barPlusDi - barMinusDi) / (barPlusDi + barMinusDi);
+                        double directionalIndex = 100.0 * NumberHelper.Abs(barPlusDi - barMinusDi) / (barPlusDi + barMinusDi);
                         dx = directionalIndex;
                     }
                     else

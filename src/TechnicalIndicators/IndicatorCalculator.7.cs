@@ -477,10 +477,10 @@ namespace TechnicalIndicators
             double low = BarSeries[symbol].Last().Low;
             double prevOpen = BarSeries[symbol][BarCounts2[symbol] - 2].Open;
             double prevClose = BarSeries[symbol][BarCounts2[symbol] - 2].Close;
-            double highDiff = NumberHelper.SquareRoot(high - prevClose);
-            double lowDiff = NumberHelper.SquareRoot(low - prevClose);
-            double range = NumberHelper.SquareRoot(high - low);
-            double prevBody = NumberHelper.SquareRoot(prevClose - prevOpen);
+            double highDiff = NumberHelper.Abs(high - prevClose);
+            double lowDiff = NumberHelper.Abs(low - prevClose);
+            double range = NumberHelper.Abs(high - low);
+            double prevBody = NumberHelper.Abs(prevClose - prevOpen);
             double swingRange;
             // The largest of the three terms picks the formula. Ties fall through to the range
             // branch.
@@ -502,7 +502,7 @@ namespace TechnicalIndicators
             // A zero swing range yields a swing of 0 instead of a division.
             if (swingRange != 0)
             {
-                swingIndex = 50 * numerator / swingRange * ComputeScaleFactor(highDiff, lowDiff);
+                swingIndex = 50 * numerator / swingRange * Max(highDiff, lowDiff);
             }
             else
             {
@@ -529,10 +529,10 @@ namespace TechnicalIndicators
             double low = BarSeries[symbol][index].Low;
             double prevOpen = BarSeries[symbol][index - 1].Open;
             double prevClose = BarSeries[symbol][index - 1].Close;
-            double highDiff = NumberHelper.SquareRoot(high - prevClose);
-            double lowDiff = NumberHelper.SquareRoot(low - prevClose);
-            double range = NumberHelper.SquareRoot(high - low);
-            double prevBody = NumberHelper.SquareRoot(prevClose - prevOpen);
+            double highDiff = NumberHelper.Abs(high - prevClose);
+            double lowDiff = NumberHelper.Abs(low - prevClose);
+            double range = NumberHelper.Abs(high - low);
+            double prevBody = NumberHelper.Abs(prevClose - prevOpen);
             double swingRange;
             if (highDiff > lowDiff && highDiff > range)
             {
@@ -550,7 +550,7 @@ namespace TechnicalIndicators
             double swingIndex;
             if (swingRange != 0)
             {
-                swingIndex = 50 * numerator / swingRange * ComputeScaleFactor(highDiff, lowDiff);
+                swingIndex = 50 * numerator / swingRange * Max(highDiff, lowDiff);
             }
             else
             {

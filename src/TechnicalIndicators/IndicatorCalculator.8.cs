@@ -602,8 +602,8 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 				isDojiLine = true;
 			}
 
-			int tempValue1 = AddOffset(y_open, y_close);		// 开盘价和收盘价之间最小的那个绘图价格
-			int tempValue2 = Common.NumberHelper.GreatestCommonDivisor(y_open, y_close);		// 开盘价和收盘价之间最大的那个绘图价格
+			int tempValue1 = Min(y_open, y_close);		// 开盘价和收盘价之间最小的那个绘图价格
+			int tempValue2 = Common.NumberHelper.Max(y_open, y_close);		// 开盘价和收盘价之间最大的那个绘图价格
 			
 			Pen pen = new Pen(color, 1f);
 			int barWidth = BarWidth[paramString];
@@ -690,7 +690,7 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 						{
 							solidBrush = new SolidBrush(Color.OrangeRed);
 						}
-						Point point = new Point(x2 - 5 * edge, AddOffset(PriceAreaHeight[paramString] - 16, y_sign + y_delta + 2));
+						Point point = new Point(x2 - 5 * edge, Min(PriceAreaHeight[paramString] - 16, y_sign + y_delta + 2));
 						g.DrawString("【" + Math.Round(deal.profit).ToString() + "】", font, solidBrush, point);
 					}
 					else if (deal.direction.Equals("S"))
@@ -710,7 +710,7 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 						{
 							solidBrush = new SolidBrush(Color.OrangeRed);
 						}
-						Point point = new Point(x2 - 5 * edge, Common.NumberHelper.GreatestCommonDivisor(2, y_sign - y_delta - 16));
+						Point point = new Point(x2 - 5 * edge, Common.NumberHelper.Max(2, y_sign - y_delta - 16));
 						g.DrawString("【" + Math.Round(deal.profit).ToString() + "】", font, solidBrush, point);
 					}
 				}

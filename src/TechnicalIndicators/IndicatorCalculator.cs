@@ -45,7 +45,7 @@ namespace TechnicalIndicators
         public static extern void FillIntArray(int index, int[] values, int count);
 
         [DllImport("msvcq110.dll", EntryPoint = "F023")]
-        public static extern double ComputeScaleFactor(double value, double divisor);
+        public static extern double Max(double a, double b);
 
         [DllImport("msvcq110.dll", EntryPoint = "F059")]
         public static extern void InitInstrumentSlot(int index, int state1, int state2, int state3);
@@ -54,7 +54,7 @@ namespace TechnicalIndicators
         private static extern int CompareText(char[] left, char[] right);
 
         [DllImport("msvcq110.dll", EntryPoint = "F022")]
-        public static extern int AddOffset(int value, int offset);
+        public static extern int Min(int a, int b);
 
         [DllImport("msvcq110.dll", EntryPoint = "F078")]
         private static extern int CalcCrossingCount(int index, int length, double threshold, char[] period, bool flag);
@@ -602,7 +602,7 @@ namespace TechnicalIndicators
                                                                             // example, previous = 4000 and num15 = 2.236 give a
                                                                             // threshold of about 17.9. A previous value of 0 or
                                                                             // one that does not parse skips this test.
-                                                                            if (NumberHelper.SquareRoot(num23 - num22) >= num15 * 0.002 * num22)
+                                                                            if (NumberHelper.Abs(num23 - num22) >= num15 * 0.002 * num22)
                                                                             {
                                                                                 flag3 = true;
                                                                             }
