@@ -102,7 +102,7 @@ static void stamp(char *day, char *hms, int *ms) { /* local clock */
   if (ms) *ms = t.tv_nsec / 1000000;
 }
 
-/* A char[] from Mono has no terminating zero (PLAN.md decision 4): take at most max printable ASCII bytes. */
+/* A char[] from Mono has no terminating zero: take at most max printable ASCII bytes. */
 static void arg(char *d, const char *s, int max, int spaces) {
   int n = 0;
   while (s && n < max && ((s[n] > 0x20 && s[n] < 0x7f) || (spaces && s[n] == ' '))) { d[n] = s[n]; n++; }

@@ -7,11 +7,11 @@ using Xunit;
 
 namespace CTPUI.Tests
 {
-    // Issue 8: the offline K-line chart, review and CSV import on files a user makes.
+    // The offline K-line chart, review and CSV import on files a user makes.
     [Collection("Program")]
     public class OfflineChartTests : IDisposable
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "issue8-" + Guid.NewGuid().ToString("N"));
+        readonly string dir = Path.Combine(Path.GetTempPath(), "offline-" + Guid.NewGuid().ToString("N"));
         readonly string csvDir, setIni;
         readonly string[] saved = { IndicatorCalculator.BaseDir, IndicatorCalculator.IniDir, IndicatorCalculator.CsvDir, IndicatorCalculator.ProductInfoFile, IndicatorCalculator.ExpiredInfoPath, IndicatorCalculator.ReviewSetIniFile };
 
