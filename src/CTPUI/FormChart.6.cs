@@ -46,14 +46,13 @@ namespace CTPUI
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnPanelMouseDown2(object sender, MouseEventArgs e)
 		{
-			MouseEventArgs mouseArgs = e;
-			if (mouseArgs.Button == MouseButtons.Right)
+			if (e.Button == MouseButtons.Right)
 			{
 				return;
 			}
 			for (int i = 0; i < 3; i++)
 			{
-				if (sender == (object)FormChart.panels[i])
+				if (sender == FormChart.panels[i])
 				{
 					this.dragStartX = e.X;
 					this.dragStartY = e.Y;
@@ -67,14 +66,13 @@ namespace CTPUI
 		{
 			this.lastMouseX = e.X;
 			this.lastMouseY = e.Y;
-			MouseEventArgs mouseArgs = e;
-			if (mouseArgs.Button == MouseButtons.Right)
+			if (e.Button == MouseButtons.Right)
 			{
 				return;
 			}
 			for (int i = 0; i < 3; i++)
 			{
-				if (sender == (object)FormChart.panels[i])
+				if (sender == FormChart.panels[i])
 				{
 					string text = TechnicalIndicators.IndicatorCalculator.InstrumentCodes[i];
 					string text2 = TechnicalIndicators.IndicatorCalculator.ContractNames[i];
@@ -128,22 +126,14 @@ namespace CTPUI
 							// The old window start is kept so that the bars newly brought into
 							// view can be found after the clamp.
 							int previousStart = TechnicalIndicators.IndicatorCalculator.CancelCounts[text];
-							Dictionary<string, int> dictionary = TechnicalIndicators.IndicatorCalculator.CancelCounts;
-							Dictionary<string, int> dictionary2 = dictionary;
-							string text3 = text;
-							string key = text3;
-							dictionary[text3] = dictionary2[key] - barShift;
+							TechnicalIndicators.IndicatorCalculator.CancelCounts[text] -= barShift;
 							// The start is clamped at zero, so the window never begins before the
 							// first bar.
 							if (TechnicalIndicators.IndicatorCalculator.CancelCounts[text] < 0)
 							{
 								TechnicalIndicators.IndicatorCalculator.CancelCounts[text] = 0;
 							}
-							Dictionary<string, int> dictionary3 = TechnicalIndicators.IndicatorCalculator.LastBarIndex;
-							Dictionary<string, int> dictionary4 = dictionary3;
-							string text4 = text;
-							string key2 = text4;
-							dictionary3[text4] = dictionary4[key2] - barShift;
+							TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] -= barShift;
 							// Keeps the last index at or after the start when the clamp at zero
 							// would otherwise invert the window.
 							if (TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] < TechnicalIndicators.IndicatorCalculator.CancelCounts[text])
@@ -167,11 +157,7 @@ namespace CTPUI
 						}
 						else if (barShift < 0)
 						{
-							Dictionary<string, int> dictionary5 = TechnicalIndicators.IndicatorCalculator.LastBarIndex;
-							Dictionary<string, int> dictionary6 = dictionary5;
-							string text5 = text;
-							string key3 = text5;
-							dictionary5[text5] = dictionary6[key3] - barShift;
+							TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] -= barShift;
 							// A negative shift moves the window forward; the end stops at the last
 							// loaded bar, BarCounts2 - 1.
 							if (TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] > TechnicalIndicators.IndicatorCalculator.BarCounts2[text] - 1)

@@ -118,15 +118,9 @@ namespace CtpMarketData
             {
                 if (TechnicalIndicators.IndicatorCalculator.IsLoginFormActive)
                 {
-                    Label label = UiHostLabel;
-                    CTPUI.FormLogin.del_RemoveLine callback = CTPUI.FormLogin.removeLineCallback;
-                    object[] args = new object[1]
-                    {
-                        instrumentId
-                    };
                     // Control.Invoke runs the callback on the UI thread and blocks this thread
                     // until it returns.
-                    label.Invoke(callback, args);
+                    UiHostLabel.Invoke(CTPUI.FormLogin.removeLineCallback, instrumentId);
                 }
                 TechnicalIndicators.IndicatorCalculator.ChangedCodes.Remove(instrumentId);
             }
@@ -301,13 +295,7 @@ namespace CtpMarketData
                             TechnicalIndicators.IndicatorCalculator.InitializeInstrument(i);
                             if (TechnicalIndicators.IndicatorCalculator.IsChartFormActive)
                             {
-                                Label label = UiHostLabel;
-                                CTPUI.FormChart.del_UpdateIns callback = CTPUI.FormChart.updateInsCallback;
-                                object[] args = new object[1]
-                                {
-                                    i
-                                };
-                                label.Invoke(callback, args);
+                                UiHostLabel.Invoke(CTPUI.FormChart.updateInsCallback, i);
                             }
                         }
                         break;
@@ -427,41 +415,12 @@ namespace CtpMarketData
             {
                 if (TechnicalIndicators.IndicatorCalculator.ChangedCodes.Contains(instrumentId))
                 {
-                    Label label2 = UiHostLabel;
-                    CTPUI.FormLogin.del_EditTable editCallback = CTPUI.FormLogin.editTableCallback;
-                    object[] editArgs = new object[8]
-                    {
-                        instrumentId,
-                        lastPrice,
-                        askPrice,
-                        bidPrice,
-                        askVolume,
-                        bidVolume,
-                        volume,
-                        openInterest
-                    };
-                    label2.Invoke(editCallback, editArgs);
+                    UiHostLabel.Invoke(CTPUI.FormLogin.editTableCallback, instrumentId, lastPrice, askPrice, bidPrice, askVolume, bidVolume, volume, openInterest);
                 }
                 else
                 {
                     TechnicalIndicators.IndicatorCalculator.ChangedCodes.Add(instrumentId);
-                    Label label3 = UiHostLabel;
-                    CTPUI.FormLogin.del_AddLine addCallback = CTPUI.FormLogin.addLineCallback;
-                    object[] addArgs = new object[11]
-                    {
-                        instrumentId,
-                        lastPrice,
-                        askPrice,
-                        bidPrice,
-                        askVolume,
-                        bidVolume,
-                        upperLimit,
-                        lowerLimit,
-                        openPrice,
-                        volume,
-                        openInterest
-                    };
-                    label3.Invoke(addCallback, addArgs);
+                    UiHostLabel.Invoke(CTPUI.FormLogin.addLineCallback, instrumentId, lastPrice, askPrice, bidPrice, askVolume, bidVolume, upperLimit, lowerLimit, openPrice, volume, openInterest);
                 }
             }
             int symbolIndex = App.Config.FileUtil.FindExchangeIndex(productId);
@@ -756,13 +715,7 @@ namespace CtpMarketData
                             TechnicalIndicators.IndicatorCalculator.LogState(productId + " 多单追踪止损条件单变化\r\ndynTriMsS[" + productId + "] = " + newTrigger);
                             if (TechnicalIndicators.IndicatorCalculator.IsChartFormActive)
                             {
-                                Label label = UiHostLabel;
-                                CTPUI.FormChart.del_UpdateTriggerReport callback = CTPUI.FormChart.updateTriggerReportCallback;
-                                object[] args = new object[1]
-                                {
-                                    symbolIndex
-                                };
-                                label.Invoke(callback, args);
+                                UiHostLabel.Invoke(CTPUI.FormChart.updateTriggerReportCallback, symbolIndex);
                             }
                             longTriggerMoved = true;
                         }
@@ -792,13 +745,7 @@ namespace CtpMarketData
                             TechnicalIndicators.IndicatorCalculator.LogState(productId + " 空单追踪止损条件单变化\r\ndynTriMsB[" + productId + "] = " + newTrigger);
                             if (TechnicalIndicators.IndicatorCalculator.IsChartFormActive)
                             {
-                                Label label2 = UiHostLabel;
-                                CTPUI.FormChart.del_UpdateTriggerReport callback2 = CTPUI.FormChart.updateTriggerReportCallback;
-                                object[] args2 = new object[1]
-                                {
-                                    symbolIndex
-                                };
-                                label2.Invoke(callback2, args2);
+                                UiHostLabel.Invoke(CTPUI.FormChart.updateTriggerReportCallback, symbolIndex);
                             }
                             shortTriggerMoved = true;
                         }
@@ -982,18 +929,7 @@ namespace CtpMarketData
             {
                 if (longVolume > 0 || shortVolume > 0)
                 {
-                    Label label3 = UiHostLabel;
-                    CTPUI.FormChart.del_UpdateFloatProfit profitCallback = CTPUI.FormChart.updateFloatProfitCallback;
-                    object[] profitArgs = new object[6]
-                    {
-                        symbolIndex,
-                        askPrice,
-                        bidPrice,
-                        askVolume,
-                        bidVolume,
-                        false
-                    };
-                    label3.Invoke(profitCallback, profitArgs);
+                    UiHostLabel.Invoke(CTPUI.FormChart.updateFloatProfitCallback, symbolIndex, askPrice, bidPrice, askVolume, bidVolume, false);
                 }
                 // The chart is redrawn only if a trigger fired, a virtual order changed, a bar
                 // changed or a trailing stop moved.
