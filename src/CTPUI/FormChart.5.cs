@@ -76,7 +76,7 @@ namespace CTPUI
             }
 
             //设置每根K线占据的宽度
-            IndicatorCalculator.BarCenterShift[a] = (int)Math.Ceiling((double)IndicatorCalculator.BarWidth[a] * 1.4d);
+            IndicatorCalculator.BarCenterShift[a] = (int)Math.Ceiling(IndicatorCalculator.BarWidth[a] * 1.4d);
             //根据柱状图宽度计算可见柱状图数量
             IndicatorCalculator.AccountCounts[a] = (diagramWidth - diagramWidth % IndicatorCalculator.BarCenterShift[a]) / IndicatorCalculator.BarCenterShift[a];
             // At least two bars are always treated as visible, even when one slot is wider than
@@ -289,7 +289,7 @@ namespace CTPUI
                         int closestTime = 0;
                         // Pixels per time slot of the day. A width of 480 with 240 slots gives 2
                         // pixels per slot.
-                        double ratio = (double)diagramWidth / (double)IndicatorCalculator.DayBarCounts[index];
+                        double ratio = diagramWidth / (double)IndicatorCalculator.DayBarCounts[index];
                         int x = 0;
                         for (int j = 0; j < count; ++j)
                         {

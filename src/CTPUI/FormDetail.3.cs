@@ -496,7 +496,7 @@ namespace CTPUI
             // that array does nothing.
             for (int i = 0; i < 20; i++)
             {
-                if (sender == (object)ShortPositionLabels[i])
+                if (sender == ShortPositionLabels[i])
                 {
                     string curInsID = IndicatorCalculator.FirstInstrumentCode;
                     if (string.IsNullOrEmpty(curInsID)) return;
@@ -540,7 +540,7 @@ namespace CTPUI
         {
             for (int i = 0; i < 20; i++)
             {
-                if (sender == (object)ShortPositionLabels[i])
+                if (sender == ShortPositionLabels[i])
                 {
                     // Leaving a cell resets TickOffset and TargetLevel to 0. Any order path that
                     // reads TargetLevel after this would work with a price of zero.

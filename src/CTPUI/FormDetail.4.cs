@@ -690,7 +690,7 @@ namespace CTPUI
                             // Returned margin is unfilled lots times price times multiplier times
                             // margin rate. For example, 2 lots at 3500 with a multiplier of 10 and
                             // a rate of 0.1 gives 7000.
-                            amount = (double)o.Unfilled * o.Price * IndicatorCalculator.ContractMultiplier[instrumentId] * IndicatorCalculator.MarginRate[instrumentId];
+                            amount = o.Unfilled * o.Price * IndicatorCalculator.ContractMultiplier[instrumentId] * IndicatorCalculator.MarginRate[instrumentId];
                             IndicatorCalculator.AddAvailableFunds(amount, 1);
                         }
                     }
@@ -773,7 +773,7 @@ namespace CTPUI
                     {
                         if (IndicatorCalculator.AskPrice[instrumentId] >= 0)
                         {
-                            double amount = (double)ordersByContract[contractCode][duplicateIndex].Unfilled * ordersByContract[contractCode][duplicateIndex].Price * IndicatorCalculator.ContractMultiplier[instrumentId] * IndicatorCalculator.MarginRate[instrumentId];
+                            double amount = ordersByContract[contractCode][duplicateIndex].Unfilled * ordersByContract[contractCode][duplicateIndex].Price * IndicatorCalculator.ContractMultiplier[instrumentId] * IndicatorCalculator.MarginRate[instrumentId];
                             IndicatorCalculator.AddAvailableFunds(amount, 1);
                             IndicatorCalculator.UpdateAvailableLots();
                             

@@ -169,7 +169,7 @@ namespace CTPUI
             e.DrawFocusRectangle();
             // The text is drawn 3 pixels below the item's top edge. A new brush is made on each
             // draw call.
-            e.Graphics.DrawString(this.SubIndicatorCombo.Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), new PointF((float)e.Bounds.X, (float)(e.Bounds.Y + 3)));
+            e.Graphics.DrawString(this.SubIndicatorCombo.Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), new PointF(e.Bounds.X, e.Bounds.Y + 3));
         }
         
         private void DrawMainIndicatorItem(object sender, DrawItemEventArgs e)
@@ -177,7 +177,7 @@ namespace CTPUI
             if (e.Index < 0) return;
             e.DrawBackground();
             e.DrawFocusRectangle();
-            e.Graphics.DrawString(this.MainIndicatorCombo.Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), new PointF((float)e.Bounds.X, (float)(e.Bounds.Y + 3)));
+            e.Graphics.DrawString(this.MainIndicatorCombo.Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), new PointF(e.Bounds.X, e.Bounds.Y + 3));
         }
         
         /// <summary>

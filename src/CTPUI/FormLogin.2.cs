@@ -153,7 +153,7 @@ namespace CTPUI
                             {
                                 if (lessonTexts[j].Equals("……"))
                                 {
-                                    Font font = new Font("宋体", 9, FontStyle.Regular, GraphicsUnit.Point, ((byte)(134)));
+                                    Font font = new Font("宋体", 9, FontStyle.Regular, GraphicsUnit.Point, 134);
                                     lessonLabels[j].Font = font;
                                 }
                                 lessonLabels[j].Visible = true;

@@ -129,12 +129,12 @@ namespace CTPUI
 				{
 					num3 = NumberHelper.Add(num2, NumberHelper.Multiply(num7, IndicatorCalculator.UnitSize[text4]));
 					num4 = NumberHelper.Subtract(num3, IndicatorCalculator.UnitSize[text4]);
-					num5 = (int)((1.0 + 0.1 * NumberHelper.SumRandomSteps()) * (double)IndicatorCalculator.StreakCounts[text4]);
+					num5 = (int)((1.0 + 0.1 * NumberHelper.SumRandomSteps()) * IndicatorCalculator.StreakCounts[text4]);
 					if (num5 < 1)
 					{
 						num5 = 1;
 					}
-					num6 = (int)((1.0 + 0.1 * NumberHelper.SumRandomSteps()) * (double)IndicatorCalculator.StreakCounts[text4]);
+					num6 = (int)((1.0 + 0.1 * NumberHelper.SumRandomSteps()) * IndicatorCalculator.StreakCounts[text4]);
 					if (num6 < 1)
 					{
 						num6 = 1;
@@ -142,7 +142,7 @@ namespace CTPUI
 				}
 				// Traded volume for this tick. It replaces the day total at day change and is
 				// added to it otherwise.
-				int num8 = (int)(0.1 * (double)(1 + NumberHelper.GetRandomOffset()) * (double)IndicatorCalculator.StreakCounts[text4]);
+				int num8 = (int)(0.1 * (1 + NumberHelper.GetRandomOffset()) * IndicatorCalculator.StreakCounts[text4]);
 				if (flag)
 				{
 					IndicatorCalculator.DayVolume[text4] = num8;
@@ -155,7 +155,7 @@ namespace CTPUI
 				// change clamped to at least 1. The last price moves to the side that was hit.
 				if (num7 == 0)
 				{
-					num5 += (int)(0.05 * (double)NumberHelper.SumRandomSteps() * (double)IndicatorCalculator.StreakCounts[text4]);
+					num5 += (int)(0.05 * NumberHelper.SumRandomSteps() * IndicatorCalculator.StreakCounts[text4]);
 					if (num5 < 1)
 					{
 						num5 = 1;
@@ -166,7 +166,7 @@ namespace CTPUI
 				else
 				{
 					num5 -= num8;
-					num6 += (int)(0.05 * (double)NumberHelper.SumRandomSteps() * (double)IndicatorCalculator.StreakCounts[text4]);
+					num6 += (int)(0.05 * NumberHelper.SumRandomSteps() * IndicatorCalculator.StreakCounts[text4]);
 					if (num6 < 1)
 					{
 						num6 = 1;
@@ -184,12 +184,12 @@ namespace CTPUI
 					{
 						num4 = IndicatorCalculator.LowerLimitPrice[text4];
 						num3 = NumberHelper.Add(num4, IndicatorCalculator.UnitSize[text4]);
-						num6 = (int)(0.05 * (double)(1 + NumberHelper.GetRandomOffset()) * (double)IndicatorCalculator.StreakCounts[text4]);
+						num6 = (int)(0.05 * (1 + NumberHelper.GetRandomOffset()) * IndicatorCalculator.StreakCounts[text4]);
 					}
 					else
 					{
-						num5 = -num6 + 1 + (int)(0.05 * (double)NumberHelper.GetRandomOffset() * (double)IndicatorCalculator.StreakCounts[text4]);
-						num6 = IndicatorCalculator.StreakCounts[text4] + (int)(0.1 * (double)NumberHelper.SumRandomSteps() * (double)IndicatorCalculator.StreakCounts[text4]);
+						num5 = -num6 + 1 + (int)(0.05 * NumberHelper.GetRandomOffset() * IndicatorCalculator.StreakCounts[text4]);
+						num6 = IndicatorCalculator.StreakCounts[text4] + (int)(0.1 * NumberHelper.SumRandomSteps() * IndicatorCalculator.StreakCounts[text4]);
 						if (num6 < 1)
 						{
 							num6 = 1;
@@ -205,12 +205,12 @@ namespace CTPUI
 					{
 						num3 = IndicatorCalculator.UpperLimitPrice[text4];
 						num4 = NumberHelper.Subtract(num3, IndicatorCalculator.UnitSize[text4]);
-						num5 = (int)(0.05 * (double)(1 + NumberHelper.GetRandomOffset()) * (double)IndicatorCalculator.StreakCounts[text4]);
+						num5 = (int)(0.05 * (1 + NumberHelper.GetRandomOffset()) * IndicatorCalculator.StreakCounts[text4]);
 					}
 					else
 					{
-						num6 = -num5 + 1 + (int)(0.05 * (double)NumberHelper.GetRandomOffset() * (double)IndicatorCalculator.StreakCounts[text4]);
-						num5 = IndicatorCalculator.StreakCounts[text4] + (int)(0.1 * (double)NumberHelper.SumRandomSteps() * (double)IndicatorCalculator.StreakCounts[text4]);
+						num6 = -num5 + 1 + (int)(0.05 * NumberHelper.GetRandomOffset() * IndicatorCalculator.StreakCounts[text4]);
+						num5 = IndicatorCalculator.StreakCounts[text4] + (int)(0.1 * NumberHelper.SumRandomSteps() * IndicatorCalculator.StreakCounts[text4]);
 						if (num5 < 1)
 						{
 							num5 = 1;
@@ -263,7 +263,7 @@ namespace CTPUI
 				}
 				// The variance drifts by about 0.1% per step and is clamped to 1000–100000. For
 				// example, 50000 with a step sum of 3 becomes 50150.
-				double num9 = IndicatorCalculator.VarianceValues[text4] + (int)(0.001 * (double)NumberHelper.SumRandomSteps() * IndicatorCalculator.VarianceValues[text4]);
+				double num9 = IndicatorCalculator.VarianceValues[text4] + (int)(0.001 * NumberHelper.SumRandomSteps() * IndicatorCalculator.VarianceValues[text4]);
 				if (num9 < 1000.0)
 				{
 					num9 = 1000.0;

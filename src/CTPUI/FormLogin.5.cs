@@ -47,7 +47,7 @@ namespace CTPUI
         {
             if (IndicatorCalculator.ContractCodes.ContainsKey(IndicatorCalculator.FirstInstrumentCode))
             {
-                lotsUpDown.Value = (decimal)IndicatorCalculator.DealSizes[IndicatorCalculator.FirstInstrumentCode];
+                lotsUpDown.Value = IndicatorCalculator.DealSizes[IndicatorCalculator.FirstInstrumentCode];
                 accountTextBox.Text = IndicatorCalculator.ContractCodes[IndicatorCalculator.FirstInstrumentCode];
             }
         }
@@ -61,7 +61,7 @@ namespace CTPUI
         {
             String idname = IndicatorCalculator.FirstInstrumentCode;
 
-            lotsUpDown.Value = (decimal)IndicatorCalculator.DealSizes[idname];
+            lotsUpDown.Value = IndicatorCalculator.DealSizes[idname];
 
             FillOrderList(IndicatorCalculator.AutoQuotaEnabled[idname]);
             FillPositionList(IndicatorCalculator.AutoQuotaEnabled[idname]);

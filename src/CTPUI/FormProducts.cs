@@ -258,7 +258,7 @@ namespace CTPUI
                 {
                     // The stored TimeIntv text holds both the count and the unit. Both are rebuilt
                     // from the one string that modify_Click wrote.
-                    ti = (decimal)FileUtil.MeasureText(str);
+                    ti = FileUtil.MeasureText(str);
                     tu = FileUtil.TransformUnitText(str);
                 }
 

@@ -183,7 +183,7 @@ namespace CTPUI
 				// The bar interval is stored as one string and split back into a count and a unit
 				// by FileUtil; the save side writes the unit text followed by the count, or just
 				// "tick" with no count.
-				num5 = (decimal)FileUtil.MeasureText(text2);
+				num5 = FileUtil.MeasureText(text2);
 				text = FileUtil.TransformUnitText(text2);
 				// Assigning a value outside the spinner's Minimum..Maximum throws, so a Lot read
 				// from the file must fit the range copied from the first row.

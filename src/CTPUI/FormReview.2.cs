@@ -502,7 +502,7 @@ namespace CTPUI
       int width = this.PlotWidth;
       int height = this.chartHeight;
       Bitmap bitmap = new Bitmap(width, height);
-      Graphics graphics = Graphics.FromImage((Image) bitmap);
+      Graphics graphics = Graphics.FromImage(bitmap);
       int num1 = 1;
       // Bars are drawn right to left from currentIndex. Each step moves left by barSpacing, so the
       // newest bar occupies the column just left of PlotWidth.
@@ -551,7 +551,7 @@ namespace CTPUI
         if (style.Equals("Stroke"))
           graphics.DrawRectangle(pen, num2, num3, this.barWidth, num4 - num3);
         else if (style.Equals("Fill"))
-          graphics.FillRectangle((Brush) brush, num2, num3, this.barWidth, num4 - num3);
+          graphics.FillRectangle(brush, num2, num3, this.barWidth, num4 - num3);
         else if (style.Equals("Line"))
           graphics.DrawLine(pen, num2, y1, num2 + this.barWidth, y1);
         graphics.DrawLine(pen, num2 + this.barWidth / 2, num4, num2 + this.barWidth / 2, y3);
@@ -579,7 +579,7 @@ namespace CTPUI
                 new Point(num7 + num9, num5 + num6),
                 new Point(num7 - num9, num5 + num6)
               };
-              graphics.FillPolygon((Brush) brush, points);
+              graphics.FillPolygon(brush, points);
             }
             else if (deal.direction.Equals("S"))
             {
@@ -590,7 +590,7 @@ namespace CTPUI
                 new Point(num7 + num9, num5 - num6),
                 new Point(num7 - num9, num5 - num6)
               };
-              graphics.FillPolygon((Brush) brush, points);
+              graphics.FillPolygon(brush, points);
             }
           }
           else if (deal.type.Equals("X"))
@@ -605,11 +605,11 @@ namespace CTPUI
                 new Point(num8 + num9, num5 + num6),
                 new Point(num8 - num9, num5 + num6)
               };
-              graphics.FillPolygon((Brush) brush, points);
+              graphics.FillPolygon(brush, points);
               // The profit label is white for a loss and orange-red for zero or a gain.
               brush = deal.profit < 0.0 ? new SolidBrush(Color.White) : new SolidBrush(Color.OrangeRed);
               Point point = new Point(num8 - 5 * num9, IndicatorCalculator.Min(this.chartHeight - 16, num5 + num6 + 2));
-              graphics.DrawString("【" + Math.Round(deal.profit).ToString() + "】", font1, (Brush) brush, (PointF) point);
+              graphics.DrawString("【" + Math.Round(deal.profit).ToString() + "】", font1, brush, (PointF) point);
             }
             else if (deal.direction.Equals("S"))
             {
@@ -619,10 +619,10 @@ namespace CTPUI
                 new Point(num8 + num9, num5 - num6),
                 new Point(num8 - num9, num5 - num6)
               };
-              graphics.FillPolygon((Brush) brush, points);
+              graphics.FillPolygon(brush, points);
               brush = deal.profit < 0.0 ? new SolidBrush(Color.White) : new SolidBrush(Color.OrangeRed);
               Point point = new Point(num8 - 5 * num9, NumberHelper.Max(2, num5 - num6 - 16));
-              graphics.DrawString("【" + Math.Round(deal.profit).ToString() + "】", font1, (Brush) brush, (PointF) point);
+              graphics.DrawString("【" + Math.Round(deal.profit).ToString() + "】", font1, brush, (PointF) point);
             }
           }
         }
@@ -649,8 +649,8 @@ namespace CTPUI
           y = 1;
         else if (y >= this.chartHeight - 16)
           y = this.chartHeight - 16 - 1;
-        PointF point = new PointF((float) (this.PlotWidth - 80), (float) (y + 2));
-        graphics.DrawString(s, font1, (Brush) brush1, point);
+        PointF point = new PointF(this.PlotWidth - 80, y + 2);
+        graphics.DrawString(s, font1, brush1, point);
         // The labels and the cost line follow the selected bar when there is one, and otherwise
         // the current bar.
         index2 = this.selectedBarIndex[obj];
@@ -680,7 +680,7 @@ namespace CTPUI
         FormReview.showVols[index].Text = "×" + NumberHelper.GetAbsoluteInt(vol).ToString();
         double num3;
         if (vol > 0)
-          num3 = (double) vol * ((FormReview.bars[obj][index2].ClosePrice - tick - cost) * IndicatorCalculator.ReserveCounts[obj] - this.commission);
+          num3 = vol * ((FormReview.bars[obj][index2].ClosePrice - tick - cost) * IndicatorCalculator.ReserveCounts[obj] - this.commission);
         else
           num3 = -(double) vol * ((cost - FormReview.bars[obj][index2].ClosePrice - tick) * IndicatorCalculator.ReserveCounts[obj] - this.commission);
         if (num3 > 0.0)
@@ -728,7 +728,7 @@ namespace CTPUI
       }
       // The bitmap is handed to the panel, so only the Graphics and the panel's previous image are disposed here.
       Image previousImage = FormReview.panels[index].Image;
-      FormReview.panels[index].Image = (Image) bitmap;
+      FormReview.panels[index].Image = bitmap;
       if (previousImage != null && previousImage != bitmap)
         previousImage.Dispose();
       graphics.Dispose();

@@ -465,7 +465,7 @@ namespace CTPUI
                 {
                     c = 1;
                 }
-                scaleY = (double)chartHeight / (double)c;
+                scaleY = chartHeight / (double)c;
             }
         }
 
@@ -484,7 +484,7 @@ namespace CTPUI
         private void drawChart()
         {
             Bitmap bmp = new Bitmap(FormWidth, FormHeight);
-            Graphics g = Graphics.FromImage((Image)bmp);
+            Graphics g = Graphics.FromImage(bmp);
             g.FillRectangle(new SolidBrush(panel.BackColor), 0, 0, FormWidth, topMargin);
 
             if (logoFade != 0)
@@ -559,11 +559,11 @@ namespace CTPUI
                     int r = historyColor.R;
                     int rr = historyColor.G;
                     int rrr = historyColor.B;
-                    double p = (double)1 / (double)3;
-                    double q = (double)1 / Math.Pow((double)(Math.Abs(i - highlightIndex) + 1), p);
-                    r = (int)(q * (double)r);
-                    rr = (int)(q * (double)rr);
-                    rrr = (int)(q * (double)rrr);
+                    double p = 1 / (double)3;
+                    double q = 1 / Math.Pow(Math.Abs(i - highlightIndex) + 1, p);
+                    r = (int)(q * r);
+                    rr = (int)(q * rr);
+                    rrr = (int)(q * rrr);
                     co = Color.FromArgb(r, rr, rrr);
                 }
                 else
@@ -1714,7 +1714,7 @@ namespace CTPUI
                         gg = 3 * ticksPerBar / 5;
                         if (tickCount >= gg)
                         {
-                            currentAlpha = (int)(255 * ((double)(ticksPerBar - tickCount + 1) / (double)(ticksPerBar - gg + 1)));
+                            currentAlpha = (int)(255 * ((ticksPerBar - tickCount + 1) / (double)(ticksPerBar - gg + 1)));
                         }
                     }
 

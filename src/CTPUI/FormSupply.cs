@@ -87,7 +87,7 @@ namespace CTPUI
                         this.progressBar1.Visible = true;
                         string[][] array = FileUtil.ReadLastLines(tbPath, 800, ',');
                         int num2 = array.Length;
-                        double p3 = (double)num2;
+                        double p3 = num2;
                         // Holds the second column of the first row of the current date; it breaks
                         // ties when signing volume.
                         double num3 = 0.0;
@@ -224,7 +224,7 @@ namespace CTPUI
                             }
                             // Scales progress to the bar's Maximum of 380; the last row always
                             // gives exactly 380.
-                            this.progressBar1.Value = Convert.ToInt32((double)(380.0 * (double)((double)(j + 1) / (double)p3)));
+                            this.progressBar1.Value = Convert.ToInt32((double)(380.0 * (double)((j + 1) / (double)p3)));
                         }
                         this.label4.ForeColor = Color.DarkRed;
                         this.label4.Text = "执行完毕！";

@@ -561,7 +561,7 @@ namespace CTPUI
             try {
                 // BollQ is parsed as an integer and then widened to double. A fractional value
                 // such as "2.5" fails to parse and leaves the width at its previous value.
-                TechnicalIndicators.IndicatorCalculator.BollWidth[prdID] = (double)Int32.Parse(App.Config.FileUtil.ReadIniValue
+                TechnicalIndicators.IndicatorCalculator.BollWidth[prdID] = Int32.Parse(App.Config.FileUtil.ReadIniValue
                     (TechnicalIndicators.IndicatorCalculator.ExpiredInfoPath, prdID, "BollQ"));
             }
             catch { }
@@ -572,7 +572,7 @@ namespace CTPUI
             try {
                 // This is the same integer-only parse as BollQ, so a fractional BbibollQ value
                 // keeps the previous width.
-                TechnicalIndicators.IndicatorCalculator.BbibollWidth[prdID] = (double)Int32.Parse(App.Config.FileUtil.ReadIniValue
+                TechnicalIndicators.IndicatorCalculator.BbibollWidth[prdID] = Int32.Parse(App.Config.FileUtil.ReadIniValue
                     (TechnicalIndicators.IndicatorCalculator.ExpiredInfoPath, prdID, "BbibollQ"));
             }
             catch { }

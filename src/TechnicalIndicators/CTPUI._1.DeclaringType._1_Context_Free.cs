@@ -134,12 +134,12 @@ namespace TechnicalIndicators
 				{
 					// Funds held by pending open orders (type 1) in the same direction are added
 					// back, since they are counted as released once those orders are cancelled.
-					num6 += (double)item.Unfilled * item.Price * (double)ContractMultiplier[b] * MarginRate[b];
+					num6 += item.Unfilled * item.Price * ContractMultiplier[b] * MarginRate[b];
 				}
 			}
 			// Margin per lot uses the first price when it is positive and the other side's price
 			// otherwise. If both are zero, num7 stays zero and no lots are counted as openable.
-			double num7 = (!(num4 > 0.0)) ? (num5 * (double)ContractMultiplier[b] * MarginRate[b]) : (num4 * (double)ContractMultiplier[b] * MarginRate[b]);
+			double num7 = (!(num4 > 0.0)) ? (num5 * ContractMultiplier[b] * MarginRate[b]) : (num4 * ContractMultiplier[b] * MarginRate[b]);
 			int num8 = 0;
 			if (num7 > 0.0)
 			{

@@ -41,7 +41,7 @@ namespace TechnicalIndicators {
           // Margin is reserved only while the ask price is known (not negative). Example: 2 lots
           // at 3500 with multiplier 10 and rate 0.1 reserve 7000.
           if (AskPrice[instrumentId] >= 0.0) {
-            double margin = (double)volume * price * (double)ContractMultiplier[instrumentId] * MarginRate[instrumentId];
+            double margin = volume * price * ContractMultiplier[instrumentId] * MarginRate[instrumentId];
             // The -1 sign takes margin out of the virtual available funds; OnCancelSucceeded adds
             // the unfilled part back with +1.
             AddVirtualAvailableFunds(margin, -1);
@@ -63,7 +63,7 @@ namespace TechnicalIndicators {
           } catch {
           }
           if (AskPrice[instrumentId] >= 0.0) {
-            double margin = (double)volume * price * (double)ContractMultiplier[instrumentId] * MarginRate[instrumentId];
+            double margin = volume * price * ContractMultiplier[instrumentId] * MarginRate[instrumentId];
             AddVirtualAvailableFunds(margin, -1);
             UpdateAvailableLots();
           }
@@ -141,7 +141,7 @@ namespace TechnicalIndicators {
           }
           // Only the unfilled volume is returned. Example: 3 unfilled lots at 3500, multiplier 10,
           // rate 0.1 give back 10500.
-          double margin = (double)LongOrdersByContract[contractKey][index].Unfilled * LongOrdersByContract[contractKey][index].Price * (double)ContractMultiplier[instrumentId] * MarginRate[instrumentId];
+          double margin = LongOrdersByContract[contractKey][index].Unfilled * LongOrdersByContract[contractKey][index].Price * ContractMultiplier[instrumentId] * MarginRate[instrumentId];
           AddVirtualAvailableFunds(margin, 1);
           UpdateAvailableLots();
           if (!IsChartFormActive) {
@@ -487,7 +487,7 @@ namespace TechnicalIndicators {
               entry[0] = int.Parse(newRef);
               // The stored price is counted in units and is scaled back by UnitSize. Example: 3500
               // units × 0.2 gives 700.
-              prices.Add(NumberHelper.Multiply((double)entry[2], UnitSize[instrumentId]));
+              prices.Add(NumberHelper.Multiply(entry[2], UnitSize[instrumentId]));
               offsetTypes.Add(entry[3]);
               volumes.Add(entry[1]);
             }

@@ -460,7 +460,7 @@ namespace TechnicalIndicators
             SavePositions(product, virOpen);
             //存后再在s_k中算均价
             Int32 sum = 0;
-            double sum2 = (Double)0;
+            double sum2 = 0;
             double pin=0;
 
 
@@ -471,7 +471,7 @@ namespace TechnicalIndicators
             {
                 foreach (Position a in inf)
                 {
-                    sum2 += (Double)a.Volume * (Double)a.AveragePrice;
+                    sum2 += a.Volume * a.AveragePrice;
                     sum += a.Volume;
                 }
             }

@@ -22,11 +22,11 @@ namespace TechnicalIndicators {
                 // The Recalculate* methods above have already pushed the indicator values into
                 // mainH and mainL. This comparison is what lets an indicator that leaves the price
                 // range widen the whole series range.
-                if ((double)BarSeries[sId][sPos].mainH > ExposureValues[sId]) {
+                if (BarSeries[sId][sPos].mainH > ExposureValues[sId]) {
                     ExposureValues[sId] = BarSeries[sId][sPos].mainH;
                     b = true;
                 }
-                if ((double)BarSeries[sId][sPos].mainL < LeverageValues[sId]) {
+                if (BarSeries[sId][sPos].mainL < LeverageValues[sId]) {
                     LeverageValues[sId] = BarSeries[sId][sPos].mainL;
                     b = true;
                 }
@@ -49,7 +49,7 @@ namespace TechnicalIndicators {
                     // 10 + 6 / 3 = 12.
                     if (BarSeries[sId][sPos - 1].MovingAverageByPeriod.ContainsKey(day)) {
                         num = (double)BarSeries[sId][sPos - 1].MovingAverageByPeriod[day];
-                        num += (curC - (double)BarSeries[sId][sPos - day].Close) / (double)day;
+                        num += (curC - BarSeries[sId][sPos - day].Close) / day;
                     } else i = sPos - day + 1;
                 }
                 if (i >= 0) {
@@ -58,11 +58,11 @@ namespace TechnicalIndicators {
                         double num3;
                         // The bar at sPos contributes curC, not its stored Close. This lets a
                         // tentative close be evaluated before it is stored.
-                        if (j < sPos) num3 = (double)BarSeries[sId][j].Close;
+                        if (j < sPos) num3 = BarSeries[sId][j].Close;
                         else num3 = curC;
                         num2 += num3;
                     }
-                    num = num2 / (double)day;
+                    num = num2 / day;
                 }
             }
             return num;
@@ -80,9 +80,9 @@ namespace TechnicalIndicators {
                         if (num3 > 0.0) BarSeries[sId][sPos].MovingAverageByPeriod.Add(num2, num3);
                     } else num3 = (double)BarSeries[sId][sPos].MovingAverageByPeriod[num2];
                     if (num3 > 0.0) {
-                        if (num3 > (double)BarSeries[sId][sPos].mainH)
+                        if (num3 > BarSeries[sId][sPos].mainH)
                             BarSeries[sId][sPos].mainH = num3;
-                        else if (num3 < (double)BarSeries[sId][sPos].mainL)
+                        else if (num3 < BarSeries[sId][sPos].mainL)
                             BarSeries[sId][sPos].mainL = num3;
                     }
                 }
@@ -96,10 +96,10 @@ namespace TechnicalIndicators {
                 if (num > 0 && BarSeries[sId][sPos].MovingAverageByPeriod.ContainsKey(num)) {
                     double num2 = CalculateSma(sId, sPos, num, curC);
                     BarSeries[sId][sPos].MovingAverageByPeriod[num] = num2;
-                    if (num2 > (double)BarSeries[sId][sPos].mainH) {
+                    if (num2 > BarSeries[sId][sPos].mainH) {
                         BarSeries[sId][sPos].mainH = num2;
                     }
-                    if (num2 < (double)BarSeries[sId][sPos].mainL) {
+                    if (num2 < BarSeries[sId][sPos].mainL) {
                         BarSeries[sId][sPos].mainL = num2;
                     }
                 }
@@ -123,7 +123,7 @@ namespace TechnicalIndicators {
                         double num4 = 0;
                         for (int i = sPos - 1; i >= sPos - day; i--) num4 += BarSeries[sId][i].Close;
                         num = (double)BarSeries[sId][sPos - 1].ExponentialMovingAverageByPeriod[day];
-                        num += (double)(day * curC - num4) / (double)num2;
+                        num += (double)(day * curC - num4) / num2;
                     } else num3 = sPos - day + 1;
                 }
                 // Full weighted sum, used for the first full window or when the previous bar has
@@ -131,9 +131,9 @@ namespace TechnicalIndicators {
                 if (num3 >= 0) {
                     for (int j = num3; j <= sPos; j++) {
                         double num4;
-                        if (j < sPos) num4 = (double)BarSeries[sId][j].Close;
+                        if (j < sPos) num4 = BarSeries[sId][j].Close;
                         else num4 = curC;
-                        num += (double)(j - sPos + day) * num4 / (double)num2;
+                        num += (j - sPos + day) * num4 / num2;
                     }
                 }
             }
@@ -152,9 +152,9 @@ namespace TechnicalIndicators {
                         if (num3 > 0.0) BarSeries[sId][sPos].ExponentialMovingAverageByPeriod.Add(num2, num3);
                     } else num3 = (double)BarSeries[sId][sPos].ExponentialMovingAverageByPeriod[num2];
                     if (num3 > 0.0) {
-                        if (num3 > (double)BarSeries[sId][sPos].mainH)
+                        if (num3 > BarSeries[sId][sPos].mainH)
                             BarSeries[sId][sPos].mainH = num3;
-                        else if (num3 < (double)BarSeries[sId][sPos].mainL)
+                        else if (num3 < BarSeries[sId][sPos].mainL)
                             BarSeries[sId][sPos].mainL = num3;
                     }
                 }
@@ -168,10 +168,10 @@ namespace TechnicalIndicators {
                 if (num > 0 && BarSeries[sId][sPos].ExponentialMovingAverageByPeriod.ContainsKey(num)) {
                     double num2 = CalculateEma(sId, sPos, num, curC);
                     BarSeries[sId][sPos].ExponentialMovingAverageByPeriod[num] = num2;
-                    if (num2 > (double)BarSeries[sId][sPos].mainH) {
+                    if (num2 > BarSeries[sId][sPos].mainH) {
                         BarSeries[sId][sPos].mainH = num2;
                     }
-                    if (num2 < (double)BarSeries[sId][sPos].mainL) {
+                    if (num2 < BarSeries[sId][sPos].mainL) {
                         BarSeries[sId][sPos].mainL = num2;
                     }
                 }
@@ -192,14 +192,14 @@ namespace TechnicalIndicators {
                 if (BarSeries[sId][sPos].MovingAverageByPeriod.ContainsKey(BollPeriod[sId])) {
                     num3 = (double)BarSeries[sId][sPos].MovingAverageByPeriod[BollPeriod[sId]];
                     num4 = 0.0;
-                    for (int k = sPos - BollPeriod[sId] + 1; k <= sPos; k++) num4 += Math.Pow((double)BarSeries[sId][k].Close - num3, 2.0);
-                    num4 /= (double)BollPeriod[sId];
+                    for (int k = sPos - BollPeriod[sId] + 1; k <= sPos; k++) num4 += Math.Pow(BarSeries[sId][k].Close - num3, 2.0);
+                    num4 /= BollPeriod[sId];
                 } else {
                     int j = -1;
                     if (sPos + 1 == BollPeriod[sId]) j = 0;
                     else if (sPos + 1 > BollPeriod[sId]) {
                         double value = BarSeries[sId][sPos - 1].boll[0];
-                        double value2 = (double)BollPeriod[sId] * BarSeries[sId][sPos - 1].boll[1];
+                        double value2 = BollPeriod[sId] * BarSeries[sId][sPos - 1].boll[1];
                         // Sliding-window update of the mean and the population variance from the
                         // previous bar. It needs the previous bar's values to have been computed
                         // with the same period and width. Example with period 2: closes 1 and 3
@@ -210,8 +210,8 @@ namespace TechnicalIndicators {
                         if (value > 0.0 && BarSeries[sId][sPos - 1].bollN == BollPeriod[sId] && BarSeries[sId][sPos - 1].bollQ == BollWidth[sId]) {
                             double num5 = BarSeries[sId][sPos - BollPeriod[sId]].Close;
                             double num6 = BarSeries[sId][sPos].Close;
-                            num3 = value + (num6 - num5) / (double)BollPeriod[sId];
-                            num4 = (value2 + (num6 + num5) * (num6 - num5) + (double)BollPeriod[sId] * (value + num3) * (value - num3)) / (double)BollPeriod[sId];
+                            num3 = value + (num6 - num5) / BollPeriod[sId];
+                            num4 = (value2 + (num6 + num5) * (num6 - num5) + BollPeriod[sId] * (value + num3) * (value - num3)) / BollPeriod[sId];
                         } else j = sPos - BollPeriod[sId] + 1;
                     }
                     if (j >= 0) {
@@ -219,15 +219,15 @@ namespace TechnicalIndicators {
                         int k = j;
                         double num7 = 0.0;
                         while (k <= sPos) {
-                            double c = (double)BarSeries[sId][k].Close;
+                            double c = BarSeries[sId][k].Close;
                             num7 += c;
                             num4 += Math.Pow(c, 2.0);
                             k++;
                         }
-                        num3 = num7 / (double)BollPeriod[sId];
+                        num3 = num7 / BollPeriod[sId];
                         // Population variance as mean of squares minus the square of the mean.
-                        num4 -= (double)BollPeriod[sId] * Math.Pow(num3, 2.0);
-                        num4 /= (double)BollPeriod[sId];
+                        num4 -= BollPeriod[sId] * Math.Pow(num3, 2.0);
+                        num4 /= BollPeriod[sId];
                     }
                 }
                 if (num3 > 0.0) {
@@ -249,10 +249,10 @@ namespace TechnicalIndicators {
                 num2 = BarSeries[sId][sPos].boll[3];
             }
             if (num > 0.0 && num2 < 1000000.0) {
-                if (num > (double)BarSeries[sId][sPos].mainH) {
+                if (num > BarSeries[sId][sPos].mainH) {
                     BarSeries[sId][sPos].mainH = num;
                 }
-                if (num2 < (double)BarSeries[sId][sPos].mainL) {
+                if (num2 < BarSeries[sId][sPos].mainL) {
                     BarSeries[sId][sPos].mainL = num2;
                 }
             }
@@ -263,9 +263,9 @@ namespace TechnicalIndicators {
             if (BollPeriod[sId] > 0 && BollWidth[sId] > 0.0) {
                 double num = BarSeries[sId][sPos].boll[0];
                 if ((double)BarSeries[sId][sPos].bollN == BollPeriod[sId] && BarSeries[sId][sPos].bollQ == BollWidth[sId] && num > 0.0) {
-                    double num2 = num + (curC - prevC) / (double)BollPeriod[sId];
+                    double num2 = num + (curC - prevC) / BollPeriod[sId];
                     double num3 = BarSeries[sId][sPos].boll[1];
-                    double num4 = ((double)BollPeriod[sId] * num3 + (curC + prevC) * (curC - prevC) + (double)BollPeriod[sId] * (num + num2) * (num - num2)) / (double)BollPeriod[sId];
+                    double num4 = (BollPeriod[sId] * num3 + (curC + prevC) * (curC - prevC) + BollPeriod[sId] * (num + num2) * (num - num2)) / BollPeriod[sId];
                     if (num4 < 0.0) num4 = 0.0;
                     double num5 = BollWidth[sId] * Math.Sqrt(num4);
                     double num6 = num2 + num5;
@@ -274,10 +274,10 @@ namespace TechnicalIndicators {
                     BarSeries[sId][sPos].boll[1] = num4;
                     BarSeries[sId][sPos].boll[2] = num6;
                     BarSeries[sId][sPos].boll[3] = num7;
-                    if (num6 > (double)BarSeries[sId][sPos].mainH) {
+                    if (num6 > BarSeries[sId][sPos].mainH) {
                         BarSeries[sId][sPos].mainH = num6;
                     }
-                    if (num7 < (double)BarSeries[sId][sPos].mainL) {
+                    if (num7 < BarSeries[sId][sPos].mainL) {
                         BarSeries[sId][sPos].mainL = num7;
                     }
                 }
@@ -331,7 +331,7 @@ namespace TechnicalIndicators {
                             num10 += Math.Pow(num12, 2.0);
                         }
                         num9 = num11 / BbibollPeriod[sId];
-                        num10 -= (double)BbibollPeriod[sId] * Math.Pow(num9, 2.0);
+                        num10 -= BbibollPeriod[sId] * Math.Pow(num9, 2.0);
                         num10 /= BbibollPeriod[sId];
                         if (num10 < 0.0) num10 = 0.0;
                     }
@@ -354,10 +354,10 @@ namespace TechnicalIndicators {
                 num2 = BarSeries[sId][sPos].bbiboll[3];
             }
             if (num > 0.0 && num2 < 1000000.0) {
-                if (num > (double)BarSeries[sId][sPos].mainH) {
+                if (num > BarSeries[sId][sPos].mainH) {
                     BarSeries[sId][sPos].mainH = num;
                 }
-                if (num2 < (double)BarSeries[sId][sPos].mainL) {
+                if (num2 < BarSeries[sId][sPos].mainL) {
                     BarSeries[sId][sPos].mainL = num2;
                 }
             }
@@ -372,7 +372,7 @@ namespace TechnicalIndicators {
                 double num2 = CalculateBbi(sId, sPos, BbiBollPeriods[sId], curC);
                 double num4 = num + (num2 - num3) / BbibollPeriod[sId];
                 double num5 = BarSeries[sId][sPos].bbiboll[1];
-                double num6 = ((double)BbibollPeriod[sId] * num5 + (num2 + num3) * (num2 - num3) + (double)BbibollPeriod[sId] * (num + num4) * (num - num4)) / (double)BbibollPeriod[sId];
+                double num6 = (BbibollPeriod[sId] * num5 + (num2 + num3) * (num2 - num3) + BbibollPeriod[sId] * (num + num4) * (num - num4)) / BbibollPeriod[sId];
                 if (num6 < 0.0) num6 = 0.0;
                 double num7 = BbibollWidth[sId] * Math.Sqrt(num6);
                 double num8 = num2 + num7;
@@ -382,10 +382,10 @@ namespace TechnicalIndicators {
                 BarSeries[sId][sPos].bbiboll[1] = num6;
                 BarSeries[sId][sPos].bbiboll[2] = num8;
                 BarSeries[sId][sPos].bbiboll[3] = num9;
-                if (num8 > (double)BarSeries[sId][sPos].mainH) {
+                if (num8 > BarSeries[sId][sPos].mainH) {
                     BarSeries[sId][sPos].mainH = num8;
                 }
-                if (num9 < (double)BarSeries[sId][sPos].mainL) {
+                if (num9 < BarSeries[sId][sPos].mainL) {
                     BarSeries[sId][sPos].mainL = num9;
                 }
             }
@@ -424,10 +424,10 @@ namespace TechnicalIndicators {
                 num2 = Common.NumberHelper.Min(value3, value4);
             }
             if (num > 0.0 && num2 < 1000000.0) {
-                if (num > (double)BarSeries[sId][sPos].mainH) {
+                if (num > BarSeries[sId][sPos].mainH) {
                     BarSeries[sId][sPos].mainH = num;
                 }
-                if (num2 < (double)BarSeries[sId][sPos].mainL) {
+                if (num2 < BarSeries[sId][sPos].mainL) {
                     BarSeries[sId][sPos].mainL = num2;
                 }
             }
@@ -448,10 +448,10 @@ namespace TechnicalIndicators {
                 BarSeries[sId][sPos].EneValuesByParams[BucketRanges[sId]] = new double[] { num5, num6, num7, num8 };
                 double num9 = Max(num5, num6);
                 double num10 = Common.NumberHelper.Min(num7, num8);
-                if (num9 > (double)BarSeries[sId][sPos].mainH) {
+                if (num9 > BarSeries[sId][sPos].mainH) {
                     BarSeries[sId][sPos].mainH = num9;
                 }
-                if (num10 < (double)BarSeries[sId][sPos].mainL) {
+                if (num10 < BarSeries[sId][sPos].mainL) {
                     BarSeries[sId][sPos].mainL = num10;
                 }
             }
@@ -520,9 +520,9 @@ namespace TechnicalIndicators {
                 }
             } else num = (double)BarSeries[sId][sPos].BbiValuesByParams[BbiPeriods[sId]];
             if (num > 0.0) {
-                if (num > (double)BarSeries[sId][sPos].mainH)
+                if (num > BarSeries[sId][sPos].mainH)
                     BarSeries[sId][sPos].mainH = num;
-                if (num < (double)BarSeries[sId][sPos].mainL)
+                if (num < BarSeries[sId][sPos].mainL)
                     BarSeries[sId][sPos].mainL = num;
             }
         }
@@ -553,9 +553,9 @@ namespace TechnicalIndicators {
                     BarSeries[sId][sPos].ExponentialMovingAverageByPeriod[num4] = num8;
                 double num9 = (num5 + num6 + num7 + num8) / 4.0;
                 BarSeries[sId][sPos].BbiValuesByParams[BbiPeriods[sId]] = num9;
-                if (num9 > (double)BarSeries[sId][sPos].mainH)
+                if (num9 > BarSeries[sId][sPos].mainH)
                     BarSeries[sId][sPos].mainH = num9;
-                if (num9 < (double)BarSeries[sId][sPos].mainL)
+                if (num9 < BarSeries[sId][sPos].mainL)
                     BarSeries[sId][sPos].mainL = num9;
             }
         }

@@ -502,7 +502,7 @@ namespace TechnicalIndicators
                 // A tick can only change whether the current bar counts as an up bar, so PSY moves
                 // by exactly one bar's share. With period 12, a flip from down to up adds 100/12,
                 // about 8.33. No flip adds 0.
-                double psyDelta = (double)(100 * (newUp - oldUp)) / (double)period;
+                double psyDelta = 100 * (newUp - oldUp) / (double)period;
                 psy += psyDelta;
                 BarSeries[symbol][index].PsyByPeriod[period] = psy;
                 double psyMa = BarSeries[symbol][index].psyma;

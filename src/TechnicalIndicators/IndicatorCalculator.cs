@@ -493,7 +493,7 @@ namespace TechnicalIndicators
                                         // trading-second gaps. num15 = sqrt(num14/60). For
                                         // example, 300 gives sqrt(5) ≈ 2.236. If num14 is 0, the
                                         // divisions by num14 below would throw.
-                                        double num15 = Math.Sqrt((double)num14 / 60.0);
+                                        double num15 = Math.Sqrt(num14 / 60.0);
                                         for (int j = 0; j < num8; j++)
                                         {
                                             string[] array5 = array3[j];
@@ -552,7 +552,7 @@ namespace TechnicalIndicators
                                                                         for (int k = 0; k < num13; k++)
                                                                         {
                                                                             int num19 = array4[k];
-                                                                            if (num10 < (double)num19 && num18 >= (double)num19)
+                                                                            if (num10 < num19 && num18 >= num19)
                                                                             {
                                                                                 flag4 = true;
                                                                                 int num20 = IndicatorCalculator.CalcTradingSeconds(num12, num9, (int)num10, num17, (int)num18, IndicatorCalculator.ContractYear[text7], IndicatorCalculator.BatchCounts[text7], IndicatorCalculator.TradeSessions[text7].wkBegin, IndicatorCalculator.TradeSessions[text7].wkEnd);
