@@ -463,9 +463,9 @@ namespace CTPUI {
     private System.String actionType = string.Empty;
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public FormAccounts(string typeParam) {
       InitializeComponent();
-      // Places the dialog 100 pixels left of and above the point given by ScanStep and
-      // ShiftOffset, less its own size.
-      Location = new System.Drawing.Point(TechnicalIndicators.IndicatorCalculator.ScanStep - Width-100, TechnicalIndicators.IndicatorCalculator.ShiftOffset - Height-100);
+      // Places the dialog 100 pixels left of and above the point given by ScreenWidth and
+      // ScreenHeight, less its own size.
+      Location = new System.Drawing.Point(TechnicalIndicators.IndicatorCalculator.ScreenWidth - Width-100, TechnicalIndicators.IndicatorCalculator.ScreenHeight - Height-100);
       actionType = typeParam;
       saveBtn.Text = actionType;
       if (actionType.Equals("修 改")) {

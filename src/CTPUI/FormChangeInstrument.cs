@@ -21,9 +21,9 @@ namespace CTPUI
         public FormChangeInstrument()
         {
             InitializeComponent();
-            // Placed relative to the values in ScanStep and ShiftOffset, e.g. 1920 - Width - 100
+            // Placed relative to the values in ScreenWidth and ScreenHeight, e.g. 1920 - Width - 100
             // on the x axis.
-            Location = new Point(IndicatorCalculator.ScanStep - Width - 100, IndicatorCalculator.ShiftOffset - Height - 200);
+            Location = new Point(IndicatorCalculator.ScreenWidth - Width - 100, IndicatorCalculator.ScreenHeight - Height - 200);
             // The product comes from the "JustSet" section, so it must be written there before
             // this form is opened.
             myProductID = FileUtil.ReadIniValue(IndicatorCalculator.PendingNoteD, "JustSet", "Name");

@@ -263,15 +263,15 @@ namespace CTPUI
                 var rows = IndicatorCalculator.CsvRows;
                 var index = IndicatorCalculator.SelectedRowIndex;
 
-                IndicatorCalculator.LastQuoteText = rows[index]["Trade"];
-                IndicatorCalculator.AccountId = rows[index]["Market"];
+                IndicatorCalculator.TradeFrontAddress = rows[index]["Trade"];
+                IndicatorCalculator.MarketFrontAddress = rows[index]["Market"];
                 IndicatorCalculator.BrokerId = rows[index]["Broker"];
-                IndicatorCalculator.RequiredStringTwo = rows[index]["User"];
-                IndicatorCalculator.CurrentUser = rows[index]["Password"];
-                bool flag = !string.IsNullOrEmpty(IndicatorCalculator.CurrentUser);
+                IndicatorCalculator.UserId = rows[index]["User"];
+                IndicatorCalculator.LoginPassword = rows[index]["Password"];
+                bool flag = !string.IsNullOrEmpty(IndicatorCalculator.LoginPassword);
                 if (flag)
                 {
-                    passwordTextBox.Text = IndicatorCalculator.CurrentUser;
+                    passwordTextBox.Text = IndicatorCalculator.LoginPassword;
                     gridCheckBox.Checked = true;
                 }
                 else
@@ -279,7 +279,7 @@ namespace CTPUI
                     passwordTextBox.Text = string.Empty;
                     gridCheckBox.Checked = false;
                 }
-                IndicatorCalculator.PendingNoteC = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "\\";
+                IndicatorCalculator.PendingNoteC = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.UserId + "\\";
                 // The CTP folder sits at the root of the program's drive; without drive letters (Mono on Linux) that is "/".
                 string text = System.IO.Path.DirectorySeparatorChar == '/' ? "/" : "C:\\";
                 if (IndicatorCalculator.BaseDir.Contains(":"))
@@ -295,7 +295,7 @@ namespace CTPUI
                     "CTP\\",
                     IndicatorCalculator.BrokerId,
                     "_",
-                    IndicatorCalculator.RequiredStringTwo,
+                    IndicatorCalculator.UserId,
                     "\\"
                 });
                 bool flag2 = !System.IO.Directory.Exists(IndicatorCalculator.PendingNoteC);
@@ -426,7 +426,7 @@ namespace CTPUI
                     rows[index]["Password"] = password;
                     FileUtil.WriteIniValue(loginIniFile, index.ToString(), "Password", password);
                 }
-                IndicatorCalculator.CurrentUser = password;
+                IndicatorCalculator.LoginPassword = password;
             }
         }
 

@@ -19,7 +19,7 @@ namespace CTPUI
             {
                 return;
             }
-            if (!IndicatorCalculator.AccountCounts.ContainsKey(instrument))
+            if (!IndicatorCalculator.VisibleBarCount.ContainsKey(instrument))
             {
                 return;
             }
@@ -53,7 +53,7 @@ namespace CTPUI
             // If one side of the quote is zero, the other side is used for both. If both are zero,
             // both stay zero and every branch that checks "price > 0" is skipped.
             var askPrice = IndicatorCalculator.AskPrice[instrument];
-            var bidPrice = IndicatorCalculator.AskPrice2[instrument];
+            var bidPrice = IndicatorCalculator.BidPrice[instrument];
             if (askPrice == 0)
             {
                 askPrice = bidPrice;
@@ -437,7 +437,7 @@ namespace CTPUI
                 {
                     offset = 0;
                 }
-                IndicatorCalculator.AttemptCounts[instrument] = IndicatorCalculator.LastBarIndex[instrument] - offset / IndicatorCalculator.BarCenterShift[instrument];
+                IndicatorCalculator.AttemptCounts[instrument] = IndicatorCalculator.VisibleEnd[instrument] - offset / IndicatorCalculator.BarCenterShift[instrument];
                 if (IndicatorCalculator.AttemptCounts[instrument] < 0)
                 {
                     IndicatorCalculator.AttemptCounts[instrument] = 0;

@@ -331,7 +331,7 @@ namespace CTPUI
                     break;
                 }
                 double quoteA = IndicatorCalculator.AskPrice[instrument];
-                double quoteB = IndicatorCalculator.AskPrice2[instrument];
+                double quoteB = IndicatorCalculator.BidPrice[instrument];
                 // A zero quote counts as missing and takes the other quote's value. A negative
                 // quote then falls back to the last bar's close, if any bars exist.
                 if (quoteA == 0.0)
@@ -494,7 +494,7 @@ namespace CTPUI
                     break;
                 }
                 double quoteA = IndicatorCalculator.AskPrice[instrument];
-                double quoteB = IndicatorCalculator.AskPrice2[instrument];
+                double quoteB = IndicatorCalculator.BidPrice[instrument];
                 if (quoteA == 0.0)
                 {
                     quoteA = quoteB;

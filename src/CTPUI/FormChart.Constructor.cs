@@ -41,7 +41,7 @@ namespace CTPUI
             InitializeComponent();
             // The active tab index starts at the number of filtered order ids, which points one
             // past the last existing entry.
-            activeTabIndex = IndicatorCalculator.FilteredOrderIds.Count;
+            activeTabIndex = IndicatorCalculator.ActiveProductIds.Count;
 
             string value = FileUtil.ReadIniValue(IndicatorCalculator.ProductInfoFile, "Controls", "Intraday");
             // Only the exact string "False" unchecks the option; a missing or other value leaves
@@ -98,7 +98,7 @@ namespace CTPUI
                 else
                 {
                     colorButton.Enabled = false;
-                    SetStatusText("你已经登录账户" + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo);
+                    SetStatusText("你已经登录账户" + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.UserId);
                 }
             }
 

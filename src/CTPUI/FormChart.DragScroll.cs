@@ -15,7 +15,7 @@ namespace CTPUI
 			string text = TechnicalIndicators.IndicatorCalculator.InstrumentCodes[0];
 			// Hints show only when the free width to the right of the drawn bars can hold the hint
 			// label plus a 20-pixel margin; e.g. bars 10..59 at 8 px each take 400 px.
-			if (!TechnicalIndicators.IndicatorCalculator.IsAltLayout[text] && diagramWidth - (TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] - TechnicalIndicators.IndicatorCalculator.CancelCounts[text] + 1) * TechnicalIndicators.IndicatorCalculator.BarCenterShift[text] >= this.hintLabel.Width + 20)
+			if (!TechnicalIndicators.IndicatorCalculator.IsAltLayout[text] && diagramWidth - (TechnicalIndicators.IndicatorCalculator.VisibleEnd[text] - TechnicalIndicators.IndicatorCalculator.VisibleStart[text] + 1) * TechnicalIndicators.IndicatorCalculator.BarCenterShift[text] >= this.hintLabel.Width + 20)
 			{
 				this.hintLabel.Visible = true;
 				this.ctrlLabel.Text = "Ctrl";
@@ -125,27 +125,27 @@ namespace CTPUI
 						{
 							// The old window start is kept so that the bars newly brought into
 							// view can be found after the clamp.
-							int previousStart = TechnicalIndicators.IndicatorCalculator.CancelCounts[text];
-							TechnicalIndicators.IndicatorCalculator.CancelCounts[text] -= barShift;
+							int previousStart = TechnicalIndicators.IndicatorCalculator.VisibleStart[text];
+							TechnicalIndicators.IndicatorCalculator.VisibleStart[text] -= barShift;
 							// The start is clamped at zero, so the window never begins before the
 							// first bar.
-							if (TechnicalIndicators.IndicatorCalculator.CancelCounts[text] < 0)
+							if (TechnicalIndicators.IndicatorCalculator.VisibleStart[text] < 0)
 							{
-								TechnicalIndicators.IndicatorCalculator.CancelCounts[text] = 0;
+								TechnicalIndicators.IndicatorCalculator.VisibleStart[text] = 0;
 							}
-							TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] -= barShift;
+							TechnicalIndicators.IndicatorCalculator.VisibleEnd[text] -= barShift;
 							// Keeps the last index at or after the start when the clamp at zero
 							// would otherwise invert the window.
-							if (TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] < TechnicalIndicators.IndicatorCalculator.CancelCounts[text])
+							if (TechnicalIndicators.IndicatorCalculator.VisibleEnd[text] < TechnicalIndicators.IndicatorCalculator.VisibleStart[text])
 							{
-								TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] = TechnicalIndicators.IndicatorCalculator.CancelCounts[text];
+								TechnicalIndicators.IndicatorCalculator.VisibleEnd[text] = TechnicalIndicators.IndicatorCalculator.VisibleStart[text];
 							}
 							// Only bars newly exposed on the left, from the new start up to the
 							// old start, get their indicator values computed before the ranges are
 							// rebuilt.
-							if (TechnicalIndicators.IndicatorCalculator.CancelCounts[text] < previousStart)
+							if (TechnicalIndicators.IndicatorCalculator.VisibleStart[text] < previousStart)
 							{
-								for (int j = TechnicalIndicators.IndicatorCalculator.CancelCounts[text]; j < previousStart; j++)
+								for (int j = TechnicalIndicators.IndicatorCalculator.VisibleStart[text]; j < previousStart; j++)
 								{
 									TechnicalIndicators.IndicatorCalculator.ComputeIndicatorsAt(text, j, false);
 									for (int k = 0; k < TechnicalIndicators.IndicatorCalculator.IndicatorCounts[text]; k++)
@@ -157,18 +157,18 @@ namespace CTPUI
 						}
 						else if (barShift < 0)
 						{
-							TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] -= barShift;
+							TechnicalIndicators.IndicatorCalculator.VisibleEnd[text] -= barShift;
 							// A negative shift moves the window forward; the end stops at the last
 							// loaded bar, BarCounts2 - 1.
-							if (TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] > TechnicalIndicators.IndicatorCalculator.BarCounts2[text] - 1)
+							if (TechnicalIndicators.IndicatorCalculator.VisibleEnd[text] > TechnicalIndicators.IndicatorCalculator.BarCounts2[text] - 1)
 							{
-								TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] = TechnicalIndicators.IndicatorCalculator.BarCounts2[text] - 1;
+								TechnicalIndicators.IndicatorCalculator.VisibleEnd[text] = TechnicalIndicators.IndicatorCalculator.BarCounts2[text] - 1;
 							}
-							// Keeps the window at no more than AccountCounts bars by pulling the
+							// Keeps the window at no more than VisibleBarCount bars by pulling the
 							// start forward along with the end.
-							if (TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] - TechnicalIndicators.IndicatorCalculator.CancelCounts[text] > TechnicalIndicators.IndicatorCalculator.AccountCounts[text] - 1)
+							if (TechnicalIndicators.IndicatorCalculator.VisibleEnd[text] - TechnicalIndicators.IndicatorCalculator.VisibleStart[text] > TechnicalIndicators.IndicatorCalculator.VisibleBarCount[text] - 1)
 							{
-								TechnicalIndicators.IndicatorCalculator.CancelCounts[text] = TechnicalIndicators.IndicatorCalculator.LastBarIndex[text] - TechnicalIndicators.IndicatorCalculator.AccountCounts[text] + 1;
+								TechnicalIndicators.IndicatorCalculator.VisibleStart[text] = TechnicalIndicators.IndicatorCalculator.VisibleEnd[text] - TechnicalIndicators.IndicatorCalculator.VisibleBarCount[text] + 1;
 							}
 						}
 						// Only the first panel's visible window feeds the hint-space test.

@@ -192,10 +192,10 @@ namespace CTPUI
                 {
                     IndicatorCalculator.ExposureValues[selInstName] = 0.0;
                     IndicatorCalculator.LeverageValues[selInstName] = 1E+6;
-                    // The recomputation covers bars from CancelCounts up to, but not including,
-                    // BarCounts2. For example, CancelCounts 10 and BarCounts2 250 recompute bars
+                    // The recomputation covers bars from VisibleStart up to, but not including,
+                    // BarCounts2. For example, VisibleStart 10 and BarCounts2 250 recompute bars
                     // 10 through 249.
-                    for (int j = IndicatorCalculator.CancelCounts[selInstName]; j < IndicatorCalculator.BarCounts2[selInstName]; j++)
+                    for (int j = IndicatorCalculator.VisibleStart[selInstName]; j < IndicatorCalculator.BarCounts2[selInstName]; j++)
                     {
                         IndicatorCalculator.ComputeIndicatorsAt(selInstName, j, false);
                     }

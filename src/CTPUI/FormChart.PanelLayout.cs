@@ -16,7 +16,7 @@ namespace CTPUI
             IndicatorCalculator.LogOrder("addPanels（分配面板及合约）-------------------");
             // 分配每个面板，并添加合约到面板
             // 计算面板大小
-            int vHeight = IndicatorCalculator.ShiftOffset - DefaultPeriod - labelTop;
+            int vHeight = IndicatorCalculator.ScreenHeight - DefaultPeriod - labelTop;
             int tHeight;
             // The row count follows the panel count in activeTabIndex. There are three rows for 3
             // panels and for 5 to 9, two rows for 2 and 4, and one row for a single panel. With
@@ -47,7 +47,7 @@ namespace CTPUI
             {
                 formDetailWidth = 444;
             }
-            int vWidth = IndicatorCalculator.ScanStep - sideWidth - formDetailWidth;
+            int vWidth = IndicatorCalculator.ScreenWidth - sideWidth - formDetailWidth;
             int tWidth;
             // There is one column for up to three panels, two for four to six, and three above
             // six. Integer division drops any remainder, so a vWidth of 1501 over three columns
@@ -71,7 +71,7 @@ namespace CTPUI
             diagramWidth = panelWidth - leftMargin - rightMargin; //图表宽度 = 图表面板宽度 - 图表左侧间隔 - 图表右侧间隔 
             // Counts are recomputed for every key before any panel is moved or redrawn, so the
             // redraw at the end sees values that match the new width.
-            foreach (string key in IndicatorCalculator.FilteredOrderIds)
+            foreach (string key in IndicatorCalculator.ActiveProductIds)
             {
                 // This is the diagram width divided by BarCenterShift[key], rounded down. A width
                 // of 700 with a step of 30 gives (700 - 10) / 30 = 23.
@@ -83,26 +83,26 @@ namespace CTPUI
                     t_DataBarWidth = 2;
                 }
 
-                // Both branches store the same value, so AccountCounts ends up with one entry per
-                // key in FilteredOrderIds.
-                if (!IndicatorCalculator.AccountCounts.ContainsKey(key))
+                // Both branches store the same value, so VisibleBarCount ends up with one entry per
+                // key in ActiveProductIds.
+                if (!IndicatorCalculator.VisibleBarCount.ContainsKey(key))
                 {
-                    IndicatorCalculator.AccountCounts.Add(key, t_DataBarWidth);
+                    IndicatorCalculator.VisibleBarCount.Add(key, t_DataBarWidth);
                 }
                 else
                 {
-                    IndicatorCalculator.AccountCounts[key] = t_DataBarWidth;
+                    IndicatorCalculator.VisibleBarCount[key] = t_DataBarWidth;
                 }
 
 
-                // This start index puts the last bar at the right edge. With LastBarIndex 99 and a
+                // This start index puts the last bar at the right edge. With VisibleEnd 99 and a
                 // count of 23 it is 77, and 77 to 99 are exactly 23 bars.
-                IndicatorCalculator.CancelCounts[key] = IndicatorCalculator.LastBarIndex[key] - IndicatorCalculator.AccountCounts[key] + 1;
+                IndicatorCalculator.VisibleStart[key] = IndicatorCalculator.VisibleEnd[key] - IndicatorCalculator.VisibleBarCount[key] + 1;
                 // When fewer bars exist than fit, the start index is clamped to 0 instead of going
                 // negative.
-                if (IndicatorCalculator.CancelCounts[key] < 0)
+                if (IndicatorCalculator.VisibleStart[key] < 0)
                 {
-                    IndicatorCalculator.CancelCounts[key] = 0;
+                    IndicatorCalculator.VisibleStart[key] = 0;
                 }
             }
 

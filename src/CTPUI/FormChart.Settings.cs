@@ -81,13 +81,13 @@ namespace CTPUI
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ApplyLayout()
         {
-            // Tab indexes above 6 take the full ScanStep width; lower ones are 444 pixels
+            // Tab indexes above 6 take the full ScreenWidth width; lower ones are 444 pixels
             // narrower.
             if (activeTabIndex > 6)
-                this.Width = IndicatorCalculator.ScanStep;
+                this.Width = IndicatorCalculator.ScreenWidth;
             else
-                this.Width = IndicatorCalculator.ScanStep - 444;
-            this.Height = IndicatorCalculator.ShiftOffset;
+                this.Width = IndicatorCalculator.ScreenWidth - 444;
+            this.Height = IndicatorCalculator.ScreenHeight;
             this.Location = new Point(0, 0);
 
             labelTop = passwordLabel.Location.Y;
@@ -96,7 +96,7 @@ namespace CTPUI
             dayBeginIndex = chartBox.Location.Y - labelTop;
             leftWidth = chartBox.Location.X;
             if (activeTabIndex > 6)
-                passwordLabel.Width = IndicatorCalculator.ScanStep - sideWidth;
+                passwordLabel.Width = IndicatorCalculator.ScreenWidth - sideWidth;
         }
         #endregion
         #region 辅助检查函数

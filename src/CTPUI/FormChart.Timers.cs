@@ -178,10 +178,10 @@ namespace CTPUI
                 bool allReady = true;
                 // Panels are built only after every filtered order id has a non-empty contract
                 // code. Until then, the timer keeps polling and does nothing else.
-                int orderCount = TechnicalIndicators.IndicatorCalculator.FilteredOrderIds.Count;
+                int orderCount = TechnicalIndicators.IndicatorCalculator.ActiveProductIds.Count;
                 for (int p = 0; p < orderCount; ++p)
                 {
-                    if (!TechnicalIndicators.IndicatorCalculator.ContractCodes.ContainsKey(TechnicalIndicators.IndicatorCalculator.FilteredOrderIds[p]) || string.IsNullOrEmpty(TechnicalIndicators.IndicatorCalculator.ContractCodes[TechnicalIndicators.IndicatorCalculator.FilteredOrderIds[p]]))
+                    if (!TechnicalIndicators.IndicatorCalculator.ContractCodes.ContainsKey(TechnicalIndicators.IndicatorCalculator.ActiveProductIds[p]) || string.IsNullOrEmpty(TechnicalIndicators.IndicatorCalculator.ContractCodes[TechnicalIndicators.IndicatorCalculator.ActiveProductIds[p]]))
                     {
                         allReady = false;
                         break;
@@ -519,14 +519,14 @@ namespace CTPUI
                     return;
                 }
 
-                // CancelCounts is used as the first visible bar and LastBarIndex as the last.
+                // VisibleStart is used as the first visible bar and VisibleEnd as the last.
                 // Scrolling is refused when either one is negative or when they are out of order.
-                if (TechnicalIndicators.IndicatorCalculator.CancelCounts[code] < 0 || TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] < 0)
+                if (TechnicalIndicators.IndicatorCalculator.VisibleStart[code] < 0 || TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] < 0)
                 {
                     return;
                 }
 
-                if (TechnicalIndicators.IndicatorCalculator.CancelCounts[code] > TechnicalIndicators.IndicatorCalculator.LastBarIndex[code])
+                if (TechnicalIndicators.IndicatorCalculator.VisibleStart[code] > TechnicalIndicators.IndicatorCalculator.VisibleEnd[code])
                 {
                     return;
                 }
@@ -547,19 +547,19 @@ namespace CTPUI
                 {
                     step = -1;
                 }
-                TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] -= step;
+                TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] -= step;
 
                 // The last bar is clamped to BarCounts2 - 1. For example, with 200 bars, index 205
                 // becomes 199.
-                if (TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] > TechnicalIndicators.IndicatorCalculator.BarCounts2[code] - 1)
+                if (TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] > TechnicalIndicators.IndicatorCalculator.BarCounts2[code] - 1)
                 {
-                    TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] = TechnicalIndicators.IndicatorCalculator.BarCounts2[code] - 1;
+                    TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] = TechnicalIndicators.IndicatorCalculator.BarCounts2[code] - 1;
                 }
-                // When the visible span would grow past AccountCounts bars, the start is pulled
+                // When the visible span would grow past VisibleBarCount bars, the start is pulled
                 // forward. For example, last 150 with 100 bars visible gives start 51.
-                if ((TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] - TechnicalIndicators.IndicatorCalculator.CancelCounts[code]) > (TechnicalIndicators.IndicatorCalculator.AccountCounts[code] - 1))
+                if ((TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] - TechnicalIndicators.IndicatorCalculator.VisibleStart[code]) > (TechnicalIndicators.IndicatorCalculator.VisibleBarCount[code] - 1))
                 {
-                    TechnicalIndicators.IndicatorCalculator.CancelCounts[code] = (TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] - TechnicalIndicators.IndicatorCalculator.AccountCounts[code] + 1);
+                    TechnicalIndicators.IndicatorCalculator.VisibleStart[code] = (TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] - TechnicalIndicators.IndicatorCalculator.VisibleBarCount[code] + 1);
                 }
 
                 int exchangeIndex = App.Config.FileUtil.FindExchangeIndex(code);
@@ -590,12 +590,12 @@ namespace CTPUI
                     return;
                 }
 
-                if (TechnicalIndicators.IndicatorCalculator.CancelCounts[code] < 0 || TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] < 0)
+                if (TechnicalIndicators.IndicatorCalculator.VisibleStart[code] < 0 || TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] < 0)
                 {
                     return;
                 }
 
-                if (TechnicalIndicators.IndicatorCalculator.CancelCounts[code] > TechnicalIndicators.IndicatorCalculator.LastBarIndex[code])
+                if (TechnicalIndicators.IndicatorCalculator.VisibleStart[code] > TechnicalIndicators.IndicatorCalculator.VisibleEnd[code])
                 {
                     return;
                 }
@@ -613,25 +613,25 @@ namespace CTPUI
                 {
                     step = 1;
                 }
-                int previousStart = TechnicalIndicators.IndicatorCalculator.CancelCounts[code];
-                TechnicalIndicators.IndicatorCalculator.CancelCounts[code] -= step;
+                int previousStart = TechnicalIndicators.IndicatorCalculator.VisibleStart[code];
+                TechnicalIndicators.IndicatorCalculator.VisibleStart[code] -= step;
                 // The start is clamped at 0. The end then moves by the same step but never goes
                 // before the start.
-                if (TechnicalIndicators.IndicatorCalculator.CancelCounts[code] < 0)
+                if (TechnicalIndicators.IndicatorCalculator.VisibleStart[code] < 0)
                 {
-                    TechnicalIndicators.IndicatorCalculator.CancelCounts[code] = 0;
+                    TechnicalIndicators.IndicatorCalculator.VisibleStart[code] = 0;
                 }
 
-                TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] -= step;
-                if (TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] < TechnicalIndicators.IndicatorCalculator.CancelCounts[code])
+                TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] -= step;
+                if (TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] < TechnicalIndicators.IndicatorCalculator.VisibleStart[code])
                 {
-                    TechnicalIndicators.IndicatorCalculator.LastBarIndex[code] = TechnicalIndicators.IndicatorCalculator.CancelCounts[code];
+                    TechnicalIndicators.IndicatorCalculator.VisibleEnd[code] = TechnicalIndicators.IndicatorCalculator.VisibleStart[code];
                 }
                 // Bars newly brought into view, from the new start up to the old start, get their
                 // indicators computed. Bars already on screen are not recomputed.
-                if (TechnicalIndicators.IndicatorCalculator.CancelCounts[code] < previousStart)
+                if (TechnicalIndicators.IndicatorCalculator.VisibleStart[code] < previousStart)
                 {
-                    for (int p = TechnicalIndicators.IndicatorCalculator.CancelCounts[code]; p < previousStart; ++p)
+                    for (int p = TechnicalIndicators.IndicatorCalculator.VisibleStart[code]; p < previousStart; ++p)
                     {
                         TechnicalIndicators.IndicatorCalculator.ComputeIndicatorsAt(code, p, false);
                         for (int k = 0; k < TechnicalIndicators.IndicatorCalculator.IndicatorCounts[code]; ++k)

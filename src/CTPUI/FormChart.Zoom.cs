@@ -51,7 +51,7 @@ namespace CTPUI
             }
 
             UpdateCloseProfitLabel(a);
-            UpdateFloatProfit(a, IndicatorCalculator.AskPrice[index], IndicatorCalculator.AskPrice2[index], IndicatorCalculator.AskVolume[index], IndicatorCalculator.BidVolume[index], false);
+            UpdateFloatProfit(a, IndicatorCalculator.AskPrice[index], IndicatorCalculator.BidPrice[index], IndicatorCalculator.AskVolume[index], IndicatorCalculator.BidVolume[index], false);
             UpdateLotLabels(a);
             LoadCodeImages(a);
             IndicatorCalculator.RefreshSymbol(a);
@@ -70,7 +70,7 @@ namespace CTPUI
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void RecalculateVisibleRange(string a)
         {
-            if (!IndicatorCalculator.AccountCounts.ContainsKey(a))
+            if (!IndicatorCalculator.VisibleBarCount.ContainsKey(a))
             {
                 return;
             }
@@ -78,20 +78,20 @@ namespace CTPUI
             //设置每根K线占据的宽度
             IndicatorCalculator.BarCenterShift[a] = (int)Math.Ceiling(IndicatorCalculator.BarWidth[a] * 1.4d);
             //根据柱状图宽度计算可见柱状图数量
-            IndicatorCalculator.AccountCounts[a] = (diagramWidth - diagramWidth % IndicatorCalculator.BarCenterShift[a]) / IndicatorCalculator.BarCenterShift[a];
+            IndicatorCalculator.VisibleBarCount[a] = (diagramWidth - diagramWidth % IndicatorCalculator.BarCenterShift[a]) / IndicatorCalculator.BarCenterShift[a];
             // At least two bars are always treated as visible, even when one slot is wider than
             // the chart.
-            if (IndicatorCalculator.AccountCounts[a] < 2)
+            if (IndicatorCalculator.VisibleBarCount[a] < 2)
             {
-                IndicatorCalculator.AccountCounts[a] = 2;
+                IndicatorCalculator.VisibleBarCount[a] = 2;
             }
             //按可见柱状图数量设置显示的第一个柱状图的索引
-            IndicatorCalculator.CancelCounts[a] = IndicatorCalculator.LastBarIndex[a] - IndicatorCalculator.AccountCounts[a] + 1;
+            IndicatorCalculator.VisibleStart[a] = IndicatorCalculator.VisibleEnd[a] - IndicatorCalculator.VisibleBarCount[a] + 1;
             // With fewer bars than fit on screen, the start index is clamped to 0 and the window
             // begins at the first bar.
-            if (IndicatorCalculator.CancelCounts[a] < 0)
+            if (IndicatorCalculator.VisibleStart[a] < 0)
             {
-                IndicatorCalculator.CancelCounts[a] = 0;
+                IndicatorCalculator.VisibleStart[a] = 0;
             }
         }
         /// <summary>
@@ -487,7 +487,7 @@ namespace CTPUI
                 return;
             }
 
-            if (!IndicatorCalculator.AccountCounts.ContainsKey(index))
+            if (!IndicatorCalculator.VisibleBarCount.ContainsKey(index))
             {
                 return;
             }
@@ -511,21 +511,21 @@ namespace CTPUI
 
             // t is the start index before the range is recalculated. Bars from the new start
             // up to t get their indicator values computed below.
-            int t = IndicatorCalculator.CancelCounts[index];
+            int t = IndicatorCalculator.VisibleStart[index];
             RecalculateVisibleRange(index);
             
             int n = 0;
-            IndicatorCalculator.CancelCounts[index] = IndicatorCalculator.LastBarIndex[index] - IndicatorCalculator.AccountCounts[index] + 1;
-            if (IndicatorCalculator.CancelCounts[index] < 0)
+            IndicatorCalculator.VisibleStart[index] = IndicatorCalculator.VisibleEnd[index] - IndicatorCalculator.VisibleBarCount[index] + 1;
+            if (IndicatorCalculator.VisibleStart[index] < 0)
             {
-                IndicatorCalculator.CancelCounts[index] = 0;
+                IndicatorCalculator.VisibleStart[index] = 0;
             }
 
-            if (IndicatorCalculator.CancelCounts[index] < t)
+            if (IndicatorCalculator.VisibleStart[index] < t)
             {
                 // Both the base indicators and each named indicator are computed for every bar
                 // index in that span.
-                for (n = IndicatorCalculator.CancelCounts[index]; n < t; ++n)
+                for (n = IndicatorCalculator.VisibleStart[index]; n < t; ++n)
                 {
                     IndicatorCalculator.ComputeIndicatorsAt(index, n, false);
                     for (int i = 0; i < IndicatorCalculator.IndicatorCounts[index]; ++i)
@@ -695,10 +695,10 @@ namespace CTPUI
             RecalculateVisibleRange(index);
             // The view is re-anchored to the newest bar, the same way RecalculateVisibleRange does
             // it.
-            IndicatorCalculator.CancelCounts[index] = IndicatorCalculator.LastBarIndex[index] - IndicatorCalculator.AccountCounts[index] + 1;
-            if (IndicatorCalculator.CancelCounts[index] < 0)
+            IndicatorCalculator.VisibleStart[index] = IndicatorCalculator.VisibleEnd[index] - IndicatorCalculator.VisibleBarCount[index] + 1;
+            if (IndicatorCalculator.VisibleStart[index] < 0)
             {
-                IndicatorCalculator.CancelCounts[index] = 0;
+                IndicatorCalculator.VisibleStart[index] = 0;
             }
 
             IndicatorCalculator.ComputePriceRange(index);

@@ -118,15 +118,15 @@ namespace CTPUI
                         IndicatorCalculator.IndicatorTypes[prdID] = text2;
                         // After a main-indicator change, ExposureValues is reset to 0 and
                         // LeverageValues to 1000000 before the loop, then every bar from
-                        // CancelCounts up to BarCounts2 is recomputed. With no bars, only the
+                        // VisibleStart up to BarCounts2 is recomputed. With no bars, only the
                         // price range and the refresh run.
                         if (IndicatorCalculator.BarCounts2[prdID] > 0)
                         {
                             IndicatorCalculator.ExposureValues[prdID] = 0.0;
                             IndicatorCalculator.LeverageValues[prdID] = 1000000.0;
-                            // The loop starts at CancelCounts rather than 0; with CancelCounts 10
+                            // The loop starts at VisibleStart rather than 0; with VisibleStart 10
                             // and BarCounts2 250, bars 10 through 249 are recomputed.
-                            int i = IndicatorCalculator.CancelCounts[prdID];
+                            int i = IndicatorCalculator.VisibleStart[prdID];
                             while (i < IndicatorCalculator.BarCounts2[prdID])
                             {
                                 IndicatorCalculator.ComputeIndicatorsAt(prdID, i, false);

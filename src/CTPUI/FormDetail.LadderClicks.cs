@@ -54,7 +54,7 @@ namespace CTPUI
                     // The target is an integer tick count, not a price. For example, a second ask
                     // of 3500 with a tick of 2 gives 1750, and row 3 then gives level 1747, which
                     // is price 3494.
-                    TargetLevel = Convert.ToInt32(IndicatorCalculator.AskPrice2[instrumentId] / tickSize) - q;
+                    TargetLevel = Convert.ToInt32(IndicatorCalculator.BidPrice[instrumentId] / tickSize) - q;
                     IsBuySide = true;
 
                     // The target is turned back into a price so it can be compared with order
@@ -234,7 +234,7 @@ namespace CTPUI
                         break;
                     
                     TickOffset = (-q - 1);
-                    TargetLevel = Convert.ToInt32(IndicatorCalculator.AskPrice2[instrumentId] / tickSize) - q;
+                    TargetLevel = Convert.ToInt32(IndicatorCalculator.BidPrice[instrumentId] / tickSize) - q;
                     
                     // The bid row with the same index is recoloured, so bid row q and this row q
                     // show the same selected level.

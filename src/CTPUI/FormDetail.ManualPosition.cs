@@ -264,7 +264,7 @@ namespace CTPUI
             int exchangeIndex = FileUtil.FindExchangeIndex(text);
             double askPrice = IndicatorCalculator.AskPrice[text];
             int askVolume = IndicatorCalculator.AskVolume[text];
-            double askPrice2 = IndicatorCalculator.AskPrice2[text];
+            double askPrice2 = IndicatorCalculator.BidPrice[text];
             int bidVolume = IndicatorCalculator.BidVolume[text];
             // Floating profit is recomputed from the current quotes against the new cost before
             // the views are refreshed.
@@ -301,9 +301,9 @@ namespace CTPUI
             IndicatorCalculator.ComputePriceScale(prdID);
             if (IndicatorCalculator.BarCounts2[prdID] > 0)
             {
-                // Values for the new indicator are computed only over bars from CancelCounts up to
+                // Values for the new indicator are computed only over bars from VisibleStart up to
                 // BarCounts2; with no bars this is skipped.
-                for (int barIndex = IndicatorCalculator.CancelCounts[prdID]; barIndex < IndicatorCalculator.BarCounts2[prdID]; barIndex++)
+                for (int barIndex = IndicatorCalculator.VisibleStart[prdID]; barIndex < IndicatorCalculator.BarCounts2[prdID]; barIndex++)
                 {
                     IndicatorCalculator.ComputeIndicatorByName(prdID, barIndex, ind);
                 }
@@ -415,9 +415,9 @@ namespace CTPUI
             // linger.
             IndicatorCalculator.MaxIndicatorValues[prdID][text] = -1000000.0;
             IndicatorCalculator.MinIndicatorValues[prdID][text] = 1000000.0;
-            // Values for the new indicator are computed over bars CancelCounts up to BarCounts2
+            // Values for the new indicator are computed over bars VisibleStart up to BarCounts2
             // before its range is taken.
-            i = IndicatorCalculator.CancelCounts[prdID];
+            i = IndicatorCalculator.VisibleStart[prdID];
             while (i < IndicatorCalculator.BarCounts2[prdID])
             {
                 IndicatorCalculator.ComputeIndicatorByName(prdID, i, ind);

@@ -29,7 +29,7 @@ namespace CTPUI
 				return;
 			}
 			double myPirce = IndicatorCalculator.AskPrice[currentID];
-			double mtPrice = IndicatorCalculator.AskPrice2[currentID];
+			double mtPrice = IndicatorCalculator.BidPrice[currentID];
 			// A negative price on either side skips the live ladder. The last saved snapshot is
 			// shown instead, if one exists.
 			if (myPirce >= 0.0 && mtPrice >= 0.0)
@@ -590,11 +590,11 @@ namespace CTPUI
 					ShortPositionLabels[1].Text = ((PositionSplit[3] > 0) ? ("开 " + PositionSplit[3]) : string.Empty);
 				}
 			}
-			else if (TickOffset < 0 && IndicatorCalculator.AskPrice2[currentID] >= 0.0)
+			else if (TickOffset < 0 && IndicatorCalculator.BidPrice[currentID] >= 0.0)
 			{
 				// On the bid side the offset is negative, so adding one makes offset -1 target the
 				// current bid price.
-				TargetLevel = Convert.ToInt32(IndicatorCalculator.AskPrice2[currentID] / unitSize) + TickOffset + 1;
+				TargetLevel = Convert.ToInt32(IndicatorCalculator.BidPrice[currentID] / unitSize) + TickOffset + 1;
 				if (IsBuySide)
 				{
 					HasCancelableOrder = false;

@@ -217,10 +217,10 @@ namespace CTPUI
             this.Width = FormChart.formDetailWidth ;
             // The height is 1034, or the screen height when that is smaller. The help line and
             // dropdown positions below depend on it, so it must be set before them.
-            this.Height = TechnicalIndicators.IndicatorCalculator.Min(1034, TechnicalIndicators.IndicatorCalculator.ShiftOffset); 
+            this.Height = TechnicalIndicators.IndicatorCalculator.Min(1034, TechnicalIndicators.IndicatorCalculator.ScreenHeight); 
 
-            // Puts the right edge of the form at ScanStep, with the top at 0.
-            this.Location = new System.Drawing.Point(TechnicalIndicators.IndicatorCalculator.ScanStep - this.Width, 0);
+            // Puts the right edge of the form at ScreenWidth, with the top at 0.
+            this.Location = new System.Drawing.Point(TechnicalIndicators.IndicatorCalculator.ScreenWidth - this.Width, 0);
 
             for (int i = 0; i < 6; i++)
             {

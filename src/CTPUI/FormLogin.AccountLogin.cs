@@ -20,14 +20,14 @@ namespace CTPUI
         {
             if (IndicatorCalculator.SelectedRowIndex >= 0)
             {
-                IndicatorCalculator.LastQuoteText = IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["Trade"];
-                IndicatorCalculator.AccountId = IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["Market"];
+                IndicatorCalculator.TradeFrontAddress = IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["Trade"];
+                IndicatorCalculator.MarketFrontAddress = IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["Market"];
                 IndicatorCalculator.BrokerId = IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["Broker"];
-                IndicatorCalculator.RequiredStringTwo = IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["User"];
-                IndicatorCalculator.CurrentUser = IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["Password"];
-                if (!string.IsNullOrEmpty(IndicatorCalculator.CurrentUser))
+                IndicatorCalculator.UserId = IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["User"];
+                IndicatorCalculator.LoginPassword = IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["Password"];
+                if (!string.IsNullOrEmpty(IndicatorCalculator.LoginPassword))
                 {
-                    passwordTextBox.Text = IndicatorCalculator.CurrentUser;
+                    passwordTextBox.Text = IndicatorCalculator.LoginPassword;
                     rememberPasswordCheckBox.Checked = true;
                 }
                 else
@@ -39,8 +39,8 @@ namespace CTPUI
                 string DIR = Path.DirectorySeparatorChar == '/' ? "/" : @"C:\";
                 if (IndicatorCalculator.BaseDir.Contains(":"))
                     DIR = IndicatorCalculator.BaseDir.Split(':')[0] + @":\";
-                IndicatorCalculator.PendingNoteC = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + @"\";
-                IndicatorCalculator.PendingNoteA = DIR + @"CTP\" + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + @"\";
+                IndicatorCalculator.PendingNoteC = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.UserId + @"\";
+                IndicatorCalculator.PendingNoteA = DIR + @"CTP\" + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.UserId + @"\";
                 if (!Directory.Exists(IndicatorCalculator.PendingNoteC))
                     Directory.CreateDirectory(IndicatorCalculator.PendingNoteC);
                 if (!Directory.Exists(IndicatorCalculator.PendingNoteA))
@@ -147,7 +147,7 @@ namespace CTPUI
                     IndicatorCalculator.CsvRows[IndicatorCalculator.SelectedRowIndex]["Password"] = password;
                     FileUtil.WriteIniValue(IndicatorCalculator.LoginIniFile, IndicatorCalculator.SelectedRowIndex.ToString(), "Password", password);
                 }
-                IndicatorCalculator.CurrentUser = password;
+                IndicatorCalculator.LoginPassword = password;
             }
         }
 
@@ -229,14 +229,14 @@ namespace CTPUI
                 EnableLoginControls();
                 return;
             }
-            if (string.IsNullOrEmpty(IndicatorCalculator.RequiredStringTwo))
+            if (string.IsNullOrEmpty(IndicatorCalculator.UserId))
             {
                 IndicatorCalculator.LogState("缺用户代码");
                 MessageBox.Show("缺用户代码，请点“编辑”按钮检查");
                 EnableLoginControls();
                 return;
             }
-            if (string.IsNullOrEmpty(IndicatorCalculator.CurrentUser))
+            if (string.IsNullOrEmpty(IndicatorCalculator.LoginPassword))
             {
                 IndicatorCalculator.LogState("缺密码");
                 MessageBox.Show("还没有填密码");
@@ -299,7 +299,7 @@ namespace CTPUI
             foreach (string instrument in IndicatorCalculator.PlannedCodes)
                 if (IndicatorCalculator.ContractCodes.ContainsKey(instrument))
                     IndicatorCalculator.ContractCodes.Remove(instrument);
-            IndicatorCalculator.FilteredOrderIds.Clear();
+            IndicatorCalculator.ActiveProductIds.Clear();
             IndicatorCalculator.ChangedCodes.Clear();
             for (int i = 0; i < 3; i++)
             {
@@ -309,7 +309,7 @@ namespace CTPUI
             IndicatorCalculator.LogLines.Clear();
             IndicatorCalculator.FirstInstrumentCode = string.Empty;
             FormChart.endTime = 151500d;
-            if (IndicatorCalculator.LastQuoteText.Length >= 2)
+            if (IndicatorCalculator.TradeFrontAddress.Length >= 2)
             {
                 IndicatorCalculator.LogOrder("请求连接交易服务器 -------------------");
                 if (IndicatorCalculator.IsChartFormActive)

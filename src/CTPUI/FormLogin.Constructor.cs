@@ -14,7 +14,7 @@ namespace CTPUI
         public FormLogin()
         {
             InitializeComponent();
-            this.Location = new Point(TechnicalIndicators.IndicatorCalculator.ScanStep - this.Width, TechnicalIndicators.IndicatorCalculator.ShiftOffset - this.Height);
+            this.Location = new Point(TechnicalIndicators.IndicatorCalculator.ScreenWidth - this.Width, TechnicalIndicators.IndicatorCalculator.ScreenHeight - this.Height);
 
             saveAccountsCallback = SaveAccounts;
             enableAccListCallback = SetAccountControlsEnabled;
@@ -341,7 +341,7 @@ namespace CTPUI
             while (i1 < length1)
             {
                 string instrID = App.Config.FileUtil.ReadIniValue(TechnicalIndicators.IndicatorCalculator.ProductInfoFile, i1.ToString(), "ProductID");
-                if (!TechnicalIndicators.IndicatorCalculator.PendingOrderIds.Contains(instrID))
+                if (!TechnicalIndicators.IndicatorCalculator.LegalProductIds.Contains(instrID))
                 {
                     i1++;
                     continue;

@@ -203,19 +203,19 @@ namespace CTPUI
 				int buyTicks = 0;
 				if (autoSaveCheckBox.Checked)
 				{
-					// The buy-close is priced off AskPrice2 with the offset subtracted, while the
+					// The buy-close is priced off BidPrice with the offset subtracted, while the
 					// sell-close uses AskPrice with it added; reversing either sign reverses which
 					// way a non-zero offset moves the order.
-					if (TechnicalIndicators.IndicatorCalculator.AskPrice2.ContainsKey(instrumentId) && TechnicalIndicators.IndicatorCalculator.AskPrice2[instrumentId] >= 0.0)
+					if (TechnicalIndicators.IndicatorCalculator.BidPrice.ContainsKey(instrumentId) && TechnicalIndicators.IndicatorCalculator.BidPrice[instrumentId] >= 0.0)
 					{
 						int offset = (int)intervalNumericUpDown.Value;
-						if (TechnicalIndicators.IndicatorCalculator.AskPrice2[instrumentId] > 0.0)
+						if (TechnicalIndicators.IndicatorCalculator.BidPrice[instrumentId] > 0.0)
 						{
-							buyTicks = Convert.ToInt32(Common.NumberHelper.DivideAndRound(TechnicalIndicators.IndicatorCalculator.AskPrice2[instrumentId], TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId], 0)) - offset;
+							buyTicks = Convert.ToInt32(Common.NumberHelper.DivideAndRound(TechnicalIndicators.IndicatorCalculator.BidPrice[instrumentId], TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId], 0)) - offset;
 						}
 						else
 						{
-							// When AskPrice2 is 0 the fallback starts at the lower limit, the
+							// When BidPrice is 0 the fallback starts at the lower limit, the
 							// mirror of the sell side starting at the upper limit.
 							buyTicks = lowerTicks - offset;
 						}
@@ -483,12 +483,12 @@ namespace CTPUI
 				int buyTicks = 0;
 				if (autoSaveCheckBox.Checked)
 				{
-					if (TechnicalIndicators.IndicatorCalculator.AskPrice2.ContainsKey(instrumentId) && TechnicalIndicators.IndicatorCalculator.AskPrice2[instrumentId] >= 0.0)
+					if (TechnicalIndicators.IndicatorCalculator.BidPrice.ContainsKey(instrumentId) && TechnicalIndicators.IndicatorCalculator.BidPrice[instrumentId] >= 0.0)
 					{
 						int offset = (int)intervalNumericUpDown.Value;
-						if (TechnicalIndicators.IndicatorCalculator.AskPrice2[instrumentId] > 0.0)
+						if (TechnicalIndicators.IndicatorCalculator.BidPrice[instrumentId] > 0.0)
 						{
-							buyTicks = Convert.ToInt32(Common.NumberHelper.DivideAndRound(TechnicalIndicators.IndicatorCalculator.AskPrice2[instrumentId], TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId], 0)) - offset;
+							buyTicks = Convert.ToInt32(Common.NumberHelper.DivideAndRound(TechnicalIndicators.IndicatorCalculator.BidPrice[instrumentId], TechnicalIndicators.IndicatorCalculator.UnitSize[instrumentId], 0)) - offset;
 						}
 						else
 						{

@@ -233,7 +233,7 @@ namespace CTPUI
         {
             if (IndicatorCalculator.ChartForm == null)
             {
-                if (IndicatorCalculator.FilteredOrderIds.Count > 0)
+                if (IndicatorCalculator.ActiveProductIds.Count > 0)
                 {
                     this.Visible = false;
                     IndicatorCalculator.IsLoginFormActive = false;
@@ -248,7 +248,7 @@ namespace CTPUI
 
         private void ShowDetailWindow()
         {
-            if (IndicatorCalculator.DetailForm == null && IndicatorCalculator.FilteredOrderIds.Count > 0)
+            if (IndicatorCalculator.DetailForm == null && IndicatorCalculator.ActiveProductIds.Count > 0)
             {
                 this.Visible = false;
                 IndicatorCalculator.IsLoginFormActive = false;
@@ -299,11 +299,11 @@ namespace CTPUI
                 return;
             }
             // Only product slots 0 to 2 are read, and a slot is skipped unless its product is in
-            // PendingOrderIds.
+            // LegalProductIds.
             for (int i = 0; i < 3; i++)
             {
                 string prod = FileUtil.ReadIniValue(IndicatorCalculator.ProductInfoFile, i.ToString(), "ProductID");
-                if (!IndicatorCalculator.PendingOrderIds.Contains(prod))
+                if (!IndicatorCalculator.LegalProductIds.Contains(prod))
                 {
                     continue;
                 }
@@ -401,9 +401,9 @@ namespace CTPUI
                 {
                     IndicatorCalculator.ContractCodes[prod] = main;
                 }
-                // FilteredOrderIds is added to without a duplicate check, so a product can be
+                // ActiveProductIds is added to without a duplicate check, so a product can be
                 // added again if this runs more than once.
-                IndicatorCalculator.FilteredOrderIds.Add(prod);
+                IndicatorCalculator.ActiveProductIds.Add(prod);
 
                 // These defaults stay in place when the INI value is missing or cannot be parsed:
                 // a tick of 1, exchange "CZCE" and a multiplier of 10.
@@ -434,7 +434,7 @@ namespace CTPUI
                 }
             }
             // If no product survives the scan, neither window is created.
-            if (IndicatorCalculator.FilteredOrderIds.Count <= 0)
+            if (IndicatorCalculator.ActiveProductIds.Count <= 0)
             {
                 MessageBox.Show("你试图进入K线图，但没有合法品种可显示，\r\n请先在简洁版登录窗口中，\r\n点“设置品种”按钮，添加品种");
                 return;
@@ -559,19 +559,19 @@ namespace CTPUI
             int minargin = Convert.ToInt32(NumberHelper.DivideAndRound(IndicatorCalculator.LowerLimitPrice[instrumentID], IndicatorCalculator.UnitSize[instrumentID], 0));
             int marginrate = 0;
 
-            // In auto mode the price is derived from AskPrice2 minus the user's tick gap. A value
+            // In auto mode the price is derived from BidPrice minus the user's tick gap. A value
             // of exactly zero falls back to the lower limit minus the gap, and the clamp below
             // then raises it back to minargin.
             if (autoSaveCheckBox.Checked)
             {
-                if (IndicatorCalculator.AskPrice2.ContainsKey(instrumentID) && IndicatorCalculator.AskPrice2[instrumentID] >= 0)
+                if (IndicatorCalculator.BidPrice.ContainsKey(instrumentID) && IndicatorCalculator.BidPrice[instrumentID] >= 0)
                 {
                     int gap = (int)intervalNumericUpDown.Value;
-                    if (IndicatorCalculator.AskPrice2[instrumentID] > 0)
+                    if (IndicatorCalculator.BidPrice[instrumentID] > 0)
                     {
-                        // With an AskPrice2 of 3500, a tick of 1 and a gap of 3, the order goes in
+                        // With an BidPrice of 3500, a tick of 1 and a gap of 3, the order goes in
                         // at 3497 ticks, unless that falls outside the limits.
-                        marginrate = Convert.ToInt32(NumberHelper.DivideAndRound(IndicatorCalculator.AskPrice2[instrumentID], IndicatorCalculator.UnitSize[instrumentID], 0)) - gap;
+                        marginrate = Convert.ToInt32(NumberHelper.DivideAndRound(IndicatorCalculator.BidPrice[instrumentID], IndicatorCalculator.UnitSize[instrumentID], 0)) - gap;
                     }
                     else
                     {

@@ -104,7 +104,7 @@ namespace CTPUI
 			IndicatorCalculator.ErrorCount = IndicatorCalculator.RandomDateValue;
 			// The saved time is truncated to whole units, for example 93.7 becomes 93.
 			IndicatorCalculator.MaxTimeOfDay = (int) IndicatorCalculator.RandomTimeValue;
-			IndicatorCalculator.FilteredOrderIds.Clear();
+			IndicatorCalculator.ActiveProductIds.Clear();
 			{
 				string varSelectStr, configFile, account;
 				for (int i = 0; i < 3; i ++)
@@ -130,7 +130,7 @@ namespace CTPUI
 							account = "ranC";
 						}
 						// add
-						IndicatorCalculator.FilteredOrderIds.Add(account);
+						IndicatorCalculator.ActiveProductIds.Add(account);
 				
 						// initialize
 						TreatVars.initializeVars(account);
@@ -162,12 +162,12 @@ namespace CTPUI
 				int[] indsVars;
 				string indStr;
 				string indVarStr = "";
-				int count = IndicatorCalculator.FilteredOrderIds.Count;
+				int count = IndicatorCalculator.ActiveProductIds.Count;
 				// Slot i follows the order of the enabled accounts, not the fixed A/B/C index, so
 				// if only ranB and ranC are used they fill slots 0 and 1.
 				for (int i = 0; i < count; i ++)
 				{
-					inputAccount = IndicatorCalculator.FilteredOrderIds[i];
+					inputAccount = IndicatorCalculator.ActiveProductIds[i];
 					investorID = inputAccount;
 					IndicatorCalculator.InstrumentCodes[i] = inputAccount;
 					IndicatorCalculator.ContractNames[i] = investorID;
@@ -228,8 +228,8 @@ namespace CTPUI
 					}
 					// The bar counters start over, as InitializeInstrument sets them on the live path, so
 					// a restart with a changed period reads its new bars through fresh indexes.
-					IndicatorCalculator.CancelCounts[inputAccount] = -1;
-					IndicatorCalculator.LastBarIndex[inputAccount] = -1;
+					IndicatorCalculator.VisibleStart[inputAccount] = -1;
+					IndicatorCalculator.VisibleEnd[inputAccount] = -1;
 					IndicatorCalculator.AttemptCounts[inputAccount] = -1;
 					IndicatorCalculator.AutoQuotaEnabled[inputAccount] = true;
 					if(i == 0)

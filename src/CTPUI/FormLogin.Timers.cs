@@ -117,7 +117,7 @@ namespace CTPUI
 					num2 = IndicatorCalculator.ReturnValues[text4];
 				}
 				double num3 = IndicatorCalculator.AskPrice[text4];
-				double num4 = IndicatorCalculator.AskPrice2[text4];
+				double num4 = IndicatorCalculator.BidPrice[text4];
 				int num5 = IndicatorCalculator.AskVolume[text4];
 				int num6 = IndicatorCalculator.BidVolume[text4];
 				// Picks the side for this tick: 0 means the trade hits the bid side, 1 means it
@@ -221,16 +221,16 @@ namespace CTPUI
 				// Reference, open and close prices are set only on the first valid tick or at day
 				// change. After that they only widen: open keeps the maximum and close keeps the
 				// minimum.
-				if (IndicatorCalculator.ReferencePrices[text4] <= 0.0 || flag)
+				if (IndicatorCalculator.DayOpen[text4] <= 0.0 || flag)
 				{
-					IndicatorCalculator.ReferencePrices[text4] = num2;
-					if (flag || num2 > IndicatorCalculator.OpenPrices[text4])
+					IndicatorCalculator.DayOpen[text4] = num2;
+					if (flag || num2 > IndicatorCalculator.DayHigh[text4])
 					{
-						IndicatorCalculator.OpenPrices[text4] = num2;
+						IndicatorCalculator.DayHigh[text4] = num2;
 					}
-					if (flag || num2 < IndicatorCalculator.ClosePrices[text4])
+					if (flag || num2 < IndicatorCalculator.DayLow[text4])
 					{
-						IndicatorCalculator.ClosePrices[text4] = num2;
+						IndicatorCalculator.DayLow[text4] = num2;
 					}
 					// At day change the max/min trackers are reset to sentinels (0 and 1000000) so
 					// that the first later price replaces both.

@@ -28,7 +28,7 @@ namespace CTPUI
         public FormMarginFee(int panel)
         {
             InitializeComponent();
-            Location = new Point(IndicatorCalculator.ScanStep - Width - 100, IndicatorCalculator.ShiftOffset - Height - 200);
+            Location = new Point(IndicatorCalculator.ScreenWidth - Width - 100, IndicatorCalculator.ScreenHeight - Height - 200);
             panelIndex = panel;
             productID = IndicatorCalculator.InstrumentCodes[panel];
             instrumentID = IndicatorCalculator.ContractNames[panel];

@@ -56,9 +56,9 @@ namespace CTPUI
         {
 
             InitializeComponent();
-            // The form's right edge sits at IndicatorCalculator.ScanStep, because X is that value
+            // The form's right edge sits at IndicatorCalculator.ScreenWidth, because X is that value
             // minus the form width.
-            this.Location = new Point(IndicatorCalculator.ScanStep - this.Width, IndicatorCalculator.ShiftOffset - 620);
+            this.Location = new Point(IndicatorCalculator.ScreenWidth - this.Width, IndicatorCalculator.ScreenHeight - 620);
 
             label[0] = this.IDLabel;
             id[0] = this.inputID;

@@ -49,9 +49,9 @@ namespace CTPUI
 		public FormRandomProducts()
 		{
 			InitializeComponent();
-			// The window is placed so that its right edge sits at ScanStep and its top 389 pixels
-			// above ShiftOffset.
-			Location = new System.Drawing.Point(IndicatorCalculator.ScanStep - base.Width, IndicatorCalculator.ShiftOffset - 389);
+			// The window is placed so that its right edge sits at ScreenWidth and its top 389 pixels
+			// above ScreenHeight.
+			Location = new System.Drawing.Point(IndicatorCalculator.ScreenWidth - base.Width, IndicatorCalculator.ScreenHeight - 389);
 			IDLabel_up[0] = IDLabel;
 			lotLabel_up[0] = lotLabel;
 			lotAdjust_up[0] = lotAdjust;

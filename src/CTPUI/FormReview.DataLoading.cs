@@ -75,7 +75,7 @@ namespace CTPUI
           path = IndicatorCalculator.IniDir + "virtualRandom\\" + ps_insID + "_Deal.txt";
       }
       else
-        path = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "\\" + ps_insID + "_Deal.txt";
+        path = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.UserId + "\\" + ps_insID + "_Deal.txt";
       if (File.Exists(path))
       {
         string[] strArray1 = File.ReadAllLines(path);

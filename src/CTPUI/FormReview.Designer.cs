@@ -14,7 +14,7 @@ partial class FormReview
 	private void LayoutReviewPanels()
 	{
 		int panelCount = TechnicalIndicators.IndicatorCalculator.ExcludedCodes.Count;
-		int screenHeight = TechnicalIndicators.IndicatorCalculator.ShiftOffset - colorTop - titleTop;
+		int screenHeight = TechnicalIndicators.IndicatorCalculator.ScreenHeight - colorTop - titleTop;
 		int rows;
 		int cols;
 

@@ -201,7 +201,7 @@ namespace CTPUI {
 					}
 				}
 				else {
-					dealFile = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "\\" + instrumentId + "_Deal.txt";
+					dealFile = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.UserId + "\\" + instrumentId + "_Deal.txt";
 				}
 				// The deal text holds one CSV line per accepted deal: date, time/100 as an
 				// integer, type, direction, lots, price, and the profit for closes.

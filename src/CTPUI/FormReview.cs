@@ -130,8 +130,8 @@ namespace CTPUI
             updateBarsIndHLPPCallback = new del_UpdateBarsIndHLPP(ComputeIndicatorRange);
             
             //设置宽高
-            Height = IndicatorCalculator.ShiftOffset;
-            Width = IndicatorCalculator.ScanStep;
+            Height = IndicatorCalculator.ScreenHeight;
+            Width = IndicatorCalculator.ScreenWidth;
             Location = new Point(0, 0);
 
             titleTop = headerLabel.Location.Y;

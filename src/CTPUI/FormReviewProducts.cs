@@ -44,7 +44,7 @@ namespace CTPUI
         public FormReviewProducts()//构造函数中，新窗口内容的赋值
         {
             InitializeComponent();//程序自动生成的代码，不能删
-            this.Location = new Point(IndicatorCalculator.ScanStep - this.Width, IndicatorCalculator.ShiftOffset - 500);
+            this.Location = new Point(IndicatorCalculator.ScreenWidth - this.Width, IndicatorCalculator.ScreenHeight - 500);
 
             #region 将label、textbox、checkbox等控件确定为类成员
             IDid[0] = IDLabel;
@@ -177,14 +177,14 @@ namespace CTPUI
                         if (r) file = IndicatorCalculator.IniDir + "virtualRandom\\" + ID + "_Deal.txt";
                         else file = IndicatorCalculator.IniDir + "virtual\\" + ID + "_Deal.txt";
                     }
-                    else file = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "\\" + ID + "_Deal.txt";
+                    else file = IndicatorCalculator.IniDir + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.UserId + "\\" + ID + "_Deal.txt";
                     if (!File.Exists(file))
                     {
                         IndicatorCalculator.ExcludedCodes.Clear();
                         isInitialized = false;
                         string vir;
                         if (@virtual[i].Checked) vir = "仿真";
-                        else vir = "实盘账户“" + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.RequiredStringTwo + "”的";
+                        else vir = "实盘账户“" + IndicatorCalculator.BrokerId + "_" + IndicatorCalculator.UserId + "”的";
                         MessageBox.Show("错误：" + ID + "没有" + vir + "交易记录，无法复盘\r\n也许您没有填写完整的合约代码，比如白糖的某一合约应该填SR701，而不是SR\r\n也许确实是没有这个交易记录\r\n把这个代码删去，就可以跳过它了");
                         return;
                     }

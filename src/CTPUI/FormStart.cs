@@ -114,8 +114,8 @@ namespace CTPUI
             System.Drawing.Rectangle workArea = System.Windows.Forms.SystemInformation.WorkingArea;
             width = workArea.Width;
             height = System.Windows.Forms.SystemInformation.WorkingArea.Height;
-            IndicatorCalculator.ScanStep = width;
-            IndicatorCalculator.ShiftOffset = height;
+            IndicatorCalculator.ScreenWidth = width;
+            IndicatorCalculator.ScreenHeight = height;
 
             // 子窗体注入变量labelWarn
             FormLogin.invoker = this.labelWarn;
@@ -201,10 +201,10 @@ namespace CTPUI
                     string[] lines = File.ReadAllLines(IndicatorCalculator.LegalProductsFile, Encoding.GetEncoding("gb2312"));
                     if (lines != null && lines.Length > 0)
                     {
-                        IndicatorCalculator.PendingOrderIds = lines.ToList();
-                        while (IndicatorCalculator.PendingOrderIds.Contains(""))
+                        IndicatorCalculator.LegalProductIds = lines.ToList();
+                        while (IndicatorCalculator.LegalProductIds.Contains(""))
                         {
-                            IndicatorCalculator.PendingOrderIds.Remove("");
+                            IndicatorCalculator.LegalProductIds.Remove("");
                         }
                     }
                 }
@@ -294,11 +294,11 @@ namespace CTPUI
             }
             FormLogin.setHolidays();
 
-            IndicatorCalculator.AccountId = string.Empty;
-            IndicatorCalculator.LastQuoteText = string.Empty;
+            IndicatorCalculator.MarketFrontAddress = string.Empty;
+            IndicatorCalculator.TradeFrontAddress = string.Empty;
             IndicatorCalculator.BrokerId = string.Empty;
-            IndicatorCalculator.RequiredStringTwo = string.Empty;
-            IndicatorCalculator.CurrentUser = string.Empty;
+            IndicatorCalculator.UserId = string.Empty;
+            IndicatorCalculator.LoginPassword = string.Empty;
 
             // 将Instruments节点的内容转换为字典值
             if (IndicatorCalculator.ActiveMainContracts.Count > 0)

@@ -39,9 +39,9 @@ namespace CTPUI
         public FormSupply()
         {
             this.InitializeComponent();
-            // Puts the form's bottom-right corner at (ScanStep, ShiftOffset); StartPosition is
+            // Puts the form's bottom-right corner at (ScreenWidth, ScreenHeight); StartPosition is
             // Manual, so this position is kept.
-            this.Location = new System.Drawing.Point(IndicatorCalculator.ScanStep - this.Width, IndicatorCalculator.ShiftOffset - this.Height);
+            this.Location = new System.Drawing.Point(IndicatorCalculator.ScreenWidth - this.Width, IndicatorCalculator.ScreenHeight - this.Height);
         }
 
         private void button4_Click(object sender, System.EventArgs e)

@@ -23,11 +23,11 @@ namespace CTPUI
             {
                 // Offsets differ by mode: near the corner while the login form is active, centred
                 // otherwise.
-                Location = new Point(IndicatorCalculator.ScanStep - Width - 315, IndicatorCalculator.ShiftOffset - Height - 550);
+                Location = new Point(IndicatorCalculator.ScreenWidth - Width - 315, IndicatorCalculator.ScreenHeight - Height - 550);
             }
             else
             {
-                Location = new Point(IndicatorCalculator.ScanStep / 2 - Width / 2, IndicatorCalculator.ShiftOffset / 2 - Height / 2);
+                Location = new Point(IndicatorCalculator.ScreenWidth / 2 - Width / 2, IndicatorCalculator.ScreenHeight / 2 - Height / 2);
             }
             // A missing or unreadable icon only leaves the picture blank.
             try

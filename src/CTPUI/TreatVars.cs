@@ -70,8 +70,8 @@ namespace CTPUI
                 TechnicalIndicators.IndicatorCalculator.FilterFlags.Add(prdID, false);
             if (!TechnicalIndicators.IndicatorCalculator.AskPrice.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.AskPrice.Add(prdID, -1.0);
-            if (!TechnicalIndicators.IndicatorCalculator.AskPrice2.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.AskPrice2.Add(prdID, -1.0);
+            if (!TechnicalIndicators.IndicatorCalculator.BidPrice.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.BidPrice.Add(prdID, -1.0);
             if (!TechnicalIndicators.IndicatorCalculator.AskVolume.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.AskVolume.Add(prdID, 0);
             if (!TechnicalIndicators.IndicatorCalculator.BidVolume.ContainsKey(prdID))
@@ -93,10 +93,10 @@ namespace CTPUI
                 TechnicalIndicators.IndicatorCalculator.DrawdownValues.Add(prdID, 0);
             if (!TechnicalIndicators.IndicatorCalculator.LastLowBreak.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.LastLowBreak.Add(prdID, 1000000.0);
-            if (!TechnicalIndicators.IndicatorCalculator.OpenPrices.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.OpenPrices.Add(prdID, 0);
-            if (!TechnicalIndicators.IndicatorCalculator.ClosePrices.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.ClosePrices.Add(prdID, 1000000.0);
+            if (!TechnicalIndicators.IndicatorCalculator.DayHigh.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.DayHigh.Add(prdID, 0);
+            if (!TechnicalIndicators.IndicatorCalculator.DayLow.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.DayLow.Add(prdID, 1000000.0);
             if (!TechnicalIndicators.IndicatorCalculator.HighPrices.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.HighPrices.Add(prdID, 0);
             if (!TechnicalIndicators.IndicatorCalculator.LastShortPrice.ContainsKey(prdID))
@@ -338,8 +338,8 @@ namespace CTPUI
                 TechnicalIndicators.IndicatorCalculator.AltUpperMarkerPrice.Add(prdID, 0.0);
             if (!TechnicalIndicators.IndicatorCalculator.AltLowerMarkerPrice.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.AltLowerMarkerPrice.Add(prdID, 0.0);
-            if (!TechnicalIndicators.IndicatorCalculator.ReferencePrices.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.ReferencePrices.Add(prdID, 0.0);
+            if (!TechnicalIndicators.IndicatorCalculator.DayOpen.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.DayOpen.Add(prdID, 0.0);
             if (!TechnicalIndicators.IndicatorCalculator.DayVolume.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.DayVolume.Add(prdID, 0);
             if (!TechnicalIndicators.IndicatorCalculator.ExpiryCounts.ContainsKey(prdID))
@@ -363,10 +363,10 @@ namespace CTPUI
             if (!TechnicalIndicators.IndicatorCalculator.BarCounts2.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.BarCounts2.Add(prdID, 0);
             // These three counters start at -1 rather than 0.
-            if (!TechnicalIndicators.IndicatorCalculator.CancelCounts.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.CancelCounts.Add(prdID, -1);
-            if (!TechnicalIndicators.IndicatorCalculator.LastBarIndex.ContainsKey(prdID))
-                TechnicalIndicators.IndicatorCalculator.LastBarIndex.Add(prdID, -1);
+            if (!TechnicalIndicators.IndicatorCalculator.VisibleStart.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.VisibleStart.Add(prdID, -1);
+            if (!TechnicalIndicators.IndicatorCalculator.VisibleEnd.ContainsKey(prdID))
+                TechnicalIndicators.IndicatorCalculator.VisibleEnd.Add(prdID, -1);
             if (!TechnicalIndicators.IndicatorCalculator.AttemptCounts.ContainsKey(prdID))
                 TechnicalIndicators.IndicatorCalculator.AttemptCounts.Add(prdID, -1);
             if (!TechnicalIndicators.IndicatorCalculator.LiquidityValues.ContainsKey(prdID))

@@ -196,7 +196,7 @@ namespace CtpBridge
                     // lower it.
                     App.Config.FileUtil.WriteIniValue(TechnicalIndicators.IndicatorCalculator.AccountFile, "Order", "Ref", "3");
                     App.Config.FileUtil.WriteIniValue(TechnicalIndicators.IndicatorCalculator.VirtualAccountFile, "Order", "Ref", "3");
-                    TechnicalIndicators.IndicatorCalculator.LogState("这是" + TechnicalIndicators.IndicatorCalculator.BrokerId + "_" + TechnicalIndicators.IndicatorCalculator.RequiredStringTwo + "账户在此交易日的首次登录，清空detectedOrders、detectedTrades，本地最大报单序号初始化为3");
+                    TechnicalIndicators.IndicatorCalculator.LogState("这是" + TechnicalIndicators.IndicatorCalculator.BrokerId + "_" + TechnicalIndicators.IndicatorCalculator.UserId + "账户在此交易日的首次登录，清空detectedOrders、detectedTrades，本地最大报单序号初始化为3");
                     App.Config.FileUtil.WriteIniValue(TechnicalIndicators.IndicatorCalculator.AccountFile, "Profit", "CloseProfit", "0");
                     App.Config.FileUtil.WriteIniValue(TechnicalIndicators.IndicatorCalculator.VirtualAccountFile, "Profit", "CloseProfit", "0");
                     // Directory.GetFiles throws if the directory does not exist, and nothing here
@@ -302,14 +302,14 @@ namespace CtpBridge
                         string code = codes[index];{
                             {
                                 // A code is added only if it is pending and not already filtered,
-                                // which keeps FilteredOrderIds free of duplicates.
-                                if (TechnicalIndicators.IndicatorCalculator.PendingOrderIds.Contains(code)
-                                    && !TechnicalIndicators.IndicatorCalculator.FilteredOrderIds.Contains(code))
-                                    TechnicalIndicators.IndicatorCalculator.FilteredOrderIds.Add(code);
+                                // which keeps ActiveProductIds free of duplicates.
+                                if (TechnicalIndicators.IndicatorCalculator.LegalProductIds.Contains(code)
+                                    && !TechnicalIndicators.IndicatorCalculator.ActiveProductIds.Contains(code))
+                                    TechnicalIndicators.IndicatorCalculator.ActiveProductIds.Add(code);
                             }
                         }
                     }
-                    TechnicalIndicators.IndicatorCalculator.LogState("slctPrds = " + App.Config.FileUtil.FormatStringList(TechnicalIndicators.IndicatorCalculator.FilteredOrderIds));
+                    TechnicalIndicators.IndicatorCalculator.LogState("slctPrds = " + App.Config.FileUtil.FormatStringList(TechnicalIndicators.IndicatorCalculator.ActiveProductIds));
                     TechnicalIndicators.IndicatorCalculator.OnProductsSelected();
                 }
             }
@@ -490,8 +490,8 @@ namespace CtpBridge
 
         public static void ConnectTrade()
         {
-            // The text in LastQuoteText is passed as the trading front address.
-            ConnectTdNative((TechnicalIndicators.IndicatorCalculator.LastQuoteText + "\0").ToCharArray());
+            // The text in TradeFrontAddress is passed as the trading front address.
+            ConnectTdNative((TechnicalIndicators.IndicatorCalculator.TradeFrontAddress + "\0").ToCharArray());
         }
 
         [DllImport("CTP.dll", EntryPoint = "_getTradingDay")]
@@ -517,7 +517,7 @@ namespace CtpBridge
             // The front address and the optional fields are passed as null. Only the broker, user
             // and password are given.
             LoginByTdNative(
-                null, (TechnicalIndicators.IndicatorCalculator.BrokerId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.RequiredStringTwo + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.CurrentUser + "\0").ToCharArray(), null,
+                null, (TechnicalIndicators.IndicatorCalculator.BrokerId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.UserId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.LoginPassword + "\0").ToCharArray(), null,
                 null, null, null, null, null
             );
         }
@@ -530,7 +530,7 @@ namespace CtpBridge
         public static void ConfirmSettlement()
         {
             // Confirm date and time are passed as null.
-            ReqSettlementInfoConfirmNative((TechnicalIndicators.IndicatorCalculator.BrokerId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.RequiredStringTwo + "\0").ToCharArray(), null, null);
+            ReqSettlementInfoConfirmNative((TechnicalIndicators.IndicatorCalculator.BrokerId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.UserId + "\0").ToCharArray(), null, null);
         }
 
         [DllImport("CTP.dll", EntryPoint = "_ReqQryInstrument")]
@@ -551,8 +551,8 @@ namespace CtpBridge
 
         public static void ConnectMarket()
         {
-            // The text in AccountId is passed as the market-data front address.
-            ConnectMdNative((TechnicalIndicators.IndicatorCalculator.AccountId + "\0").ToCharArray());
+            // The text in MarketFrontAddress is passed as the market-data front address.
+            ConnectMdNative((TechnicalIndicators.IndicatorCalculator.MarketFrontAddress + "\0").ToCharArray());
         }
 
         [DllImport("CTP.dll", EntryPoint = "_loginByMd")]
@@ -564,7 +564,7 @@ namespace CtpBridge
         public static void LoginMarket()
         {
             LoginByMdNative(
-                null, (TechnicalIndicators.IndicatorCalculator.BrokerId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.RequiredStringTwo + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.CurrentUser + "\0").ToCharArray(), null,
+                null, (TechnicalIndicators.IndicatorCalculator.BrokerId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.UserId + "\0").ToCharArray(), (TechnicalIndicators.IndicatorCalculator.LoginPassword + "\0").ToCharArray(), null,
                 null, null, null, null, null
             );
         }

@@ -196,7 +196,7 @@ namespace CtpMarketData
             }
             // Only products in the working set are processed. For any other product the tick is
             // just logged and dropped.
-            if (!TechnicalIndicators.IndicatorCalculator.FilteredOrderIds.Contains(productId))
+            if (!TechnicalIndicators.IndicatorCalculator.ActiveProductIds.Contains(productId))
             {
                 TechnicalIndicators.IndicatorCalculator.LogOrder(instrumentId + "行情到来 -------------------\r\n该品种不是正在操作的品种，故return");
                 return;
@@ -379,17 +379,17 @@ namespace CtpMarketData
             }
             // The exchange's opening price overrides the locally stored one. It also widens the
             // day high and low, and the chart range, if it lies outside them.
-            if (TechnicalIndicators.IndicatorCalculator.ReferencePrices[productId] != openPrice)
+            if (TechnicalIndicators.IndicatorCalculator.DayOpen[productId] != openPrice)
             {
-                TechnicalIndicators.IndicatorCalculator.ReferencePrices[productId] = openPrice;
+                TechnicalIndicators.IndicatorCalculator.DayOpen[productId] = openPrice;
                 TechnicalIndicators.IndicatorCalculator.LogState("本交易日开盘价校正为交易所报的数据 -------------------\r\ndayO[" + productId + "] = " + openPrice);
-                if (openPrice > TechnicalIndicators.IndicatorCalculator.OpenPrices[productId])
+                if (openPrice > TechnicalIndicators.IndicatorCalculator.DayHigh[productId])
                 {
-                    TechnicalIndicators.IndicatorCalculator.OpenPrices[productId] = openPrice;
+                    TechnicalIndicators.IndicatorCalculator.DayHigh[productId] = openPrice;
                 }
-                if (openPrice < TechnicalIndicators.IndicatorCalculator.ClosePrices[productId])
+                if (openPrice < TechnicalIndicators.IndicatorCalculator.DayLow[productId])
                 {
-                    TechnicalIndicators.IndicatorCalculator.ClosePrices[productId] = openPrice;
+                    TechnicalIndicators.IndicatorCalculator.DayLow[productId] = openPrice;
                 }
                 if (TechnicalIndicators.IndicatorCalculator.IsChartFormActive)
                 {
@@ -442,7 +442,7 @@ namespace CtpMarketData
                 TechnicalIndicators.IndicatorCalculator.LowerLimitPrice[productId] = lowerLimit;
             }
             TechnicalIndicators.IndicatorCalculator.AskPrice[productId] = askPrice;
-            TechnicalIndicators.IndicatorCalculator.AskPrice2[productId] = bidPrice;
+            TechnicalIndicators.IndicatorCalculator.BidPrice[productId] = bidPrice;
             TechnicalIndicators.IndicatorCalculator.AskVolume[productId] = askVolume;
             TechnicalIndicators.IndicatorCalculator.BidVolume[productId] = bidVolume;
             if (lastPrice > TechnicalIndicators.IndicatorCalculator.DrawdownValues[productId])
@@ -453,13 +453,13 @@ namespace CtpMarketData
             {
                 TechnicalIndicators.IndicatorCalculator.LastLowBreak[productId] = lastPrice;
             }
-            if (lastPrice > TechnicalIndicators.IndicatorCalculator.OpenPrices[productId])
+            if (lastPrice > TechnicalIndicators.IndicatorCalculator.DayHigh[productId])
             {
-                TechnicalIndicators.IndicatorCalculator.OpenPrices[productId] = lastPrice;
+                TechnicalIndicators.IndicatorCalculator.DayHigh[productId] = lastPrice;
             }
-            if (lastPrice < TechnicalIndicators.IndicatorCalculator.ClosePrices[productId])
+            if (lastPrice < TechnicalIndicators.IndicatorCalculator.DayLow[productId])
             {
-                TechnicalIndicators.IndicatorCalculator.ClosePrices[productId] = lastPrice;
+                TechnicalIndicators.IndicatorCalculator.DayLow[productId] = lastPrice;
             }
             bool highRaised = false;
             bool longStepRaised = false;

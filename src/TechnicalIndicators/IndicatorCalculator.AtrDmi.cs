@@ -175,13 +175,13 @@ namespace TechnicalIndicators
                         }
                         else
                         {
-                            if (BarSeries[symbol][index].Close > ReferencePrices[symbol])
+                            if (BarSeries[symbol][index].Close > DayOpen[symbol])
                             {
                                 williamsR = 100.0;
                             }
                             else
                             {
-                                if (BarSeries[symbol][index].Close < ReferencePrices[symbol])
+                                if (BarSeries[symbol][index].Close < DayOpen[symbol])
                                 {
                                     williamsR = 0.0;
                                 }
@@ -271,13 +271,13 @@ namespace TechnicalIndicators
                     }
                     else
                     {
-                        if (price > ReferencePrices[symbol])
+                        if (price > DayOpen[symbol])
                         {
                             williamsR = 100.0;
                         }
                         else
                         {
-                            if (price < ReferencePrices[symbol])
+                            if (price < DayOpen[symbol])
                             {
                                 williamsR = 0.0;
                             }
@@ -390,13 +390,13 @@ namespace TechnicalIndicators
                         }
                         else
                         {
-                            if (BarSeries[symbol][index].Close > ReferencePrices[symbol])
+                            if (BarSeries[symbol][index].Close > DayOpen[symbol])
                             {
                                 ratio = 4.0;
                             }
                             else
                             {
-                                if (BarSeries[symbol][index].Close < ReferencePrices[symbol])
+                                if (BarSeries[symbol][index].Close < DayOpen[symbol])
                                 {
                                     ratio = 0.0;
                                 }
@@ -500,13 +500,13 @@ namespace TechnicalIndicators
                     }
                     else
                     {
-                        if (price > ReferencePrices[symbol])
+                        if (price > DayOpen[symbol])
                         {
                             ratio = 4.0;
                         }
                         else
                         {
-                            if (price < ReferencePrices[symbol])
+                            if (price < DayOpen[symbol])
                             {
                                 ratio = 0.0;
                             }
@@ -754,14 +754,14 @@ namespace TechnicalIndicators
                                 }
                                 else
                                 {
-                                    if (BarSeries[symbol][i].Close > ReferencePrices[symbol])
+                                    if (BarSeries[symbol][i].Close > DayOpen[symbol])
                                     {
                                         barPlusDi = 100.0;
                                         barMinusDi = 0.0;
                                     }
                                     else
                                     {
-                                        if (BarSeries[symbol][i].Close < ReferencePrices[symbol])
+                                        if (BarSeries[symbol][i].Close < DayOpen[symbol])
                                         {
                                             barPlusDi = 0.0;
                                             barMinusDi = 100.0;
@@ -793,13 +793,13 @@ namespace TechnicalIndicators
                         }
                         else
                         {
-                            if (BarSeries[symbol][i].Close > ReferencePrices[symbol])
+                            if (BarSeries[symbol][i].Close > DayOpen[symbol])
                             {
                                 dx = 100.0;
                             }
                             else
                             {
-                                if (BarSeries[symbol][i].Close < ReferencePrices[symbol])
+                                if (BarSeries[symbol][i].Close < DayOpen[symbol])
                                 {
                                     dx = 0.0;
                                 }
@@ -1051,14 +1051,14 @@ namespace TechnicalIndicators
                                 {
                                     close = BarSeries[symbol][k].Close;
                                 }
-                                if (close > ReferencePrices[symbol])
+                                if (close > DayOpen[symbol])
                                 {
                                     barPlusDi = 100.0;
                                     barMinusDi = 0.0;
                                 }
                                 else
                                 {
-                                    if (close < ReferencePrices[symbol])
+                                    if (close < DayOpen[symbol])
                                     {
                                         barPlusDi = 0.0;
                                         barMinusDi = 100.0;
@@ -1094,13 +1094,13 @@ namespace TechnicalIndicators
                         {
                             close = BarSeries[symbol][k].Close;
                         }
-                        if (close > ReferencePrices[symbol])
+                        if (close > DayOpen[symbol])
                         {
                             dx = 100.0;
                         }
                         else
                         {
-                            if (close < ReferencePrices[symbol])
+                            if (close < DayOpen[symbol])
                             {
                                 dx = 0.0;
                             }

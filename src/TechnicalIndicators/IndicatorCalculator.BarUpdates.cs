@@ -15,18 +15,18 @@ namespace TechnicalIndicators {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void RecalculateIndicators(string symbol) {
 			// Symbols with no window size have no chart state yet, so nothing is rescanned.
-			if (!AccountCounts.ContainsKey(symbol)) {
+			if (!VisibleBarCount.ContainsKey(symbol)) {
 				return;
 			}
 
 			// The window must be shorter than the series, or the index of the bar that drops out
 			// would be negative.
-			if (BarCounts2[symbol] > AccountCounts[symbol]) {
+			if (BarCounts2[symbol] > VisibleBarCount[symbol]) {
 				bool priceRangeChanged = false;
 				List<string> changedIndicators = new List<string>();
 				// The bar just before the window, e.g. with 120 bars and a window of 100 this is
 				// index 19 and the window is 20..119.
-				double upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].mainH;
+				double upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].mainH;
 				// The rescan runs only if the departing bar was at or above the stored top; a bar
 				// strictly below it cannot have been the maximum.
 				if (upperValue >= ExposureValues[symbol]) {
@@ -34,7 +34,7 @@ namespace TechnicalIndicators {
 					// The search starts at 0.0, so a window whose highs are all zero or below
 					// stores 0.0 as the top.
 					double maxHigh = 0.0;
-					for (int index = BarCounts2[symbol] - AccountCounts[symbol]; index < BarCounts2[symbol]; index++) {
+					for (int index = BarCounts2[symbol] - VisibleBarCount[symbol]; index < BarCounts2[symbol]; index++) {
 						double mainH = BarSeries[symbol][index].mainH;
 						if (mainH > maxHigh) {
 							maxHigh = mainH;
@@ -44,13 +44,13 @@ namespace TechnicalIndicators {
 					ExposureValues[symbol] = maxHigh;
 				}
 
-				double lowerValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].mainL;
+				double lowerValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].mainL;
 				if (lowerValue <= LeverageValues[symbol]) {
 					priceRangeChanged = true;
 					// The search starts at 1000000.0, so a window whose lows are all at or above
 					// that value stores 1000000.0 as the bottom.
 					double minLow = 1000000.0;
-					for (int index = BarCounts2[symbol] - AccountCounts[symbol]; index < BarCounts2[symbol]; index++) {
+					for (int index = BarCounts2[symbol] - VisibleBarCount[symbol]; index < BarCounts2[symbol]; index++) {
 						double mainL = BarSeries[symbol][index].mainL;
 						if (mainL < minLow) {
 							minLow = mainL;
@@ -67,7 +67,7 @@ namespace TechnicalIndicators {
 					if (indicator.Equals("vol")) {
 						// Volume sign carries bar direction, so its absolute value is used for the
 						// scale extremes.
-						upperValue = NumberHelper.GetAbsoluteInt(BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].Volume);
+						upperValue = NumberHelper.GetAbsoluteInt(BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].Volume);
 						// Single-value indicators use the same value as the departing bar's high
 						// and its low.
 						lowerValue = upperValue;
@@ -79,7 +79,7 @@ namespace TechnicalIndicators {
 							// Starting at 0.0 is enough here because absolute volumes are never
 							// negative.
 							double maxValue = 0.0;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol]; index < BarCounts2[symbol]; index++) {
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol]; index < BarCounts2[symbol]; index++) {
 								double current = NumberHelper.GetAbsoluteInt(BarSeries[symbol][index].Volume);
 								if (current > maxValue) {
 									maxValue = current;
@@ -95,7 +95,7 @@ namespace TechnicalIndicators {
 							}
 
 							double minValue = 1000000.0;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol]; index < BarCounts2[symbol]; index++) {
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol]; index < BarCounts2[symbol]; index++) {
 								double current = NumberHelper.GetAbsoluteInt(BarSeries[symbol][index].Volume);
 								if (current < minValue) {
 									minValue = current;
@@ -106,7 +106,7 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("profit")) {
-						upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].profit;
+						upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].profit;
 						lowerValue = upperValue;
 						if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 							if (!changedIndicators.Contains(indicator)) {
@@ -116,7 +116,7 @@ namespace TechnicalIndicators {
 							// Profit can be negative, so the search starts from the full double
 							// range rather than from zero.
 							double maxValue = double.MinValue;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol]; index < BarCounts2[symbol]; index++) {
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol]; index < BarCounts2[symbol]; index++) {
 								double profit = BarSeries[symbol][index].profit;
 								if (profit > maxValue) {
 									maxValue = profit;
@@ -132,7 +132,7 @@ namespace TechnicalIndicators {
 							}
 
 							double minValue = double.MaxValue;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 								index < BarCounts2[symbol];
 								index++) {
 								double profit = BarSeries[symbol][index].profit;
@@ -145,7 +145,7 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("obv")) {
-						upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].OnBalanceVolume;
+						upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].OnBalanceVolume;
 						lowerValue = upperValue;
 						if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 							if (!changedIndicators.Contains(indicator)) {
@@ -153,7 +153,7 @@ namespace TechnicalIndicators {
 							}
 
 							double maxValue = double.MinValue;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol]; index < BarCounts2[symbol]; index++) {
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol]; index < BarCounts2[symbol]; index++) {
 								double obv = BarSeries[symbol][index].OnBalanceVolume;
 								if (obv > maxValue) {
 									maxValue = obv;
@@ -169,7 +169,7 @@ namespace TechnicalIndicators {
 							}
 
 							double minValue = double.MaxValue;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 								index < BarCounts2[symbol];
 								index++) {
 								double obv = BarSeries[symbol][index].OnBalanceVolume;
@@ -182,7 +182,7 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("asi")) {
-						upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].AccumulativeSwingIndex;
+						upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].AccumulativeSwingIndex;
 						lowerValue = upperValue;
 						if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 							if (!changedIndicators.Contains(indicator)) {
@@ -190,7 +190,7 @@ namespace TechnicalIndicators {
 							}
 
 							double maxValue = double.MinValue;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol]; index < BarCounts2[symbol]; index++) {
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol]; index < BarCounts2[symbol]; index++) {
 								double asi = BarSeries[symbol][index].AccumulativeSwingIndex;
 								if (asi > maxValue) {
 									maxValue = asi;
@@ -206,7 +206,7 @@ namespace TechnicalIndicators {
 							}
 
 							double minValue = double.MaxValue;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 								index < BarCounts2[symbol];
 								index++) {
 								double asi = BarSeries[symbol][index].AccumulativeSwingIndex;
@@ -222,15 +222,15 @@ namespace TechnicalIndicators {
 						// The period key is checked on the first bar inside the window, but the
 						// value is then read from the departing bar just before it, which
 						// therefore must also hold that key.
-						if (BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol]].WrByPeriod.ContainsKey(WrPeriod[symbol])) {
-							upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].WrByPeriod[WrPeriod[symbol]];
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].WrByPeriod.ContainsKey(WrPeriod[symbol])) {
+							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].WrByPeriod[WrPeriod[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 								// Starting at -1.0 lets a window with no entry for the period be
 								// told apart from a real reading; the stored top changes only when
 								// the result is 0 or more.
 								double maxValue = -1.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].WrByPeriod.ContainsKey(WrPeriod[symbol])) {
@@ -256,7 +256,7 @@ namespace TechnicalIndicators {
 								// 1000000.0 marks that nothing was found; the stored bottom
 								// changes only when a real value is below it.
 								double minValue = 1000000.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].WrByPeriod.ContainsKey(WrPeriod[symbol])) {
@@ -278,14 +278,14 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("vr")) {
-						if (BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol]].VrByPeriod.ContainsKey(DipCounts[symbol])) {
-							upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].VrByPeriod[DipCounts[symbol]];
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].VrByPeriod.ContainsKey(DipCounts[symbol])) {
+							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].VrByPeriod[DipCounts[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 								// The bounds of plus and minus 1000000.0 act as markers for an
 								// empty result, so a real value beyond them would be ignored.
 								double maxValue = -1000000.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].VrByPeriod.ContainsKey(DipCounts[symbol])) {
@@ -307,7 +307,7 @@ namespace TechnicalIndicators {
 
 							if (lowerValue <= MinIndicatorValues[symbol][indicator]) {
 								double minValue = 1000000.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].VrByPeriod.ContainsKey(DipCounts[symbol])) {
@@ -329,12 +329,12 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("cci")) {
-						if (BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol]].CciByPeriod.ContainsKey(CciPeriods[symbol])) {
-							upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].CciByPeriod[CciPeriods[symbol]];
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].CciByPeriod.ContainsKey(CciPeriods[symbol])) {
+							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].CciByPeriod[CciPeriods[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 								double maxValue = -1000000.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].CciByPeriod.ContainsKey(CciPeriods[symbol])) {
@@ -356,7 +356,7 @@ namespace TechnicalIndicators {
 
 							if (lowerValue <= MinIndicatorValues[symbol][indicator]) {
 								double minValue = 1000000.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].CciByPeriod.ContainsKey(CciPeriods[symbol])) {
@@ -378,12 +378,12 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("roc")) {
-						if (BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol]].RocByPeriod.ContainsKey(RocPeriods[symbol])) {
-							upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].RocByPeriod[RocPeriods[symbol]];
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].RocByPeriod.ContainsKey(RocPeriods[symbol])) {
+							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].RocByPeriod[RocPeriods[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 								double maxValue = -1000000.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].RocByPeriod.ContainsKey(RocPeriods[symbol])) {
@@ -405,7 +405,7 @@ namespace TechnicalIndicators {
 
 							if (lowerValue <= MinIndicatorValues[symbol][indicator]) {
 								double minValue = 1000000.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].RocByPeriod.ContainsKey(RocPeriods[symbol])) {
@@ -427,12 +427,12 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("atr")) {
-						if (BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol]].AtrByPeriod.ContainsKey(AtrPeriod[symbol])) {
-							upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].AtrByPeriod[AtrPeriod[symbol]];
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].AtrByPeriod.ContainsKey(AtrPeriod[symbol])) {
+							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].AtrByPeriod[AtrPeriod[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 								double maxValue = -1000000.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].AtrByPeriod.ContainsKey(AtrPeriod[symbol])) {
@@ -454,7 +454,7 @@ namespace TechnicalIndicators {
 
 							if (lowerValue <= MinIndicatorValues[symbol][indicator]) {
 								double minValue = 1000000.0;
-								for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+								for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 									index < BarCounts2[symbol];
 									index++) {
 									if (BarSeries[symbol][index].AtrByPeriod.ContainsKey(AtrPeriod[symbol])) {
@@ -475,13 +475,13 @@ namespace TechnicalIndicators {
 							}
 						}
 					}
-					else if (BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].IndicatorHighs.ContainsKey(indicator) &&
-					         BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].IndicatorLows.ContainsKey(indicator)) {
-						upperValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].IndicatorHighs[indicator];
-						lowerValue = BarSeries[symbol][BarCounts2[symbol] - AccountCounts[symbol] - 1].IndicatorLows[indicator];
+					else if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].IndicatorHighs.ContainsKey(indicator) &&
+					         BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].IndicatorLows.ContainsKey(indicator)) {
+						upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].IndicatorHighs[indicator];
+						lowerValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].IndicatorLows[indicator];
 						if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
 							double maxValue = -1000000.0;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 								index < BarCounts2[symbol];
 								index++) {
 								if (BarSeries[symbol][index].IndicatorHighs.ContainsKey(indicator)) {
@@ -503,7 +503,7 @@ namespace TechnicalIndicators {
 
 						if (lowerValue <= MinIndicatorValues[symbol][indicator]) {
 							double minValue = 1000000.0;
-							for (int index = BarCounts2[symbol] - AccountCounts[symbol];
+							for (int index = BarCounts2[symbol] - VisibleBarCount[symbol];
 								index < BarCounts2[symbol];
 								index++) {
 								if (BarSeries[symbol][index].IndicatorLows.ContainsKey(indicator)) {
@@ -571,7 +571,7 @@ namespace TechnicalIndicators {
 			// reference price; negative otherwise. For example, open 100, reference 99 and price
 			// 100 gives +total.
 			if (price > BarSeries[symbol][lastIndex].Open ||
-			    price == BarSeries[symbol][lastIndex].Open && price >= ReferencePrices[symbol]) {
+			    price == BarSeries[symbol][lastIndex].Open && price >= DayOpen[symbol]) {
 				BarSeries[symbol][lastIndex].Volume = totalVolume;
 			}
 			else {
@@ -589,13 +589,13 @@ namespace TechnicalIndicators {
 			UpdateLastSwingIndex(symbol, price);
 			UpdateProfit(symbol);
 			bool isLastBar = false;
-			if (IsChartFormActive && LastBarIndex[symbol] == BarCounts2[symbol] - 1) {
+			if (IsChartFormActive && VisibleEnd[symbol] == BarCounts2[symbol] - 1) {
 				isLastBar = true;
 			}
 
 			UpdateIndicatorAt(symbol, barIndex, time, price, isLastBar);
 			HasNewExtremes(symbol, barIndex, time, price, high, low, isLastBar);
-			if (IsChartFormActive && !IsAltLayout[symbol] && LastBarIndex[symbol] == BarCounts2[symbol] - 1) {
+			if (IsChartFormActive && !IsAltLayout[symbol] && VisibleEnd[symbol] == BarCounts2[symbol] - 1) {
 				return true;
 			}
 
@@ -651,7 +651,7 @@ namespace TechnicalIndicators {
 				// The sign of the volume comes from comparing with the previous point's close, or
 				// with the reference price for the first point.
 				if (segmentCount <= 0) {
-					isUp = (price > ReferencePrices[segmentKey]);
+					isUp = (price > DayOpen[segmentKey]);
 				}
 				else {
 					isUp = (price > SegmentHistory[segmentKey].Last().C);
@@ -664,7 +664,7 @@ namespace TechnicalIndicators {
 				else {
 					bool isEqual;
 					if (segmentCount <= 0) {
-						isEqual = (price == ReferencePrices[segmentKey]);
+						isEqual = (price == DayOpen[segmentKey]);
 					}
 					else {
 						isEqual = (price == SegmentHistory[segmentKey].Last().C);
@@ -672,7 +672,7 @@ namespace TechnicalIndicators {
 
 					// An unchanged price counts as up only at or above the reference price, the
 					// same rule the bars use.
-					if (isEqual && price >= ReferencePrices[segmentKey]) {
+					if (isEqual && price >= DayOpen[segmentKey]) {
 						newSegment.V = volume;
 					}
 					else {
@@ -703,8 +703,8 @@ namespace TechnicalIndicators {
 				// The first point's range also takes in the reference price, so the scale starts
 				// from it.
 				if (segmentCount < 2) {
-					upper = Max(ReferencePrices[segmentKey], price);
-					lower = NumberHelper.Min(ReferencePrices[segmentKey], price);
+					upper = Max(DayOpen[segmentKey], price);
+					lower = NumberHelper.Min(DayOpen[segmentKey], price);
 				}
 				else {
 					upper = price;
@@ -760,7 +760,7 @@ namespace TechnicalIndicators {
 					NumberHelper.GetAbsoluteInt(SegmentHistory[segmentKey].Last().V) + volume;
 				bool isUp;
 				if (segmentCount <= 1) {
-					isUp = (price > ReferencePrices[segmentKey]);
+					isUp = (price > DayOpen[segmentKey]);
 				}
 				else {
 					// The previous point, not the current one, is the base for direction within
@@ -774,13 +774,13 @@ namespace TechnicalIndicators {
 				else {
 					bool isEqual;
 					if (segmentCount <= 1) {
-						isEqual = (price == ReferencePrices[segmentKey]);
+						isEqual = (price == DayOpen[segmentKey]);
 					}
 					else {
 						isEqual = (price == SegmentHistory[segmentKey][segmentCount - 2].C);
 					}
 
-					if (isEqual && price >= ReferencePrices[segmentKey]) {
+					if (isEqual && price >= DayOpen[segmentKey]) {
 						SegmentHistory[segmentKey].Last().V = totalVolume;
 					}
 					else {

@@ -24,11 +24,11 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 			// The checks below return silently when the instrument has no data, the visible range
 			// is empty or reversed, the panel is flagged done, or the price scale is not positive,
 			// so nothing is drawn from half-built state.
-			if (!AccountCounts.ContainsKey(query))
+			if (!VisibleBarCount.ContainsKey(query))
 			{
 				return;
 			}
-			if (CancelCounts[query] < 0 || LastBarIndex[query] < 0 || CancelCounts[query] > LastBarIndex[query])
+			if (VisibleStart[query] < 0 || VisibleEnd[query] < 0 || VisibleStart[query] > VisibleEnd[query])
 			{
 				return;
 			}
@@ -48,8 +48,8 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 				
 				List<CTPUI.Bar> bars = BarSeries[query];
 				int barWidth = BarCenterShift[query];
-				int startIndex = CancelCounts[query];
-				int endIndex = LastBarIndex[query];
+				int startIndex = VisibleStart[query];
+				int endIndex = VisibleEnd[query];
 
 				int panelWidth = CTPUI.FormChart.panelWidth;
 				int panelHeight = CTPUI.FormChart.panelHeight;
@@ -275,7 +275,7 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 						// the previous close.
 						if(j == 0)
                         {
-							yT = YAtPrice(query, ReferencePrices[query]);
+							yT = YAtPrice(query, DayOpen[query]);
 						}
 						else
                         {
@@ -383,8 +383,8 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 					// Percentage labels are the scale bounds relative to the reference price.
 					// Example: bounds 105 and 95 on 100 give 5% and -5%, and the thirds give 1.7%
 					// and -1.7%.
-					double vUpPercent = 100 * (BasisValues[query] - ReferencePrices[query]) / ReferencePrices[query];		// 涨幅上边界
-					double vDownPercent = 100 * (ForwardValues[query] - ReferencePrices[query]) / ReferencePrices[query];	// 跌幅下边界
+					double vUpPercent = 100 * (BasisValues[query] - DayOpen[query]) / DayOpen[query];		// 涨幅上边界
+					double vDownPercent = 100 * (ForwardValues[query] - DayOpen[query]) / DayOpen[query];	// 跌幅下边界
 					double vDelta = 0.333 * (vUpPercent - vDownPercent);
 					double vUpMidPercent = vUpPercent - vDelta;													// 涨幅上中边界
 					double vDownMidPercent = vDownPercent + vDelta;												// 跌幅下中边界
@@ -975,7 +975,7 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 					DrawRowIndicator(param, index, text, barX, x_prev, x_next, y_prev, y_next, g);
 
 					// Separators above each row are drawn once, at the last visible bar.
-					if (index == LastBarIndex[param])		// 绘制底部停靠线，可视区域最右侧的位置
+					if (index == VisibleEnd[param])		// 绘制底部停靠线，可视区域最右侧的位置
 					{
 						Pen pen = new Pen(GridColor, 1f);
 						g.DrawLine(pen, 0, y_prev - CTPUI.FormChart.topMarginInd, CTPUI.FormChart.panelWidth, y_prev - CTPUI.FormChart.topMarginInd);

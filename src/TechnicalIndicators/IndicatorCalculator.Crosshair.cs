@@ -36,10 +36,10 @@ namespace TechnicalIndicators
                 barIndex = AttemptCounts[chartKey];
 
                 // This maps a bar index to the x of its centre, counted back from the right edge.
-                // For example, with panelWidth 800, LastBarIndex 99, barIndex 97, BarCenterShift 8
+                // For example, with panelWidth 800, VisibleEnd 99, barIndex 97, BarCenterShift 8
                 // and BarWidth 6, the result is 800 - 3*8 + 3 = 779. The last bar always sits one
                 // shift in from the right edge.
-                int cursorX = panelWidth - (LastBarIndex[chartKey] - barIndex + 1) * BarCenterShift[chartKey] + BarWidth[chartKey] / 2;
+                int cursorX = panelWidth - (VisibleEnd[chartKey] - barIndex + 1) * BarCenterShift[chartKey] + BarWidth[chartKey] / 2;
                 // The horizontal line follows the stored LiquidityValues price, not the bar's
                 // close, so its y comes from that price.
                 int cursorY = YAtPrice(chartKey, LiquidityValues[chartKey]);
@@ -112,7 +112,7 @@ namespace TechnicalIndicators
             {
                 // With no crosshair, the header shows the newest bar. On an empty series this is
                 // expected to be negative, which the check below catches.
-                barIndex = LastBarIndex[chartKey];
+                barIndex = VisibleEnd[chartKey];
             }
 
             // Nothing after this point may run without a valid bar, because every value is read

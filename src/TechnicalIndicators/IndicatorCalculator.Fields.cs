@@ -125,15 +125,15 @@ namespace TechnicalIndicators
 
         public static List<Dictionary<string, string>> CsvRowsBackup = new List<Dictionary<string, string>>();
 
-        public static string AccountId = string.Empty;
+        public static string MarketFrontAddress = string.Empty;
 
-        public static string LastQuoteText = string.Empty;
+        public static string TradeFrontAddress = string.Empty;
 
         public static string BrokerId = string.Empty;
 
-        public static string RequiredStringTwo = string.Empty;
+        public static string UserId = string.Empty;
 
-        public static string CurrentUser = string.Empty;
+        public static string LoginPassword = string.Empty;
 
         public static int FrontId = 0;
 
@@ -151,9 +151,9 @@ namespace TechnicalIndicators
 
         public static int MaxTimeOfDay = 0;
 
-        public static int ScanStep = 0;
+        public static int ScreenWidth = 0;
 
-        public static int ShiftOffset = 0;
+        public static int ScreenHeight = 0;
 
         public static bool IsDirty = false;
 
@@ -211,7 +211,7 @@ namespace TechnicalIndicators
 
         public static List<string> AccountNames = new List<string>();
 
-        public static List<string> PendingOrderIds = new List<string>();
+        public static List<string> LegalProductIds = new List<string>();
 
         public static List<string> ActiveMainContracts = new List<string>();
 
@@ -221,7 +221,7 @@ namespace TechnicalIndicators
 
         public static List<string> PlannedCodes = new List<string>();
 
-        public static List<string> FilteredOrderIds = new List<string>();
+        public static List<string> ActiveProductIds = new List<string>();
 
         /// <summary>
         /// This field and the next three all start at 1E+06 (one million); they are only starting
@@ -515,7 +515,7 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, double> AskPrice = new Dictionary<string, double>();
 
-        public static Dictionary<string, double> AskPrice2 = new Dictionary<string, double>();
+        public static Dictionary<string, double> BidPrice = new Dictionary<string, double>();
 
         public static Dictionary<string, int> AskVolume = new Dictionary<string, int>();
 
@@ -531,9 +531,9 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, double> LastLowBreak = new Dictionary<string, double>();
 
-        public static Dictionary<string, double> OpenPrices = new Dictionary<string, double>();
+        public static Dictionary<string, double> DayHigh = new Dictionary<string, double>();
 
-        public static Dictionary<string, double> ClosePrices = new Dictionary<string, double>();
+        public static Dictionary<string, double> DayLow = new Dictionary<string, double>();
 
         public static Dictionary<string, double> HighPrices = new Dictionary<string, double>();
 
@@ -629,7 +629,7 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, bool> AcceptFlags = new Dictionary<string, bool>();
 
-        public static Dictionary<string, double> ReferencePrices = new Dictionary<string, double>();
+        public static Dictionary<string, double> DayOpen = new Dictionary<string, double>();
 
         public static Dictionary<string, int> DayVolume = new Dictionary<string, int>();
 
@@ -696,9 +696,9 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, int> BarCounts2 = new Dictionary<string, int>();
 
-        public static Dictionary<string, int> CancelCounts = new Dictionary<string, int>();
+        public static Dictionary<string, int> VisibleStart = new Dictionary<string, int>();
 
-        public static Dictionary<string, int> LastBarIndex = new Dictionary<string, int>();
+        public static Dictionary<string, int> VisibleEnd = new Dictionary<string, int>();
 
         public static Dictionary<string, int> AttemptCounts = new Dictionary<string, int>();
 
@@ -714,7 +714,7 @@ namespace TechnicalIndicators
 
         public static Dictionary<string, int> BarCenterShift = new Dictionary<string, int>();
 
-        public static Dictionary<string, int> AccountCounts = new Dictionary<string, int>();
+        public static Dictionary<string, int> VisibleBarCount = new Dictionary<string, int>();
 
         public static Dictionary<string, double> ExposureValues = new Dictionary<string, double>();
 

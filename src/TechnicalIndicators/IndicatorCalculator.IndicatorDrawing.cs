@@ -282,7 +282,7 @@ namespace TechnicalIndicators
                     // The separator sits at the start of the row's margin gap. It is drawn only
                     // while painting the last bar, so each row gets one full-width line per pass
                     // rather than one line per bar.
-                    if (barIndex == LastBarIndex[chartKey])
+                    if (barIndex == VisibleEnd[chartKey])
                     {
                         Pen pen = new Pen(GridColor, 1f);
                         g.DrawLine(pen, 0, top - FormChart.topMarginInd, FormChart.panelWidth, top - FormChart.topMarginInd);

@@ -22,7 +22,7 @@ namespace TechnicalIndicators
             LogState("readMainIns（查本地记录的主力合约及其昨持仓量）");
             int n;
             string insCode, preOpenIntStr;
-            foreach (string key in FilteredOrderIds)
+            foreach (string key in ActiveProductIds)
             {
                 // Only products whose main contract or backfill is not yet ready are looked up.
                 // The INI file is searched in sections "0" to "2" only, and the first section
@@ -151,7 +151,7 @@ namespace TechnicalIndicators
             UpperLimitPrice[key] = 0;
             LowerLimitPrice[key] = 0;
             AskPrice[key] = -1;
-            AskPrice2[key] = -1;
+            BidPrice[key] = -1;
             AskVolume[key] = 0;
             BidVolume[key] = 0;
             BetaValues[key] = 0;
@@ -164,9 +164,9 @@ namespace TechnicalIndicators
             CommissionValues[key] = 1000000;
             DrawdownValues[key] = 0;
             LastLowBreak[key] = 1000000;
-            OpenPrices[key] = 0;
-            ClosePrices[key] = 1000000;
-            ReferencePrices[key] = 0;
+            DayHigh[key] = 0;
+            DayLow[key] = 1000000;
+            DayOpen[key] = 0;
             DayVolume[key] = 0;
             IsAboveRange[key] = true;
             AvailableOpen[key] = 1000000;
@@ -177,8 +177,8 @@ namespace TechnicalIndicators
             AltUpperMarkerPrice[key] = 0;
             AltLowerMarkerPrice[key] = 0;
             BarCounts2[key] = 0;
-            CancelCounts[key] = -1;
-            LastBarIndex[key] = -1;
+            VisibleStart[key] = -1;
+            VisibleEnd[key] = -1;
             AttemptCounts[key] = -1;
             LiquidityValues[key] = 0;
             ExposureValues[key] = 0;
@@ -492,13 +492,13 @@ namespace TechnicalIndicators
                 }
             }
             // BarCounts2 is set from the list actually built, so rejected rows are never counted.
-            // LastBarIndex stays -1 from InitializeInstrument (EnterSimulatedMarket in the random
+            // VisibleEnd stays -1 from InitializeInstrument (EnterSimulatedMarket in the random
             // market) when there are no bars.
             BarCounts2[key] = BarSeries[key].Count;
             LogState("bars[" + key + "]赋值，其barsN为" + BarCounts2[key].ToString());
             if (BarCounts2[key] > 0)
             {
-                LastBarIndex[key] = BarCounts2[key] - 1;
+                VisibleEnd[key] = BarCounts2[key] - 1;
                 if (IsBacktest)
                 {
                     VarianceValues[key] = BarSeries[key].Last().OpenInterest;
@@ -545,7 +545,7 @@ namespace TechnicalIndicators
             {
                 SegmentHistory.Add(key, new List<ChartSegment>());
             }
-            ReferencePrices[key] = 0;
+            DayOpen[key] = 0;
             int ntbA = TradeSizes[key];
             int ntbE = Period[key];
             string lineCsvFile = CsvDir + insCode + "_m1.csv";
@@ -586,11 +586,11 @@ namespace TechnicalIndicators
                             #endregion
                             if (ns >= 0 && ns < 240000 && IsSignalConfirmed(key, nd, ns))
                             {
-                                #region if (ReferencePrices[key] <= 0)
-                                // The first valid open price seeds ReferencePrices, OpenPrices and
-                                // ClosePrices together. Later rows only raise OpenPrices and lower
-                                // ClosePrices, so these two act as a running high and low.
-                                if (ReferencePrices[key] <= 0)
+                                #region if (DayOpen[key] <= 0)
+                                // The first valid open price seeds DayOpen, DayHigh and
+                                // DayLow together. Later rows only raise DayHigh and lower
+                                // DayLow, so these two act as a running high and low.
+                                if (DayOpen[key] <= 0)
                                 {
                                     #region int nO = 0;
                                     double nO = 0;
@@ -605,9 +605,9 @@ namespace TechnicalIndicators
                                     #endregion
                                     if (nO > 0)
                                     {
-                                        ReferencePrices[key] = nO;
-                                        OpenPrices[key] = nO;
-                                        ClosePrices[key] = nO;
+                                        DayOpen[key] = nO;
+                                        DayHigh[key] = nO;
+                                        DayLow[key] = nO;
                                     }
                                 }
                                 #endregion
@@ -622,9 +622,9 @@ namespace TechnicalIndicators
                                     //int nH = 0
                                 }
                                 #endregion
-                                if (nH > OpenPrices[key])
+                                if (nH > DayHigh[key])
                                 {
-                                    OpenPrices[key] = nH;
+                                    DayHigh[key] = nH;
                                 }
                                 #region int nL = 0;
                                 double nL = 0;
@@ -639,9 +639,9 @@ namespace TechnicalIndicators
                                 #endregion
                                 // The nL > 0 guard keeps an unparsed low, which defaults to 0,
                                 // from dragging the running low down to 0.
-                                if (nL > 0 && nL < ClosePrices[key])
+                                if (nL > 0 && nL < DayLow[key])
                                 {
-                                    ClosePrices[key] = nL;
+                                    DayLow[key] = nL;
                                 }
                                 #region int C = 0;
                                 double C = 0;
@@ -675,7 +675,7 @@ namespace TechnicalIndicators
                                         // rerunning it does not double count.
                                         if (IsBacktest)
                                         {
-                                            if (ReferencePrices[key] > 0)
+                                            if (DayOpen[key] > 0)
                                             {
                                                 int VAbs = V;
                                                 if (VAbs < 0)
@@ -751,21 +751,21 @@ namespace TechnicalIndicators
                                     #endregion
                                     if (yy > 0)
                                     {
-                                        if (ReferencePrices[key] <= 0)
+                                        if (DayOpen[key] <= 0)
                                         {
-                                            ReferencePrices[key] = yy;
-                                            OpenPrices[key] = yy;
-                                            ClosePrices[key] = yy;
+                                            DayOpen[key] = yy;
+                                            DayHigh[key] = yy;
+                                            DayLow[key] = yy;
                                         }
                                         else
                                         {
-                                            if (yy > OpenPrices[key])
+                                            if (yy > DayHigh[key])
                                             {
-                                                OpenPrices[key] = yy;
+                                                DayHigh[key] = yy;
                                             }
-                                            if (yy < ClosePrices[key])
+                                            if (yy < DayLow[key])
                                             {
-                                                ClosePrices[key] = yy;
+                                                DayLow[key] = yy;
                                             }
                                         }
                                         int V=0;
@@ -819,8 +819,8 @@ namespace TechnicalIndicators
                     // range covers it. Later segments use their own C only.
                     if (i <= 0)
                     {
-                        tmpDouble1 = Max(ReferencePrices[key], SegmentHistory[key][i].C);
-                        tmpDouble2 = Common.NumberHelper.Min(ReferencePrices[key], SegmentHistory[key][i].C);
+                        tmpDouble1 = Max(DayOpen[key], SegmentHistory[key][i].C);
+                        tmpDouble2 = Common.NumberHelper.Min(DayOpen[key], SegmentHistory[key][i].C);
                     }
                     else
                     {
@@ -1159,9 +1159,9 @@ namespace TechnicalIndicators
             {
                 bool isRedun = false;
                 // The active contract is mapped to its product key. Only products in
-                // FilteredOrderIds are considered, and each contract is listed once.
+                // ActiveProductIds are considered, and each contract is listed once.
                 string key = App.Config.FileUtil.ResolveAlias(ActiveMainContracts[i]);
-                if (FilteredOrderIds.Contains(key))
+                if (ActiveProductIds.Contains(key))
                 {
                     // ContractCodes[key] is read only after ContainsKey succeeds, because of the
                     // short-circuit ||.

@@ -1007,11 +1007,11 @@ namespace TechnicalIndicators
                                 {
                                     cr = BarSeries[instrument][index - 1].CrValue;
                                 }
-                                else if (BarSeries[instrument][index].Close > ReferencePrices[instrument])
+                                else if (BarSeries[instrument][index].Close > DayOpen[instrument])
                                 {
                                     cr = 100.0;
                                 }
-                                else if (BarSeries[instrument][index].Close < ReferencePrices[instrument])
+                                else if (BarSeries[instrument][index].Close < DayOpen[instrument])
                                 {
                                     cr = 0.0;
                                 }
@@ -1067,11 +1067,11 @@ namespace TechnicalIndicators
                                 {
                                     cr = BarSeries[instrument][position - 1].CrValue;
                                 }
-                                else if (BarSeries[instrument][position].Close > ReferencePrices[instrument])
+                                else if (BarSeries[instrument][position].Close > DayOpen[instrument])
                                 {
                                     cr = 100.0;
                                 }
-                                else if (BarSeries[instrument][position].Close < ReferencePrices[instrument])
+                                else if (BarSeries[instrument][position].Close < DayOpen[instrument])
                                 {
                                     cr = 0.0;
                                 }

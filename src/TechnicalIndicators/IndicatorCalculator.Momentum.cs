@@ -70,11 +70,11 @@ namespace TechnicalIndicators
                     {
                         arValue = BarSeries[symbol][index - 1].N_arbr[ArbrPeriod[symbol]][0];
                     }
-                    else if (BarSeries[symbol][index].Close > ReferencePrices[symbol])
+                    else if (BarSeries[symbol][index].Close > DayOpen[symbol])
                     {
                         arValue = 100;
                     }
-                    else if (BarSeries[symbol][index].Close < ReferencePrices[symbol])
+                    else if (BarSeries[symbol][index].Close < DayOpen[symbol])
                     {
                         arValue = 0;
                     }
@@ -93,11 +93,11 @@ namespace TechnicalIndicators
                     {
                         brValue = BarSeries[symbol][index - 1].N_arbr[ArbrPeriod[symbol]][1];
                     }
-                    else if (BarSeries[symbol][index].Close > ReferencePrices[symbol])
+                    else if (BarSeries[symbol][index].Close > DayOpen[symbol])
                     {
                         brValue = 100;
                     }
-                    else if (BarSeries[symbol][index].Close < ReferencePrices[symbol])
+                    else if (BarSeries[symbol][index].Close < DayOpen[symbol])
                     {
                         brValue = 0;
                     }
@@ -218,11 +218,11 @@ namespace TechnicalIndicators
                 {
                     arValue = BarSeries[symbol][index - 1].N_arbr[ArbrPeriod[symbol]][0];
                 }
-                else if (close > ReferencePrices[symbol])
+                else if (close > DayOpen[symbol])
                 {
                     arValue = 100;
                 }
-                else if (close < ReferencePrices[symbol])
+                else if (close < DayOpen[symbol])
                 {
                     arValue = 0;
                 }
@@ -240,11 +240,11 @@ namespace TechnicalIndicators
                 {
                     brValue = BarSeries[symbol][index - 1].N_arbr[ArbrPeriod[symbol]][1];
                 }
-                else if (close > ReferencePrices[symbol])
+                else if (close > DayOpen[symbol])
                 {
                     brValue = 100;
                 }
-                else if (close < ReferencePrices[symbol])
+                else if (close < DayOpen[symbol])
                 {
                     brValue = 0;
                 }

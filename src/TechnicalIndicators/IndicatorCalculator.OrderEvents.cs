@@ -99,12 +99,12 @@ namespace TechnicalIndicators {
         }
       }
       // A buy fills immediately when its price is at or above AskPrice, and a sell when its price
-      // is at or below AskPrice2. A zero or negative quote means no fill. The fill uses the quote
+      // is at or below BidPrice. A zero or negative quote means no fill. The fill uses the quote
       // price, not the order price.
       if (direction > 0 && AskPrice[instrumentId] > 0.0 && price >= AskPrice[instrumentId]) {
         OnTradeFilled(contractKey, instrumentId, refNo, direction, offsetType, volume, AskPrice[instrumentId]);
-      } else if (direction < 0 && AskPrice2[instrumentId] > 0.0 && price <= AskPrice2[instrumentId]) {
-        OnTradeFilled(contractKey, instrumentId, refNo, direction, offsetType, volume, AskPrice2[instrumentId]);
+      } else if (direction < 0 && BidPrice[instrumentId] > 0.0 && price <= BidPrice[instrumentId]) {
+        OnTradeFilled(contractKey, instrumentId, refNo, direction, offsetType, volume, BidPrice[instrumentId]);
       }
       IsOrderBusy[instrumentId] = false;
     }
@@ -344,7 +344,7 @@ namespace TechnicalIndicators {
       if (AutoQuotaEnabled[instrumentId]) {
         // Prices are compared with exact equality, so the quota is refreshed only when the order
         // price is exactly the opposite best quote.
-        if (sign > 0 && price == AskPrice2[instrumentId]) {
+        if (sign > 0 && price == BidPrice[instrumentId]) {
           AvailableOpen[instrumentId] = BidVolume[instrumentId];
           AvailableClose[instrumentId] = BidVolume[instrumentId];
         }
@@ -606,9 +606,9 @@ namespace TechnicalIndicators {
         });
         double askPrice = AskPrice[instrumentId];
         int askVolume = AskVolume[instrumentId];
-        // AskPrice2 is passed where the callback takes the bid price, matching the sell-side fill
+        // BidPrice is passed where the callback takes the bid price, matching the sell-side fill
         // check in HandleOrderAccepted.
-        double bidPrice = AskPrice2[instrumentId];
+        double bidPrice = BidPrice[instrumentId];
         int bidVolume = BidVolume[instrumentId];
         UiInvoker.Invoke(FormChart.updateFloatProfitCallback, new object[6] {
           index,

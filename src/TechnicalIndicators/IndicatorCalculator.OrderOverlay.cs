@@ -635,7 +635,7 @@ namespace TechnicalIndicators
                 double upperLimit = UpperLimitPrice[symbol];
                 double lowerLimit = LowerLimitPrice[symbol];
                 double askPrice = AskPrice[symbol];
-                double askPrice2 = AskPrice2[symbol];
+                double askPrice2 = BidPrice[symbol];
                 if
                 (
                     (upperLimit > 0) && (lowerLimit > 0) && (askPrice >= 0) && (askPrice2 >= 0)

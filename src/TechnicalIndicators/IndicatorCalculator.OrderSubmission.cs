@@ -26,7 +26,7 @@ namespace TechnicalIndicators
 				// Only fills far enough from the limit price get an automatic stop. farFromLimit
 				// is computed from limitPrice and ten ticks.
 				farFromLimit = price>Common.NumberHelper.Add(limitPrice, Common.NumberHelper.Multiply(10.0, UnitSize[instrument]));
-				lockPrice = ClosePrices[instrument];
+				lockPrice = DayLow[instrument];
 				pausePrice = LastLowBreak[instrument];
 				openSide = "买";
 				closeSide = "卖";
@@ -36,7 +36,7 @@ namespace TechnicalIndicators
 				limitPrice = UpperLimitPrice[instrument];
 				profitLimit = LowerLimitPrice[instrument];
 				farFromLimit = price<Common.NumberHelper.Subtract(limitPrice, Common.NumberHelper.Multiply(10.0, UnitSize[instrument]));
-				lockPrice = OpenPrices[instrument];
+				lockPrice = DayHigh[instrument];
 				pausePrice = DrawdownValues[instrument];
 				openSide = "卖";
 				closeSide = "买";

@@ -21,31 +21,31 @@ namespace TechnicalIndicators
         public static void CleanupExpiredRecords()
         {
             // The large-count branch prunes lists and rewrites files; the other branch only
-            // rebuilds FilteredOrderIds from PlannedCodes.
+            // rebuilds ActiveProductIds from PlannedCodes.
             if (RecordCount > 500)
             {
                 LogState("afterTreatInss（删除过期信息）");
 
                 // Items are collected first and removed afterwards, because removing from
-                // PendingOrderIds while enumerating it would throw.
+                // LegalProductIds while enumerating it would throw.
                 List<string> kf = new List<string>();
-                foreach (string a in PendingOrderIds)
+                foreach (string a in LegalProductIds)
                     if (!ProductCodes.Contains(a))
                         kf.Add(a);
                 if (kf.Count > 0)
                 {
                     foreach (string a in kf)
                     {
-                        PendingOrderIds.Remove(a);
+                        LegalProductIds.Remove(a);
                         FileUtil.DeleteIniSection(ExpiredInfoPath, a);
                     }
                     // The file is cleared and then written again in full, so it ends up listing
-                    // exactly the remaining PendingOrderIds, one per line.
+                    // exactly the remaining LegalProductIds, one per line.
                     FileUtil.ClearTextFile(LegalProductsFile); // 清除.ini配置文件所有数据
                     string str = string.Empty;
-                    for (int i = PendingOrderIds.Count, j = 0; j < i; j++)
+                    for (int i = LegalProductIds.Count, j = 0; j < i; j++)
                     {
-                        str += PendingOrderIds[j];
+                        str += LegalProductIds[j];
                         // j < i always holds inside the loop, so every item, including the last,
                         // gets a trailing line break.
                         if (j < i)
@@ -85,12 +85,12 @@ namespace TechnicalIndicators
             }
             else
             {
-                FilteredOrderIds.Clear();
+                ActiveProductIds.Clear();
                 for (int i = PlannedCodes.Count, j = 0; j < i; j++)
                 {
                     string a = PlannedCodes[j];
-                    if (PendingOrderIds.Contains(a))
-                        FilteredOrderIds.Add(a);
+                    if (LegalProductIds.Contains(a))
+                        ActiveProductIds.Add(a);
                 }
             }
 
@@ -105,7 +105,7 @@ namespace TechnicalIndicators
             // Runs only when at least one planned product exists and both login strings are
             // non-empty; otherwise neither available balance is touched and no order file is
             // cleared.
-            if (PlannedCodes.Count > 0 && !string.IsNullOrEmpty(BrokerId) && !string.IsNullOrEmpty(RequiredStringTwo))
+            if (PlannedCodes.Count > 0 && !string.IsNullOrEmpty(BrokerId) && !string.IsNullOrEmpty(UserId))
             {
                 // kf collects the planned products whose recorded order date and time are not
                 // confirmed by IsSignalConfirmed; only order files for these products add margin
@@ -474,7 +474,7 @@ namespace TechnicalIndicators
             bool bl = ClearVirtualOrders(a, str2); // 撤销虚挂单
 
             double d1 = AskPrice[str2];
-            double d2 = AskPrice2[str2];
+            double d2 = BidPrice[str2];
             double d3 = UpperLimitPrice[str2];
             double d4 = LowerLimitPrice[str2];
             // A zero first quote is replaced by the upper limit. Only when the first quote is
@@ -548,7 +548,7 @@ namespace TechnicalIndicators
             double d1 = UpperLimitPrice[str2];
             double d2 = LowerLimitPrice[str2];
             double d3 = AskPrice[str2];
-            double d4 = AskPrice2[str2];
+            double d4 = BidPrice[str2];
             if (d3 == 0)
                 d3 = d1;
             else if (d4 == 0)

@@ -145,7 +145,7 @@ namespace TechnicalIndicators
                     double cci;
                     // A zero divisor is avoided. The previous bar's CCI is carried forward if
                     // present. Otherwise the value is 100, 0 or 50, depending on whether the close
-                    // is above, below or equal to ReferencePrices.
+                    // is above, below or equal to DayOpen.
                     if (s_md != 0)
                     {
                         //cci
@@ -157,11 +157,11 @@ namespace TechnicalIndicators
                         {
                             cci = BarSeries[symbol][index - 1].CciByPeriod[CciPeriods[symbol]];
                         }
-                        else if (BarSeries[symbol][index].Close > ReferencePrices[symbol])
+                        else if (BarSeries[symbol][index].Close > DayOpen[symbol])
                         {
                             cci = 100;
                         }
-                        else if (BarSeries[symbol][index].Close < ReferencePrices[symbol])
+                        else if (BarSeries[symbol][index].Close < DayOpen[symbol])
                         {
                             cci = 0;
                         }
@@ -264,11 +264,11 @@ namespace TechnicalIndicators
                     {
                         cci = BarSeries[symbol][index - 1].CciByPeriod[CciPeriods[symbol]];
                     }
-                    else if (close > ReferencePrices[symbol])
+                    else if (close > DayOpen[symbol])
                     {
                         cci = 100;
                     }
-                    else if (close < ReferencePrices[symbol])
+                    else if (close < DayOpen[symbol])
                     {
                         cci = 0;
                     }
@@ -688,11 +688,11 @@ namespace TechnicalIndicators
                                 {
                                     rsi = BarSeries[symbol][index - 1].RsiByPeriod[period][2];
                                 }
-                                else if (BarSeries[symbol][index].Close > ReferencePrices[symbol])
+                                else if (BarSeries[symbol][index].Close > DayOpen[symbol])
                                 {
                                     rsi = 100;
                                 }
-                                else if (BarSeries[symbol][index].Close < ReferencePrices[symbol])
+                                else if (BarSeries[symbol][index].Close < DayOpen[symbol])
                                 {
                                     rsi = 0;
                                 }
@@ -833,11 +833,11 @@ namespace TechnicalIndicators
                             {
                                 rsi = BarSeries[symbol][index - 1].RsiByPeriod[period][2];
                             }
-                            else if (price > ReferencePrices[symbol])
+                            else if (price > DayOpen[symbol])
                             {
                                 rsi = 100;
                             }
-                            else if (price < ReferencePrices[symbol])
+                            else if (price < DayOpen[symbol])
                             {
                                 rsi = 0;
                             }

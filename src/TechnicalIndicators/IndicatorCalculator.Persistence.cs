@@ -540,11 +540,11 @@ namespace TechnicalIndicators
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SaveLastPrices()
         {
-            int count = FilteredOrderIds.Count;
+            int count = ActiveProductIds.Count;
             int i = 0;
             while (i < count)
             {
-                string mSN = FilteredOrderIds[i];
+                string mSN = ActiveProductIds[i];
                 if (ContractCodes.ContainsKey(mSN))
                 {
                     string[] array = new string[20];
@@ -553,7 +553,7 @@ namespace TechnicalIndicators
                     string[] array4 = new string[20];
                     string str = ContractCodes[mSN];
                     double num = AskPrice[mSN];
-                    double num2 = AskPrice2[mSN];
+                    double num2 = BidPrice[mSN];
                     // A negative ask or bid skips this instrument's whole file. A zero price still
                     // writes a ladder of zeros.
                     if (num >= 0 && num2 >= 0)
@@ -650,7 +650,7 @@ namespace TechnicalIndicators
                         App.Config.FileUtil.WriteIniValue(fileName, "other", "C", BarSeries[mSN].Last<Bar>().Close.ToString());
                         App.Config.FileUtil.WriteIniValue(fileName, "other", "upperLimit", UpperLimitPrice[mSN].ToString());
                         App.Config.FileUtil.WriteIniValue(fileName, "other", "lowerLimit", LowerLimitPrice[mSN].ToString());
-                        App.Config.FileUtil.WriteIniValue(fileName, "other", "dayO", ReferencePrices[mSN].ToString());
+                        App.Config.FileUtil.WriteIniValue(fileName, "other", "dayO", DayOpen[mSN].ToString());
                         App.Config.FileUtil.WriteIniValue(fileName, "other", "dayV", DayVolume[mSN].ToString());
                         App.Config.FileUtil.WriteIniValue(fileName, "other", "OI", BarSeries[mSN].Last<Bar>().OpenInterest.ToString());
                     }

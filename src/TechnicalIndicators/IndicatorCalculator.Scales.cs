@@ -206,9 +206,9 @@ namespace TechnicalIndicators
             {
                 return;
             }
-            // The visible bar window CancelCounts..LastBarIndex must be a valid, non-empty,
+            // The visible bar window VisibleStart..VisibleEnd must be a valid, non-empty,
             // ordered range. Otherwise the previous extremes are kept.
-            if (CancelCounts[rt] < 0 || LastBarIndex[rt] < 0 || CancelCounts[rt] > LastBarIndex[rt])
+            if (VisibleStart[rt] < 0 || VisibleEnd[rt] < 0 || VisibleStart[rt] > VisibleEnd[rt])
             {
                 return;
             }
@@ -217,7 +217,7 @@ namespace TechnicalIndicators
             double max = 0;
             double min = 1000000;
 
-            for (int i = CancelCounts[rt]; i <= LastBarIndex[rt]; i++)
+            for (int i = VisibleStart[rt]; i <= VisibleEnd[rt]; i++)
             {
                 double ha = BarSeries[rt][i].mainH;
                 if (ha > max)
@@ -277,7 +277,7 @@ namespace TechnicalIndicators
             {
                 return;
             }
-            if (CancelCounts[rt] < 0 || LastBarIndex[rt] < 0 || CancelCounts[rt] > LastBarIndex[rt])
+            if (VisibleStart[rt] < 0 || VisibleEnd[rt] < 0 || VisibleStart[rt] > VisibleEnd[rt])
             {
                 return;
             }
@@ -287,7 +287,7 @@ namespace TechnicalIndicators
             double max = -1000000;
             double min = 1000000;
 
-            for (int i = CancelCounts[rt]; i <= LastBarIndex[rt]; i++)
+            for (int i = VisibleStart[rt]; i <= VisibleEnd[rt]; i++)
             {
                 if (indKey.Equals("vol"))
                 {
@@ -853,7 +853,7 @@ namespace TechnicalIndicators
                 // The larger of the two ask prices is the pivot, so the margin is not
                 // underestimated. With no price (pivot 0), LotCounts keeps its previous value and
                 // the division by zero is skipped.
-                double pivot = Math.Max(AskPrice[id], AskPrice2[id]);
+                double pivot = Math.Max(AskPrice[id], BidPrice[id]);
                 if (pivot > 0)
                 {
                     double margin = pivot * ContractMultiplier[id] * MarginRate[id];
@@ -934,12 +934,12 @@ namespace TechnicalIndicators
             {
                 ProductCodes.Add(instr);
             }
-            // PendingOrderIds guards the file append, so each product is written to
+            // LegalProductIds guards the file append, so each product is written to
             // LegalProductsFile at most once per run. Planned products are initialised only on
             // that first sight.
-            if (!PendingOrderIds.Contains(instr))
+            if (!LegalProductIds.Contains(instr))
             {
-                PendingOrderIds.Add(instr);
+                LegalProductIds.Add(instr);
                 FileUtil.AppendLine(LegalProductsFile, instr);
                 if (PlannedCodes.Contains(instr)) //初始化合约变量
                 {
@@ -1027,14 +1027,14 @@ namespace TechnicalIndicators
 
             if (PlannedCodes.Contains(instr))
             {
-                if (!FilteredOrderIds.Contains(instr))
+                if (!ActiveProductIds.Contains(instr))
                 {
                     //寻找插入位置
                     string pr = string.Empty;
                     string nx = string.Empty;
                     int c = PlannedCodes.Count;
                     // Finds the planned codes just before (pr) and just after (nx) instr, so
-                    // FilteredOrderIds keeps the same relative order as PlannedCodes. pr or nx
+                    // ActiveProductIds keeps the same relative order as PlannedCodes. pr or nx
                     // stays empty when instr is first or last.
                     for (int j = 0; j < c; j++)
                     {
@@ -1051,13 +1051,13 @@ namespace TechnicalIndicators
                         }
                     }
                     int target = -1;
-                    int cNum = FilteredOrderIds.Count;
+                    int cNum = ActiveProductIds.Count;
                     // Scans for whichever neighbour appears first. After pr, insert right behind
                     // it. Before nx, insert in its place. If pr is the last entry, target stays -1
                     // and instr is appended, which gives the same position.
                     for (int k = 0; k < cNum; k++)
                     {
-                        if (FilteredOrderIds[k].Equals(pr))
+                        if (ActiveProductIds[k].Equals(pr))
                         {
                             if (k >= cNum - 1)
                             {
@@ -1066,7 +1066,7 @@ namespace TechnicalIndicators
                             target = k + 1;
                             break;
                         }
-                        else if (FilteredOrderIds[k].Equals(nx))
+                        else if (ActiveProductIds[k].Equals(nx))
                         {
                             target = k;
                             break;
@@ -1074,15 +1074,15 @@ namespace TechnicalIndicators
                     }
 
                     // Neither neighbour present yet (or pr is last): append. Example: PlannedCodes
-                    // {a,b,c}, FilteredOrderIds {a,c}, instr b → pr=a found at k=0, so b goes in
+                    // {a,b,c}, ActiveProductIds {a,c}, instr b → pr=a found at k=0, so b goes in
                     // at index 1.
                     if (target >= 0)
                     {
-                        FilteredOrderIds.Insert(target, instr);
+                        ActiveProductIds.Insert(target, instr);
                     }
                     else
                     {
-                        FilteredOrderIds.Add(instr);
+                        ActiveProductIds.Add(instr);
                     }
                 }
 

@@ -48,7 +48,7 @@ namespace TechnicalIndicators
 					return false;
 				}
 				num2 = CloseBarIndexes[b];
-				num3 = AskPrice2[b];
+				num3 = BidPrice[b];
 				if (num3 == 0.0)
 				{
 					num3 = LowerLimitPrice[b];
@@ -105,7 +105,7 @@ namespace TechnicalIndicators
 				num2 = CoverLots[b];
 				num3 = BuyLots[b];
 				num4 = AskPrice[b];
-				num5 = AskPrice2[b];
+				num5 = BidPrice[b];
 				text = "买";
 				text2 = "涨";
 			}
@@ -118,7 +118,7 @@ namespace TechnicalIndicators
 				num = Convert.ToInt32(LowerLimitPrice[b] / UnitSize[b]);
 				num2 = RoundCounts[b];
 				num3 = ShortLots[b];
-				num4 = AskPrice2[b];
+				num4 = BidPrice[b];
 				num5 = AskPrice[b];
 				text = "卖";
 				text2 = "跌";
@@ -197,7 +197,7 @@ namespace TechnicalIndicators
 			FileUtil.FindExchangeIndex(b);
 			int inSec = BarIndexes[b];
 			double num = NumberHelper.Multiply(inTickLot, inSec);
-			double num2 = AskPrice2[b];
+			double num2 = BidPrice[b];
 			if (num2 == 0.0)
 			{
 				num2 = LowerLimitPrice[b];
@@ -362,7 +362,7 @@ namespace TechnicalIndicators
 			item.Close = i;
 			// Open equals i here, so the sign depends only on the price against the reference
 			// price: at or above it, volume is positive, below it, negative.
-			if (i > item.Open || (i == item.Open && i >= ReferencePrices[a]))
+			if (i > item.Open || (i == item.Open && i >= DayOpen[a]))
 			{
 				item.Volume = j;
 			}
@@ -373,16 +373,16 @@ namespace TechnicalIndicators
 			item.OpenInterest = k;
 			BarSeries[a].Add(item);
 			// The view index moves with the series only while it points at the last bar.
-			if (LastBarIndex[a] == BarCounts2[a] - 1)
+			if (VisibleEnd[a] == BarCounts2[a] - 1)
 			{
-				LastBarIndex[a]++;
-				if (AccountCounts.ContainsKey(a))
+				VisibleEnd[a]++;
+				if (VisibleBarCount.ContainsKey(a))
 				{
-					CancelCounts[a] = LastBarIndex[a] - AccountCounts[a] + 1;
+					VisibleStart[a] = VisibleEnd[a] - VisibleBarCount[a] + 1;
 					// The count is clamped at zero.
-					if (CancelCounts[a] < 0)
+					if (VisibleStart[a] < 0)
 					{
-						CancelCounts[a] = 0;
+						VisibleStart[a] = 0;
 					}
 				}
 			}
@@ -419,7 +419,7 @@ namespace TechnicalIndicators
 				UpdateLastObv(b, d);
 				UpdateLastSwingIndex(b, d);
 				UpdateProfit(b);
-				bool flag = LastBarIndex[b] == BarCounts2[b] - 1;
+				bool flag = VisibleEnd[b] == BarCounts2[b] - 1;
 				ComputeIndicatorsAt(b, BarCounts2[b] - 1, flag);
 				UpdateBarExtremes(b, BarCounts2[b] - 1, flag);
 				if (IsChartFormActive && flag)
@@ -427,7 +427,7 @@ namespace TechnicalIndicators
 					RecalculateIndicators(b);
 				}
 			}
-			if (IsChartFormActive && !IsAltLayout[b] && LastBarIndex[b] == BarCounts2[b] - 1)
+			if (IsChartFormActive && !IsAltLayout[b] && VisibleEnd[b] == BarCounts2[b] - 1)
 			{
 				return true;
 			}

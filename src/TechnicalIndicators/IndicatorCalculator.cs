@@ -188,7 +188,7 @@ namespace TechnicalIndicators
             IndicatorCalculator.AssignInstrumentIds();
             // The market connection is requested only when the account id has at least two
             // characters. Shorter or empty ids skip both the status message and ConnectMarket.
-            if (IndicatorCalculator.AccountId.Length >= 2)
+            if (IndicatorCalculator.MarketFrontAddress.Length >= 2)
             {
                 IndicatorCalculator.LogOrder("请求连接行情服务器  -------------------");
                 // 5、如果是实时的，请求连接行情服务器
@@ -254,12 +254,12 @@ namespace TechnicalIndicators
         {
             IndicatorCalculator.LogState("getInsIDs（分配品种）");
             bool flag = false;
-            // Product j of FilteredOrderIds takes native slot j. Every later native call for a
+            // Product j of ActiveProductIds takes native slot j. Every later native call for a
             // product uses this index, except the CSV scan, which uses FileUtil.FindExchangeIndex
             // instead.
-            for (int i = IndicatorCalculator.FilteredOrderIds.Count, j = 0; j < i; j++)
+            for (int i = IndicatorCalculator.ActiveProductIds.Count, j = 0; j < i; j++)
             {
-                string text = IndicatorCalculator.FilteredOrderIds[j];
+                string text = IndicatorCalculator.ActiveProductIds[j];
                 IndicatorCalculator.InstrumentCodes[j] = text;
                 if (text.Equals("T") || text.Equals("TF"))
                 {
@@ -348,7 +348,7 @@ namespace TechnicalIndicators
                 IndicatorCalculator.LogState("补数据服务器暂停服务）");
                 return;
             }
-            int num = IndicatorCalculator.FilteredOrderIds.Count;
+            int num = IndicatorCalculator.ActiveProductIds.Count;
             if (num <= 0)
             {
                 return;
@@ -386,7 +386,7 @@ namespace TechnicalIndicators
                 }
             }
             bool flag2 = false;
-            foreach (string text3 in IndicatorCalculator.FilteredOrderIds)
+            foreach (string text3 in IndicatorCalculator.ActiveProductIds)
             {
                 if (IndicatorCalculator.FollowWebFlags.ContainsKey(text3) && IndicatorCalculator.FollowWebFlags[text3])
                 {
@@ -413,7 +413,7 @@ namespace TechnicalIndicators
             {
                 FormChart.formDetailWidth = 444;
             }
-            int num2 = IndicatorCalculator.ScanStep - FormChart.sideWidth - FormChart.formDetailWidth;
+            int num2 = IndicatorCalculator.ScreenWidth - FormChart.sideWidth - FormChart.formDetailWidth;
             // 至多分3格
             int num4;
             if (num <= 3)

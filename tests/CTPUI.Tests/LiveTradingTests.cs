@@ -38,7 +38,7 @@ namespace CTPUI.Tests
             // what ValidateAndConnect resets before a login, and what an earlier test may have found
             IC.IsLoginFormActive = IC.IsChartFormActive = IC.IsConnected = IC.IsAutoSave = IC.IsReviewed = IC.IsLocked = false;
             IC.RecordCount = IC.DealCount = 0;
-            IC.PendingOrderIds.Clear(); IC.FilteredOrderIds.Clear(); IC.AcceptFlags.Clear(); IC.ContractCodes.Clear();
+            IC.LegalProductIds.Clear(); IC.ActiveProductIds.Clear(); IC.AcceptFlags.Clear(); IC.ContractCodes.Clear();
             IC.LogLines.Clear(); IC.ChangedCodes.Clear(); IC.RankValues.Remove("rb");
             FormLogin.controlTimer1Callback = start => { };
             CtpApi.RegisterOnTdFrontConnected(CtpApi.TdFrontConnected);
@@ -46,10 +46,10 @@ namespace CTPUI.Tests
             CtpApi.RegisterOnRspSettlementInfoConfirm(CtpApi.SettlementConfirm);
             CtpApi.RegisterOnRspQryInstrument(CtpApi.QryInstrument);
             CtpApi.RegisterOnRspTdError(CtpApi.TdError);
-            IC.LastQuoteText = "tcp://127.0.0.1:41205";
-            IC.AccountId = string.Empty;
+            IC.TradeFrontAddress = "tcp://127.0.0.1:41205";
+            IC.MarketFrontAddress = string.Empty;
             IC.BrokerId = "9999";
-            IC.RequiredStringTwo = "000001";
+            IC.UserId = "000001";
         }
 
         public void Dispose()
@@ -76,12 +76,12 @@ namespace CTPUI.Tests
         [Fact]
         public void WrongPasswordIsRefusedThenTheRightOneLogsInConfirmsAndListsTheInstruments()
         {
-            IC.CurrentUser = "654321";
+            IC.LoginPassword = "654321";
             CtpApi.ConnectTrade();
             Assert.True(WaitFor(() => Log().Contains("CTP:invalid login")));
             Assert.False(IC.IsConnected);
 
-            IC.CurrentUser = "123456";
+            IC.LoginPassword = "123456";
             CtpApi.ConnectTrade();
             Assert.True(WaitFor(() => IC.RecordCount == 17));
             Assert.Equal(int.Parse(DateTime.Now.ToString("yyyyMMdd")), IC.CurrentDay);
@@ -104,13 +104,13 @@ namespace CTPUI.Tests
                 Button Control(string name) => (Button)typeof(FormLogin).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login);
                 login.Show();
                 IC.SelectedRowIndex = 0;
-                IC.CurrentUser = string.Empty;
+                IC.LoginPassword = string.Empty;
                 ok.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != login).ToList()) f.Close(); };
                 ok.Start();
                 Control("loginBtn").PerformClick();
                 ok.Stop();
                 Assert.True(Control("loginBtn").Enabled && Control("addAccountButton").Enabled && Control("connectButton").Enabled && Control("helpButton").Visible);
-                IC.CurrentUser = "123456";
+                IC.LoginPassword = "123456";
                 Control("loginBtn").PerformClick();
                 Assert.True(WaitFor(() => IC.RecordCount == 17));
                 IC.IsLoginFormActive = false;
@@ -157,8 +157,8 @@ namespace CTPUI.Tests
             CtpApi.RegisterOnRspMdUserLogin(CtpApi.MdUserLogin);
             CtpApi.RegisterOnRspMdError(CtpApi.MdError);
             MarketDataHandler.RegisterDepthMarketDataCallback(MarketDataHandler.RtnCallbackInstance);
-            IC.AccountId = "tcp://127.0.0.1:41213";
-            IC.CurrentUser = "123456";
+            IC.MarketFrontAddress = "tcp://127.0.0.1:41213";
+            IC.LoginPassword = "123456";
             CtpApi.ConnectTrade();
             Assert.True(WaitFor(() => IC.RecordCount == 17));
             IC.IsConnected = true;
@@ -197,8 +197,8 @@ namespace CTPUI.Tests
             IC.SubmitOpenOrders("rb2705", "rb", 1, 1, (int)(IC.LowerLimitPrice["rb"] / IC.UnitSize["rb"]) + 1);
             double up = IC.UpperLimitPrice["rb"];
             string day = IC.CurrentDay.ToString();
-            MarketDataHandler.OnDepthMarketData("rb2705", day, day, DateTime.Now.ToString("HH:mm:ss"), up, 0, up, 10, up, IC.DayVolume["rb"] + 1, 0, 0, up, IC.LowerLimitPrice["rb"], IC.ReferencePrices["rb"]);
-            Assert.Equal(up, IC.AskPrice2["rb"]);
+            MarketDataHandler.OnDepthMarketData("rb2705", day, day, DateTime.Now.ToString("HH:mm:ss"), up, 0, up, 10, up, IC.DayVolume["rb"] + 1, 0, 0, up, IC.LowerLimitPrice["rb"], IC.DayOpen["rb"]);
+            Assert.Equal(up, IC.BidPrice["rb"]);
             Assert.Contains(IC.LongOrdersByContract["rb2705"], order => order.Direction > 0);
         }
     }

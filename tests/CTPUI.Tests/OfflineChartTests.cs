@@ -57,11 +57,11 @@ namespace CTPUI.Tests
             File.WriteAllText(setIni, "[0]\r\nProductID=SR\r\nTimeIntv=m1\r\n");
             IndicatorCalculator.ProductInfoFile = setIni;
             IndicatorCalculator.ExpiredInfoPath = dir + "/Products.ini";
-            IndicatorCalculator.PendingOrderIds = new System.Collections.Generic.List<string> { "SR" };
-            IndicatorCalculator.FilteredOrderIds.Clear();
+            IndicatorCalculator.LegalProductIds = new System.Collections.Generic.List<string> { "SR" };
+            IndicatorCalculator.ActiveProductIds.Clear();
             IndicatorCalculator.ChartForm = null;
-            IndicatorCalculator.ScanStep = 1600;
-            IndicatorCalculator.ShiftOffset = 1000;
+            IndicatorCalculator.ScreenWidth = 1600;
+            IndicatorCalculator.ScreenHeight = 1000;
             TreatVars.initializeVars("SR");
             TreatVars.assignVars("SR", 0, true);
             try

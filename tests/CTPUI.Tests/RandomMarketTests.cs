@@ -56,7 +56,7 @@ namespace CTPUI.Tests
         public void RandomMarketQuotesRanAWithATickAndMultiplierKeptForReview()
         {
             Assert.Equal(new[] { "ranA", "ranB", "ranC" }, IC.InstrumentCodes);
-            Assert.True(IC.AskPrice["ranA"] > 0 && IC.AskPrice2["ranA"] == IC.AskPrice["ranA"] - 1);
+            Assert.True(IC.AskPrice["ranA"] > 0 && IC.BidPrice["ranA"] == IC.AskPrice["ranA"] - 1);
             Assert.True(IC.LotCounts["ranA"] > 0);
             Assert.Equal("10", FileUtil.ReadIniValue(IC.ExpiredInfoPath, "ranA", "Multiple"));
         }
@@ -70,7 +70,7 @@ namespace CTPUI.Tests
             Assert.True(File.Exists(IC.LongRecordDirectory + "ranA_Position.ini"));
             Assert.Equal(ask, IC.PrimaryBidPrice["ranA"]);
             Quote(ask + 5);
-            Assert.Equal(5 * 10, (IC.AskPrice2["ranA"] - IC.PrimaryBidPrice["ranA"]) * IC.ContractMultiplier["ranA"]);
+            Assert.Equal(5 * 10, (IC.BidPrice["ranA"] - IC.PrimaryBidPrice["ranA"]) * IC.ContractMultiplier["ranA"]);
         }
 
         [Fact]
@@ -104,14 +104,14 @@ namespace CTPUI.Tests
             string period = IC.BarPeriods["ranA"];
             File.WriteAllLines(IC.CsvDir + "ranA_" + period + ".csv", new[] { "20161010,93000,5000,5002,4999,5001,10,100", "20161010,93100,5001,5003,5000,5002,10,100" });
             Call("EnterSimulatedMarket");
-            Assert.Equal(1, IC.LastBarIndex["ranA"]);
+            Assert.Equal(1, IC.VisibleEnd["ranA"]);
             FileUtil.WriteIniValue(IC.RandomSetIniFile, "0", "TimeIntv", "m3");
             Call("EnterSimulatedMarket");
             Assert.Empty(IC.BarSeries["ranA"]);
-            Assert.Equal(-1, IC.LastBarIndex["ranA"]);
+            Assert.Equal(-1, IC.VisibleEnd["ranA"]);
             FileUtil.WriteIniValue(IC.RandomSetIniFile, "0", "TimeIntv", period);
             Call("EnterSimulatedMarket");
-            Assert.Equal(1, IC.LastBarIndex["ranA"]);
+            Assert.Equal(1, IC.VisibleEnd["ranA"]);
         }
 
         [Fact]

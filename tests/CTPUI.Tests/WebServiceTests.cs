@@ -81,8 +81,8 @@ namespace CTPUI.Tests
         void Login(string product)
         {
             File.WriteAllText(dir + "ini/Set.ini", $"[0]\r\nProductID={product}\r\nTimeIntv=m5\r\nFollowWeb=True\r\nTradeTimesID=12\r\n");
-            IndicatorCalculator.FilteredOrderIds.Clear();
-            IndicatorCalculator.FilteredOrderIds.Add(product);
+            IndicatorCalculator.ActiveProductIds.Clear();
+            IndicatorCalculator.ActiveProductIds.Add(product);
             TreatVars.initializeVars(product);
             TreatVars.assignVars(product, 0, true);
             IndicatorCalculator.InitInstruments();
