@@ -191,12 +191,7 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 				{
 					// The finished bitmap is handed to the panel; a failure here is logged and
 					// drawing still ends normally.
-					Image oldImage = CTPUI.FormChart.panels[a].Image;
-					CTPUI.FormChart.panels[a].Image = bmp;
-					if (oldImage != null && oldImage != bmp)
-					{
-						oldImage.Dispose();
-					}
+					ShowOnPanel(a, bmp);
 				}
 				catch (Exception ex)
 				{
@@ -431,12 +426,7 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 
 					try
 					{
-						Image oldImage = CTPUI.FormChart.panels[a].Image;
-						CTPUI.FormChart.panels[a].Image = bmp;
-						if (oldImage != null && oldImage != bmp)
-						{
-							oldImage.Dispose();
-						}
+						ShowOnPanel(a, bmp);
 					}
 					catch (Exception ex)
 					{
@@ -487,12 +477,7 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 
 					try
 					{
-						Image oldImage = CTPUI.FormChart.panels[a].Image;
-						CTPUI.FormChart.panels[a].Image = bmp;
-						if (oldImage != null && oldImage != bmp)
-						{
-							oldImage.Dispose();
-						}
+						ShowOnPanel(a, bmp);
 					}
 					catch (Exception ex)
 					{
@@ -981,6 +966,19 @@ namespace TechnicalIndicators // Source File Name:   FormChart.cs, FormChart.Ref
 						g.DrawLine(pen, 0, y_prev - CTPUI.FormChart.topMarginInd, CTPUI.FormChart.panelWidth, y_prev - CTPUI.FormChart.topMarginInd);
 					}
 				}
+			}
+		}
+
+		/// <summary>
+		/// Hands a finished bitmap to panel a and disposes the one it replaces.
+		/// </summary>
+		private static void ShowOnPanel(int a, Image bmp)
+		{
+			Image oldImage = CTPUI.FormChart.panels[a].Image;
+			CTPUI.FormChart.panels[a].Image = bmp;
+			if (oldImage != null && oldImage != bmp)
+			{
+				oldImage.Dispose();
 			}
 		}
 	}
