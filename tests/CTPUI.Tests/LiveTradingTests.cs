@@ -90,32 +90,50 @@ namespace CTPUI.Tests
             Assert.Equal("2", FileUtil.ReadIniValue(IC.ExpiredInfoPath, "TA", "MinMove"));
         }
 
-        // 登 录 in the login window with the password box empty: once "还没有填密码" is acknowledged
-        // the window is as before the click, and with the password typed the same button logs in.
-        [Fact]
-        public void RefusedLoginGivesTheWindowBackAndTheSameButtonThenLogsIn()
+        // A shown login window, its login warning silenced in a scratch App.ini, for the body to use.
+        void WithLoginWindow(Action<FormLogin> body)
         {
             string appIni = IC.AppIniFile;
             IC.AppIniFile = dir + "App.ini";
             FileUtil.WriteIniValue(IC.AppIniFile, "Bool", "LoginWarnForbidden", "True");
             using (var login = new FormLogin())
-            using (var ok = new System.Windows.Forms.Timer { Interval = 200 })
             {
-                Button Control(string name) => (Button)typeof(FormLogin).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login);
                 login.Show();
-                IC.SelectedRowIndex = 0;
-                IC.LoginPassword = string.Empty;
-                ok.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != login).ToList()) f.Close(); };
-                ok.Start();
-                Control("loginBtn").PerformClick();
-                ok.Stop();
-                Assert.True(Control("loginBtn").Enabled && Control("addAccountButton").Enabled && Control("connectButton").Enabled && Control("helpButton").Visible);
-                IC.LoginPassword = "123456";
-                Control("loginBtn").PerformClick();
-                Assert.True(WaitFor(() => IC.RecordCount == 17));
+                body(login);
                 IC.IsLoginFormActive = false;
             }
             IC.AppIniFile = appIni;
+        }
+
+        static Button Control(FormLogin login, string name) => (Button)typeof(FormLogin).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login);
+
+        // Clicks the button and closes every message box the click opens.
+        static void ClickAndAcknowledge(FormLogin login, string name)
+        {
+            using (var ok = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                ok.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != login).ToList()) f.Close(); };
+                ok.Start();
+                Control(login, name).PerformClick();
+                ok.Stop();
+            }
+        }
+
+        // 登 录 in the login window with the password box empty: once "还没有填密码" is acknowledged
+        // the window is as before the click, and with the password typed the same button logs in.
+        [Fact]
+        public void RefusedLoginGivesTheWindowBackAndTheSameButtonThenLogsIn()
+        {
+            WithLoginWindow(login =>
+            {
+                IC.SelectedRowIndex = 0;
+                IC.LoginPassword = string.Empty;
+                ClickAndAcknowledge(login, "loginBtn");
+                Assert.True(Control(login, "loginBtn").Enabled && Control(login, "addAccountButton").Enabled && Control(login, "connectButton").Enabled && Control(login, "helpButton").Visible);
+                IC.LoginPassword = "123456";
+                Control(login, "loginBtn").PerformClick();
+                Assert.True(WaitFor(() => IC.RecordCount == 17));
+            });
         }
 
         // 打开K线图 in the login window with no legal product yet: once the message is acknowledged
@@ -123,24 +141,14 @@ namespace CTPUI.Tests
         [Fact]
         public void KLineButtonWithNoProductGivesTheLoginWindowBack()
         {
-            string appIni = IC.AppIniFile;
-            IC.AppIniFile = dir + "App.ini";
-            FileUtil.WriteIniValue(IC.AppIniFile, "Bool", "LoginWarnForbidden", "True");
             IC.ProductInfoFile = IC.IniDir + "Set.ini";
             IC.ChartForm = null;
-            using (var login = new FormLogin())
-            using (var ok = new System.Windows.Forms.Timer { Interval = 200 })
+            WithLoginWindow(login =>
             {
-                login.Show();
-                ok.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != login).ToList()) f.Close(); };
-                ok.Start();
-                ((Button)typeof(FormLogin).GetField("clearButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login)).PerformClick();
-                ok.Stop();
+                ClickAndAcknowledge(login, "clearButton");
                 Assert.Null(IC.ChartForm);
                 Assert.True(login.Visible && IC.IsLoginFormActive);
-                IC.IsLoginFormActive = false;
-            }
-            IC.AppIniFile = appIni;
+            });
         }
 
         // rb in slot 0 (1-minute bars, day and night session 11), logged in for the first time today:
