@@ -219,10 +219,9 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("wr")) {
-						// The period key is checked on the first bar inside the window, but the
-						// value is then read from the departing bar just before it, which
-						// therefore must also hold that key.
-						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].WrByPeriod.ContainsKey(WrPeriod[symbol])) {
+						// Only a departing bar that holds a value for the period can have been
+						// the window's top or bottom.
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].WrByPeriod.ContainsKey(WrPeriod[symbol])) {
 							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].WrByPeriod[WrPeriod[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
@@ -278,7 +277,7 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("vr")) {
-						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].VrByPeriod.ContainsKey(DipCounts[symbol])) {
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].VrByPeriod.ContainsKey(DipCounts[symbol])) {
 							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].VrByPeriod[DipCounts[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
@@ -329,7 +328,7 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("cci")) {
-						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].CciByPeriod.ContainsKey(CciPeriods[symbol])) {
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].CciByPeriod.ContainsKey(CciPeriods[symbol])) {
 							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].CciByPeriod[CciPeriods[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
@@ -378,7 +377,7 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("roc")) {
-						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].RocByPeriod.ContainsKey(RocPeriods[symbol])) {
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].RocByPeriod.ContainsKey(RocPeriods[symbol])) {
 							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].RocByPeriod[RocPeriods[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {
@@ -427,7 +426,7 @@ namespace TechnicalIndicators {
 						}
 					}
 					else if (indicator.Equals("atr")) {
-						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol]].AtrByPeriod.ContainsKey(AtrPeriod[symbol])) {
+						if (BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].AtrByPeriod.ContainsKey(AtrPeriod[symbol])) {
 							upperValue = BarSeries[symbol][BarCounts2[symbol] - VisibleBarCount[symbol] - 1].AtrByPeriod[AtrPeriod[symbol]];
 							lowerValue = upperValue;
 							if (upperValue >= MaxIndicatorValues[symbol][indicator]) {

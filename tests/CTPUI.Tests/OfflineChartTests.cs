@@ -129,6 +129,21 @@ namespace CTPUI.Tests
             });
         }
 
+        // WR chosen and the chart zoomed in until its window starts at WR's first value: the rescan
+        // a new bar runs reads the bar that leaves the window, which has no WR yet.
+        [Fact]
+        public void WrWindowStartingAtItsFirstValueRescansWithoutFailing()
+        {
+            OpenOfflineChart(chart =>
+            {
+                typeof(FormChart).GetField("StatusText", Own).SetValue(chart, FormChart.panels[0].Name);
+                Call(chart, "OnWrMenuClick", chart, EventArgs.Empty);
+                Assert.Contains("wr", IndicatorCalculator.IndicatorNames["SR"]);
+                IndicatorCalculator.VisibleBarCount["SR"] = 40 - IndicatorCalculator.WrPeriod["SR"] + 1;
+                typeof(IndicatorCalculator).GetMethod("RecalculateIndicators", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { "SR" });
+            });
+        }
+
         static void ChooseMovingAverage(FormChart chart)
         {
             typeof(FormChart).GetField("StatusText", Own).SetValue(chart, FormChart.panels[0].Name);
